@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework;
+
+namespace FontShared
+{
+    public enum Align
+    {
+        Left,
+        Right,
+        Center,
+    }
+}

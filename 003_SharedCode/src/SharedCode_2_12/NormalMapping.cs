@@ -1,0 +1,55 @@
+using System;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace SharedCode.Texture2DEffects
+{
+    public class NormalMapping
+    {
+        Effect normalmapEffect;
+        
+        public void LoadContent()
+        {
+            try
+            {
+                normalmapEffect = Shared.Content.Load<Effect>("Texture2DEffects\\normalmap");
+            }
+            catch (Exception ex)
+            {
+                Error.Write_Ex(ex);
+            }
+        }
+
+        public void DrawEffect(Texture2D normalMapTexture, Texture2D targetTexture, Rectangle outputRectangle, Color textureColor, float intensity)
+        {
+            try
+            {
+                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                Shared.mGame.GraphicsDevice.Textures[1] = normalMapTexture;
+
+                Vector2 moveAmount = Shared.MoveInCircle(intensity);
+                double time = Shared.mGameTime.TotalGameTime.TotalSeconds;
+                float theta = 0.5f + (float)Math.Cos(time * 0.75) * 0.1f;
+                Vector3 lightDirection = new Vector3(moveAmount * theta, 1 - theta);
+                lightDirection.Normalize();
+                normalmapEffect.Parameters["LightDirection"].SetValue(lightDirection);
+
+                normalmapEffect.Begin();
+                normalmapEffect.CurrentTechnique.Passes[0].Begin();
+
+                Shared.mSpriteBatch.Draw(targetTexture, outputRectangle, textureColor);
+
+                Shared.mSpriteBatch.End();
+                normalmapEffect.CurrentTechnique.Passes[0].End();
+                normalmapEffect.End();
+            }
+            catch (Exception ex)
+            {
+                Error.Write_Ex(ex);
+            }
+        }
+
+    }
+}
