@@ -93,11 +93,11 @@ namespace EZFX.EZFX3D
             Vector4 v4color = new Vector4(.7f, .8f, 0.0f, 1.0f);
             float fSize = 10.0f;
             mvtPtSprite[0] = new tCustomVertex(v3pos, v4color, fSize);
-            mVB = new VertexBuffer(device, mvtPtSprite.Length * tCustomVertex.SizeInBytes, BufferUsage.WriteOnly);
+            mVB = new VertexBuffer(device, typeof(tCustomVertex), mvtPtSprite.Length, BufferUsage.WriteOnly);
             mVB.SetData(mvtPtSprite);
 
             // Create vertex declaration.  This is mandatory in XNA
-            mCustomVtDeclaration = new VertexDeclaration(device, tCustomVertex.VertexElements);
+            mCustomVtDeclaration = new VertexDeclaration(tCustomVertex.VertexElements);
 
             // allocate the particles list
             for (int i = 0; i < m_particles.Length; i++)
@@ -157,7 +157,6 @@ namespace EZFX.EZFX3D
             m_texture = content.Load<Texture2D>(m_settings.m_TextureFilename);
 
             mfxPtSptTex.SetValue(m_texture);
-            mfxPtSpt.CommitChanges();
         }
 
         /// <summary>
@@ -190,7 +189,6 @@ namespace EZFX.EZFX3D
             if (mfxPtSpt != null)
             {
                 mfxPtSptTex.SetValue(m_texture);
-                mfxPtSpt.CommitChanges();
             }
         }
         #endregion
@@ -282,11 +280,6 @@ namespace EZFX.EZFX3D
                 return;
             }
 
-            //Enable the render states I want
-            mfxPtSpt.Begin(SaveStateMode.SaveState);
-
-            mfxPtSpt.Techniques[0].Passes[0].Begin();
-
             //WE DONT MOVE THE SPRITE AROUND THE SCREEN SO USE THIS WORLD MATRIX
             Matrix mWorld = Matrix.Identity;
 
@@ -302,20 +295,13 @@ namespace EZFX.EZFX3D
                     mfxPtSptColor.SetValue(m_particles[i].m_color);
                     mfxPtSptSize.SetValue(m_particles[i].m_scale);
 
-                    mfxPtSpt.CommitChanges();
+                    mfxPtSpt.Techniques[0].Passes[0].Apply();
 
                     // Draw the sprite
-                    gd.VertexDeclaration = mCustomVtDeclaration;
-                    gd.Vertices[0].SetSource(mVB, 0, tCustomVertex.SizeInBytes);
+                    gd.SetVertexBuffer(mVB);
                     gd.DrawPrimitives(PrimitiveType.PointList, 0, 1);
                 }
             }
-
-
-            mfxPtSpt.Techniques[0].Passes[0].End();
-
-            //Turn off render states I enabled
-            mfxPtSpt.End();
         }
         #endregion
     }
@@ -323,7 +309,7 @@ namespace EZFX.EZFX3D
     #region Custom Vertex for designating points
     // Defines a Vertex for the point sprite we're trying to draw
     // Usually includes a PositionXYZ, and a Color float
-    internal struct tCustomVertex
+    internal struct tCustomVertex : IVertexType
     {
         // Stores the Position
         private Vector3 m_Position;
@@ -340,10 +326,12 @@ namespace EZFX.EZFX3D
         // VertexElements
         public static readonly VertexElement[] VertexElements =
         {
-                new VertexElement( 0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0 ),
-                new VertexElement( 0, 12, VertexElementFormat.Vector4, VertexElementMethod.Default, VertexElementUsage.Color, 0 ),
-                new VertexElement( 0, 28, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.PointSize, 0 )
+                new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0 ),
+                new VertexElement(12, VertexElementFormat.Vector4, VertexElementUsage.Color, 0 ),
+                new VertexElement(28, VertexElementFormat.Single, VertexElementUsage.PointSize, 0 )
         };
+
+        VertexDeclaration IVertexType.VertexDeclaration { get { return new VertexDeclaration(VertexElements); } }
 
         // Constructor for CustomVertex
         public tCustomVertex(Vector3 v3pos, Vector4 v4color, float fSize)

@@ -54,15 +54,15 @@ namespace EZFX.SharedCode
 
     public struct MinMaxColor
     {
-        public Microsoft.Xna.Framework.Graphics.Color minValue;
-        public Microsoft.Xna.Framework.Graphics.Color maxValue;
-        public MinMaxColor(Microsoft.Xna.Framework.Graphics.Color both)
+        public Microsoft.Xna.Framework.Color minValue;
+        public Microsoft.Xna.Framework.Color maxValue;
+        public MinMaxColor(Microsoft.Xna.Framework.Color both)
         {
             this.minValue = both;
             this.maxValue = both;
         }
 
-        public MinMaxColor(Microsoft.Xna.Framework.Graphics.Color min, Microsoft.Xna.Framework.Graphics.Color max)
+        public MinMaxColor(Microsoft.Xna.Framework.Color min, Microsoft.Xna.Framework.Color max)
         {
             this.minValue = min;
             this.maxValue = max;

@@ -36,23 +36,23 @@ namespace EZFX.SharedCode
         	public readonly static VertexElement[] VertexElements =
         	{
                 // position
-	            new VertexElement(0, 0, VertexElementFormat.Vector3,       VertexElementMethod.Default, VertexElementUsage.Position, 0),
+	            new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
 	            // velocity
-	            new VertexElement(0, 12, VertexElementFormat.Vector3,      VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+	            new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
 	            // color
-	            new VertexElement(0, 24, VertexElementFormat.Color,        VertexElementMethod.Default, VertexElementUsage.Color, 0),
+	            new VertexElement(24, VertexElementFormat.Color, VertexElementUsage.Color, 0),
 	            // start
-	            new VertexElement(0, 28, VertexElementFormat.Single,       VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+	            new VertexElement(28, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0),
 	            // duration
-	            new VertexElement(0, 32, VertexElementFormat.Single,       VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1),
+	            new VertexElement(32, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 1),
 	            // gravity
-	            new VertexElement(0, 36, VertexElementFormat.Vector3,      VertexElementMethod.Default, VertexElementUsage.Normal, 1),
+	            new VertexElement(36, VertexElementFormat.Vector3, VertexElementUsage.Normal, 1),
 	            // rotation
-	            new VertexElement(0, 48, VertexElementFormat.Vector2,      VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 2),
+	            new VertexElement(48, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 2),
 	            // position retention
-	            new VertexElement(0, 56, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 3),
+	            new VertexElement(56, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 3),
 	            // position offset
-	            new VertexElement(0, 60, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 1)
+	            new VertexElement(60, VertexElementFormat.Vector3, VertexElementUsage.Position, 1)
         	};
         	
         	public const int SizeInBytes = (3 + 3 + 1 + 1) * sizeof(float) + 10 * sizeof(float);

@@ -12,7 +12,7 @@ namespace EZFX.EZFX2D
 
         public float m_LayerDepth = 0.0f; 
 
-        public SpriteBlendMode m_SpriteBlendMode = SpriteBlendMode.Additive;
+        public BlendState m_SpriteBlendMode = BlendState.Additive;
         
         // Range of values controlling the particle lifespan in seconds.
         public float m_minLifetime = 0.2f;

@@ -50,7 +50,7 @@ namespace EZFX.EZFX2D
 
         public ParticleSettings Settings { get { return m_settings; } }
 
-        public SpriteBlendMode SpriteBlendMode { get { return m_settings.m_SpriteBlendMode; } }
+        public BlendState SpriteBlendMode { get { return m_settings.m_SpriteBlendMode; } }
 
         // used for rotation calculations
         private float m_rotationAngle = 0f;

@@ -6,7 +6,7 @@ using EZFX.SharedCode;
 namespace EZFX.EZFX3D
 {
     [Serializable]
-    public class VertexParticleSettings3D
+    public class ParticleSettings3D
     {
         /// <summary>
         /// our asset content path
