@@ -1,0 +1,135 @@
+// Stand-in for Microsoft.Xna.Framework.GamerServices (XNA 4.0, Xbox LIVE sign-in and Guide), which no package serves.
+// Nobody is signed in at start; Guide.ShowSignIn signs in local profiles ("Player1"...) on free PlayerIndexes.
+// There is no Xbox LIVE: nobody is signed in to it, and the game runs as a trial unless a test sets otherwise.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Storage;
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public class GamerCollection<T> : ReadOnlyCollection<T> where T : Gamer
+    {
+        public GamerCollection(IList<T> gamers) : base(gamers) { }
+    }
+
+    public class GamerProfile
+    {
+        // XNA 3.x: the profile picture; local profiles have none
+        public Texture2D GamerPicture { get { return null; } }
+    }
+
+    public abstract class Gamer
+    {
+        static readonly List<SignedInGamer> s_signedIn = new List<SignedInGamer>();
+
+        public string Gamertag { get; internal set; }
+        public object Tag { get; set; }
+
+        public static GamerCollection<SignedInGamer> SignedInGamers
+        { get { return new GamerCollection<SignedInGamer>(s_signedIn.ToArray()); } }
+
+        internal static List<SignedInGamer> SignedInList { get { return s_signedIn; } }
+
+        public GamerProfile GetProfile() { return new GamerProfile(); }
+
+        public override string ToString() { return Gamertag; }
+    }
+
+    public class SignedInEventArgs : EventArgs
+    {
+        public SignedInEventArgs(SignedInGamer gamer) { Gamer = gamer; }
+        public SignedInGamer Gamer { get; private set; }
+    }
+
+    public class SignedOutEventArgs : EventArgs
+    {
+        public SignedOutEventArgs(SignedInGamer gamer) { Gamer = gamer; }
+        public SignedInGamer Gamer { get; private set; }
+    }
+
+    public class SignedInGamer : Gamer
+    {
+        public static event EventHandler<SignedInEventArgs> SignedIn;
+        public static event EventHandler<SignedOutEventArgs> SignedOut;
+
+        internal SignedInGamer(PlayerIndex playerIndex)
+        {
+            PlayerIndex = playerIndex;
+            Gamertag = "Player" + ((int)playerIndex + 1);
+        }
+
+        public PlayerIndex PlayerIndex { get; private set; }
+        public bool IsSignedInToLive { get { return false; } }
+
+        internal static void RaiseSignedIn(SignedInGamer gamer)
+        {
+            if (SignedIn != null) SignedIn(null, new SignedInEventArgs(gamer));
+        }
+
+        // signs a local profile out (what a player does from the Guide)
+        internal static void SignOut(SignedInGamer gamer)
+        {
+            if (SignedInList.Remove(gamer) && SignedOut != null)
+                SignedOut(null, new SignedOutEventArgs(gamer));
+        }
+    }
+
+    public static class Guide
+    {
+        static bool s_isTrialMode = true;
+
+        // the Guide overlay never opens here
+        public static bool IsVisible { get { return false; } }
+
+        // there is no marketplace to buy the game from: it stays a trial; only a test may set the full version
+        public static bool IsTrialMode
+        {
+            get { return s_isTrialMode; }
+            internal set { s_isTrialMode = value; }
+        }
+
+        /// <summary>
+        /// Signs in a local profile on each free PlayerIndex up to paneCount; with onlineOnly nobody signs in (there is no Xbox LIVE)
+        /// </summary>
+        public static void ShowSignIn(int paneCount, bool onlineOnly)
+        {
+            if (onlineOnly)
+                return;
+
+            for (int i = 0; i < paneCount && i < 4; i++)
+            {
+                PlayerIndex index = (PlayerIndex)i;
+                if (Gamer.SignedInList.Exists(g => g.PlayerIndex == index))
+                    continue;
+
+                SignedInGamer gamer = new SignedInGamer(index);
+                Gamer.SignedInList.Add(gamer);
+                SignedInGamer.RaiseSignedIn(gamer);
+            }
+        }
+
+        // nothing can be bought here
+        public static void ShowMarketplace(PlayerIndex player) { }
+
+        // XNA 3.x storage device selector: the one local device is chosen at once
+        public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
+        {
+            Task<StorageDevice> result = Task.FromResult(new StorageDevice());
+            if (callback != null) callback(result);
+            return result;
+        }
+
+        public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)
+        {
+            return ((Task<StorageDevice>)result).Result;
+        }
+    }
+
+    public class GamerServicesComponent : GameComponent
+    {
+        public GamerServicesComponent(Game game) : base(game) { }
+    }
+}
