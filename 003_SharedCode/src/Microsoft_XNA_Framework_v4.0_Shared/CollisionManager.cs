@@ -626,7 +626,7 @@ namespace SharedCode
             try
             {
                 if (sprite.m_SpriteState == SpriteState.Active &&
-                    sprite.m_SpriteSettings.m_CollidesWith > SpriteType.Pass)
+                    sprite.m_SpriteSettings.m_CollidesWith > SpriteType.None)
                 {
                     return true;
                 }

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using EZFX.SharedCode;
 
 namespace SharedCode
 {
@@ -82,7 +83,7 @@ namespace SharedCode
 				int maxFragments = Shared.mRandom.Next(m_numFragments.minValue,m_numFragments.maxValue);
 				for(int i=0;i<m_sprites.Length;i++)
 				{
-					if(m_sprites[i].m_SpriteState == SpriteState.Warehoused && maxFragments > 0)
+					if(m_sprites[i].m_SpriteState == SpriteState.Available && maxFragments > 0)
 					{
 						float scaleValue = Shared.RandomF(owner.m_scale.X * 0.15f,owner.m_scale.X * 0.65f);
 						m_sprites[i].m_position_cartesian = owner.m_position_cartesian;

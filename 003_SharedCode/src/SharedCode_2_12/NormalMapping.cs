@@ -26,7 +26,7 @@ namespace SharedCode.Texture2DEffects
         {
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, normalmapEffect);
                 Shared.mGame.GraphicsDevice.Textures[1] = normalMapTexture;
 
                 Vector2 moveAmount = Shared.MoveInCircle(intensity);
@@ -36,14 +36,9 @@ namespace SharedCode.Texture2DEffects
                 lightDirection.Normalize();
                 normalmapEffect.Parameters["LightDirection"].SetValue(lightDirection);
 
-                normalmapEffect.Begin();
-                normalmapEffect.CurrentTechnique.Passes[0].Begin();
-
                 Shared.mSpriteBatch.Draw(targetTexture, outputRectangle, textureColor);
 
                 Shared.mSpriteBatch.End();
-                normalmapEffect.CurrentTechnique.Passes[0].End();
-                normalmapEffect.End();
             }
             catch (Exception ex)
             {

@@ -28,8 +28,6 @@ namespace SharedCode
       
 
         public RenderTarget2D m_renderTarget;
-        DepthStencilBuffer m_depthStencilBuffer;
-        DepthStencilBuffer m_defaultBuffer;
 
         Color m_baseColor = Color.White;
         TimeSpan m_lastIncrement;
@@ -86,12 +84,6 @@ namespace SharedCode
             try
             {
                 m_renderTarget = renderTarget;
-                m_depthStencilBuffer = new DepthStencilBuffer(renderTarget.GraphicsDevice,
-                                                          m_renderTarget.Width,
-                                                          m_renderTarget.Height,
-                                                          m_renderTarget.GraphicsDevice.DepthStencilBuffer.Format,
-                                                          m_renderTarget.MultiSampleType,
-                                                          m_renderTarget.MultiSampleQuality);
 
                 m_currentAlpha = currentAlpha;
             }
@@ -106,12 +98,6 @@ namespace SharedCode
             try
             {
                 m_renderTarget = renderTarget;
-                m_depthStencilBuffer = new DepthStencilBuffer(renderTarget.GraphicsDevice,
-                                                          m_renderTarget.Width,
-                                                          m_renderTarget.Height,
-                                                          m_renderTarget.GraphicsDevice.DepthStencilBuffer.Format,
-                                                          m_renderTarget.MultiSampleType,
-                                                          m_renderTarget.MultiSampleQuality);
 
                 m_currentAlpha = currentAlpha;
                 m_baseColor = color;
@@ -306,10 +292,8 @@ namespace SharedCode
         {
             try
             {
-                graphicsDevice.SetRenderTarget(0, m_renderTarget);
-                m_defaultBuffer = graphicsDevice.DepthStencilBuffer;
-
-                graphicsDevice.DepthStencilBuffer = m_depthStencilBuffer;
+                // XNA 4.0: the render target carries its own depth-stencil buffer
+                graphicsDevice.SetRenderTarget(m_renderTarget);
 
                 graphicsDevice.Clear(Color.Black);
             }
@@ -323,8 +307,7 @@ namespace SharedCode
         {
             try
             {
-                graphicsDevice.SetRenderTarget(0, null);
-                graphicsDevice.DepthStencilBuffer = m_defaultBuffer;
+                graphicsDevice.SetRenderTarget(null);
             }
             catch (Exception ex)
             {

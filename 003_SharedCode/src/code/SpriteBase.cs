@@ -653,8 +653,7 @@ namespace SharedCode
 
                 if (mBasicEffect != null)
                 {
-                    mBasicEffect.Begin();
-                    mBasicEffect.Techniques[0].Passes[0].Begin();
+                    mBasicEffect.Techniques[0].Passes[0].Apply();
                 }
 
             }
@@ -671,8 +670,6 @@ namespace SharedCode
             {
                 if (mBasicEffect != null)
                 {
-                    mBasicEffect.Techniques[0].Passes[0].End();
-                    mBasicEffect.End();
                 }
             }
             catch (Exception e)
@@ -2071,7 +2068,7 @@ namespace SharedCode
 
             vertices[21] = new VertexPositionColor(new Vector3(0, 2, length + vectorLength + 2.05f), zcolor);
 
-            vertexBuffer = new VertexBuffer(Shared.GraphicsDevice, vertexCount * VertexPositionColor.SizeInBytes, BufferUsage.WriteOnly);
+            vertexBuffer = new VertexBuffer(Shared.GraphicsDevice, VertexPositionColor.VertexDeclaration, vertexCount, BufferUsage.WriteOnly);
             vertexBuffer.SetData(vertices);
 
         }
@@ -2086,18 +2083,13 @@ namespace SharedCode
                 mBasicEffect.View = view;
                 mBasicEffect.Projection = projection;
 
-                Shared.GraphicsDevice.VertexDeclaration = new VertexDeclaration(Shared.GraphicsDevice, VertexPositionColor.VertexElements);
-                Shared.GraphicsDevice.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionColor.SizeInBytes);
+                Shared.GraphicsDevice.SetVertexBuffer(vertexBuffer);
 
-                mBasicEffect.Begin();
                 foreach (EffectPass pass in mBasicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     Shared.GraphicsDevice.DrawPrimitives(PrimitiveType.LineList, 0, vertexCount / 2);
-                    pass.End();
                 }
-
-                mBasicEffect.End();
             }
             catch (Exception e)
             {

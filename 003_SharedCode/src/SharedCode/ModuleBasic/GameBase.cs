@@ -92,8 +92,7 @@ namespace SharedCode
 
                 Components.Add(new Microsoft.Xna.Framework.GamerServices.GamerServicesComponent(this));
 
-                graphics.MinimumPixelShaderProfile = ShaderProfile.PS_3_0;
-                graphics.MinimumVertexShaderProfile = ShaderProfile.VS_3_0;
+                graphics.GraphicsProfile = GraphicsProfile.HiDef;
 
                 graphics.PreparingDeviceSettings += new EventHandler<PreparingDeviceSettingsEventArgs>(graphics_PreparingDeviceSettings);
                 graphics.PreferredDepthStencilFormat = DepthFormat.Depth24Stencil8;
@@ -182,7 +181,7 @@ namespace SharedCode
         {
             if (Shared.mEffectsManager != null)
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.Additive);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                 Shared.mEffectsManager.Draw2DEffects(ref Shared.mSpriteBatch);
                 Shared.mSpriteBatch.End();
 

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using EZFX.SharedCode;
 
 namespace SharedCode.Particles2D
 {
@@ -22,6 +23,6 @@ namespace SharedCode.Particles2D
         //setup emitter stuff
         public Vector2 m_origin = Vector2.Zero;
         public MinMaxF m_RotationSpeed = new MinMaxF(-MathHelper.PiOver4, MathHelper.PiOver4);
-        public SpriteBlendMode m_spriteBlendMode = SpriteBlendMode.Additive;
+        public BlendState m_spriteBlendMode = BlendState.Additive;
     }
 }

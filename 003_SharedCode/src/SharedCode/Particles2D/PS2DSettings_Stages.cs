@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using EZFX.SharedCode;
 
 namespace SharedCode.Particles2D
 {
@@ -17,7 +18,7 @@ namespace SharedCode.Particles2D
 
         //Setup emitter.
         public Vector2 m_origin = Vector2.Zero;
-        public SpriteBlendMode m_spriteBlendMode = SpriteBlendMode.Additive;
+        public BlendState m_spriteBlendMode = BlendState.Additive;
         public MinMaxF m_RotationSpeed = new MinMaxF(-MathHelper.PiOver4, MathHelper.PiOver4); //Pointless variable that will usually be overwritten.
 
         public void LoadContent(ContentManager Content)

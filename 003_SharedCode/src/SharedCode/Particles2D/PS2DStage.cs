@@ -1,6 +1,8 @@
 using System;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using EZFX.SharedCode;
 
 namespace SharedCode.Particles2D
 {

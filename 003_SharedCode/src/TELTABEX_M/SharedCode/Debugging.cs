@@ -312,9 +312,8 @@ namespace SharedCode
             try
             {
                 //Restore render states for 3D drawing
-                Shared.GraphicsDevice.RenderState.DepthBufferEnable = true;
-                Shared.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                Shared.GraphicsDevice.RenderState.AlphaTestEnable = false;
+                Shared.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                Shared.GraphicsDevice.BlendState = BlendState.Opaque;
 
                 #region Prep the basic Effect (shader)
 
@@ -324,8 +323,6 @@ namespace SharedCode
                 SpriteBase.mBasicEffect.Texture = null;
                 SpriteBase.mBasicEffect.TextureEnabled = false;
                 SpriteBase.mBasicEffect.VertexColorEnabled = true;
-
-                SpriteBase.mBasicEffect.CommitChanges();
 
 
                 #endregion

@@ -160,7 +160,7 @@ namespace SharedCode.Weapons
                     int fuseDly = 0;
                     for (int ind = 0; ind < m_sprites.Length; ind++)
                     {
-                        if (m_sprites[ind].m_SpriteState == SpriteState.Ready)
+                        if (m_sprites[ind].m_SpriteState == SpriteState.Available)
                         {
                             m_sprites[ind].m_velocity_cartesian = velocity;
                             m_sprites[ind].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, fuseDly, offset);
@@ -200,7 +200,7 @@ namespace SharedCode.Weapons
                     {
                         //find the next available bullet
                         //check the state of the bullet
-                        if (m_sprites[ind].m_SpriteState == SpriteState.Ready)
+                        if (m_sprites[ind].m_SpriteState == SpriteState.Available)
                         {
                             angle = Shared.RandomF(0, (float)(2 * Math.PI));
                             m_sprites[ind].m_velocity_cartesian = (new Vector3(Shared.CalculateVelocityFromAngle(angle), 0)) * 400;
@@ -248,7 +248,7 @@ namespace SharedCode.Weapons
                     int velCount2Use = 0;
                     for (int ind = 0; ind < m_sprites.Length; ind++)
                     {
-                        if (m_sprites[ind].m_SpriteState == SpriteState.Ready)
+                        if (m_sprites[ind].m_SpriteState == SpriteState.Available)
                         {
                             m_sprites[ind].m_velocity_cartesian = new Vector3(velocities[velCount2Use], 0);
                             m_sprites[ind].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, fuseDly, offset);
