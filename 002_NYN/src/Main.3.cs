@@ -64,7 +64,7 @@ namespace NORBETRO
                         if (!alreadyPlaying && GetCPUPlayers().Count <= 0)
                         {
                             if (_networkHelper.NetworkSession.IsHost)
-                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ServerToClient_ReceivedGameMessage, (int)e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "The table is full, please find another session." }));
+                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage_DropGamer, (int)e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "The table is full, please find another session." }));
                             return;
                         }
                         else if (!alreadyPlaying)
@@ -73,7 +73,7 @@ namespace NORBETRO
                             {
                                 if (Server.GetPlayerQuits(e.Gamer.Gamertag) >= 3)
                                 {
-                                    _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ServerToClient_ReceivedGameMessage, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "You may not rejoin a session more than 3 times per match." }));
+                                    _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage_DropGamer, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "You may not rejoin a session more than 3 times per match." }));
                                     return;
                                 }
                                 if (_enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch)
@@ -83,7 +83,7 @@ namespace NORBETRO
 
                                     if (numOpenSeatsRed < e.Gamer.Machine.Gamers.Count && numOpenSeatsBlue < e.Gamer.Machine.Gamers.Count)
                                     {
-                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ServerToClient_ReceivedGameMessage, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "There are not enough available seats in this session."
+                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage_DropGamer, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "There are not enough available seats in this session."
                                         + "\nRed Team: " + numOpenSeatsRed + " open " + (numOpenSeatsRed > 1 ? "seats" : "seat")
                                         + "\nBlue Team: " + numOpenSeatsBlue + " open " + (numOpenSeatsBlue > 1 ? "seats" : "seat")}));
                                         return;
@@ -95,7 +95,7 @@ namespace NORBETRO
                                     int numOpenSeats = GetCPUPlayers(Player.Team.None, true, e.Gamer.Machine).Count;
                                     if (numOpenSeats < e.Gamer.Machine.Gamers.Count)
                                     {
-                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ServerToClient_ReceivedGameMessage, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "There are not enough available seats in this session." }));
+                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage_DropGamer, e.Gamer.Id, SendDataOptions.ReliableInOrder, new object[] { "There are not enough available seats in this session." }));
                                         return;
                                     }
                                 }
@@ -194,7 +194,7 @@ namespace NORBETRO
                         CreateHumanPlayer(e.Gamer);
 
                         if (_networkHelper.NetworkSession.IsHost)
-                            _GameQueues.Add(new GameQueue("ServerSendPlayerTeams", _gameTime.TotalGameTime, SharedCode.Shared.Interval.seconds, 1.0f, 1, new object[] { }));
+                            _GameQueues.Add(new GameQueue("ServerSendPlayerTeams", _gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 1, 1, new object[] { }));
                     }
                     else
                     {
@@ -297,11 +297,11 @@ namespace NORBETRO
                                         if (gamer.Tag != null)
                                         {
                                             (gamer.Tag as Player).m_team = Player.Team.None;
-                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ClientToServer_RequestGameSynchronization, gamer.Id, SendDataOptions.Reliable, null));
+                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayerTeam, gamer.Id, SendDataOptions.Reliable, null));
 
                                             //tell clients that countdown has started
                                             if (_liveMatchCountDown_Started != TimeSpan.Zero)
-                                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ClientToServer_InvokeLiveMatch_StartCountdown, SendDataOptions.Reliable, null));
+                                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.StartLobbyCountDown, SendDataOptions.Reliable, null));
                                         }
                                     }
                                 }
@@ -530,7 +530,7 @@ namespace NORBETRO
             try
             {
                 Server._deckSeed = _randNumAI.Next(1, 500);
-                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ServerToClient_SetCardDeckSeed, 0, SendDataOptions.ReliableInOrder, new object[] { Server._deckSeed }));
+                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.DeckSeed, 0, SendDataOptions.ReliableInOrder, new object[] { Server._deckSeed }));
             }
             catch (Exception ex)
             {

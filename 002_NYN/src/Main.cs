@@ -324,7 +324,7 @@ namespace NORBETRO
                 _textures.m_Images = Content.Load<Texture2D>("Textures/NYN_Images");
                 _textures.m_Backgrounds = Content.Load<Texture2D>("Textures/Backgrounds");
                 _textures.m_Backgrounds2 = Content.Load<Texture2D>("Textures/Backgrounds2");
-                _textures.m_blankTexture = new Texture2D(graphics.GraphicsDevice, _numFireworks, _numFireworks, 1, TextureUsage.None, SurfaceFormat.Color);
+                _textures.m_blankTexture = new Texture2D(graphics.GraphicsDevice, _numFireworks, _numFireworks, false, SurfaceFormat.Color);
 
                 _textures.m_Waterfall = Content.Load<Texture2D>("Textures/waterfall2");
                 _textures.m_RadioActiveBG_GreenLayer = Content.Load<Texture2D>("Textures/RadioActiveBG_GreenLayer");
@@ -448,7 +448,7 @@ namespace NORBETRO
                                     oldCPUIndex++;
                                 }
                             
-                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.Match, 0, SendDataOptions.ReliableInOrder , playersJoined_IndexesAndTeams, cpuPlayerIndexes));
+                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.SeatIndexes, 0, SendDataOptions.ReliableInOrder , playersJoined_IndexesAndTeams, cpuPlayerIndexes));
                         }
                         }
 

@@ -20,7 +20,7 @@ namespace NORBETRO
                 SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images,
                     new Rectangle(0, 0, SharedCode.Shared.mBounds2D_Screen.Width, SharedCode.Shared.mBounds2D_Screen.Height),
                     ImageRectangles.NYN_Images.BlackBar,
-                    new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 240), 0.0f, Vector2.Zero, SpriteEffects.None, 1.0f);
+                    new Microsoft.Xna.Framework.Color(255, 255, 255, 240), 0.0f, Vector2.Zero, SpriteEffects.None, 1.0f);
 
                 SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Backgrounds,
                     new Rectangle((int)(SharedCode.Shared.mBounds2D_Screen.Width * 0.1f),
@@ -28,7 +28,7 @@ namespace NORBETRO
                         (int)(SharedCode.Shared.mBounds2D_Screen.Width * 0.8f),
                         (int)(SharedCode.Shared.mBounds2D_Screen.Height * 0.8f)),
                     ImageRectangles.Backgrounds.HelpBG,
-                    new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 240), 0.0f, Vector2.Zero, SpriteEffects.None, 1.0f);
+                    new Microsoft.Xna.Framework.Color(255, 255, 255, 240), 0.0f, Vector2.Zero, SpriteEffects.None, 1.0f);
 
                 Vector2 _pageNum = new Vector2(SharedCode.Shared.mBounds2D_Screen.Width * 0.7f, SharedCode.Shared.mBounds2D_Screen.Height * 0.125f);
                 Vector2 _pageNumScale = new Vector2(1.2f, 1.2f);
@@ -48,7 +48,7 @@ namespace NORBETRO
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(cardOffSet - ImageRectangles.NYN_Images.Controls.Width * 0.45f * 0.5f + 10,
                             SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), new Rectangle(ImageRectangles.NYN_Images.Controls.X, ImageRectangles.NYN_Images.Controls.Y, ImageRectangles.NYN_Images.Controls.Width,
-                            (int)(ImageRectangles.NYN_Images.Controls.Height * 0.55f)), Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.45f, 0.5f), SpriteEffects.None, 0.0f);
+                            (int)(ImageRectangles.NYN_Images.Controls.Height * 0.55f)), Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.45f, 0.5f), SpriteEffects.None, 0.0f);
 
                         _pos.Y += _diff;
                         _str = " - Get rid of all your cards first to win the round.\n\n" +
@@ -59,7 +59,7 @@ namespace NORBETRO
                                "     is over.\n\n" + 
                                " - At the end of the match the player or team with\n" +
                                "     the lowest total score wins the match.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
 
                         _pos.Y += 230;
                         _pageNum.Y += 260;
@@ -75,7 +75,7 @@ namespace NORBETRO
                                "     immediately or saved for later use by pressing\n" +
                                "     the \"Y\" button to hold.";
                         _pos.Y += 30;
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                     break;
                     case 2:
                         _font_Shortcut_20.DrawText("Last Cards", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -83,7 +83,7 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(cardOffSet - ImageRectangles.NYN_Images.LastCardExample.Width * 0.5f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.32f), ImageRectangles.NYN_Images.LastCardExample, Microsoft.Xna.Framework.Graphics.Color.White);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.32f), ImageRectangles.NYN_Images.LastCardExample, Microsoft.Xna.Framework.Color.White);
 
                         _str = " - When someone plays their 2nd to last card a\n" +
                                "     pattern will appear in the center of the\n" +
@@ -102,13 +102,13 @@ namespace NORBETRO
                                "     call last card then each player is dealt 2 cards.\n\n" +
                                " - There is a hidden time limit of 10 seconds to call\n" +
                                "     last card.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                     break;
                     case 3:
                         _font_Shortcut_20.DrawText("Wild Mode", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(cardOffSet - ImageRectangles.NYN_Images.BonusBlockExample.Width * 0.5f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.4f), ImageRectangles.NYN_Images.BonusBlockExample, Microsoft.Xna.Framework.Graphics.Color.White);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.4f), ImageRectangles.NYN_Images.BonusBlockExample, Microsoft.Xna.Framework.Color.White);
 
                         _pos.Y += _diff;
 
@@ -125,7 +125,7 @@ namespace NORBETRO
                                "      their hand is wild until they are nuked, fail\n" +
                                "      to call their own last card or the round has\n" +
                                "      ended.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                     break;
                     case 4:
                         _font_Shortcut_20.DrawText("JOKERS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -133,10 +133,10 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Joker, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Joker, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (50 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Jokers are the best cards in the deck.\n\n" +
@@ -147,7 +147,7 @@ namespace NORBETRO
                                "       dealt 5 cards and loses their turn.\n\n" +
                                "   - The player who played the Joker then chooses\n" +
                                "       the suit that must be played by the next player.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 5:
                         _font_Shortcut_20.DrawText("ACES", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -155,10 +155,10 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Spades_Ace, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Spades_Ace, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (20 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Aces reverses the direction of the game.\n\n" +
@@ -167,7 +167,7 @@ namespace NORBETRO
                                "       opportunity to Nuke their neighbor that would\n" +
                                "       be otherwise unreachable due to the direction\n" +
                                "       of the game.\n";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 6:
                         _font_Shortcut_20.DrawText("JACKS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -175,17 +175,17 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Hearts_Jack, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Hearts_Jack, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (10 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Jacks are wild.\n\n" +
                                "   - Jacks can be played any time its your turn\n" +
                                "       except when the player before you plays a\n" +
                                "       Joker or a two.\n";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 7:
                         _font_Shortcut_20.DrawText("SEVENS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -193,17 +193,17 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Clubs_Seven, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Clubs_Seven, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (7 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Sevens skip the next players turn.\n\n" +
                                "   - Sevens are useful to prevent other your\n" +
                                "       neighbors from having a chance to play\n" +
                                "       their cards.\n";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 8:
                         _font_Shortcut_20.DrawText("FOURS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -211,10 +211,10 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Diamonds_Four, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Diamonds_Four, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (4 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Fours give the player of the four another turn.\n\n" +
@@ -228,7 +228,7 @@ namespace NORBETRO
                                "       does not have another playable card to follow\n" +
                                "       the four they will have to draw a card from\n" +
                                "       the deck.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 9:
                         _font_Shortcut_20.DrawText("TWOS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -236,10 +236,10 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Spades_Two, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Spades_Two, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (2 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - Twos are the second best cards in the deck.\n\n" +
@@ -251,7 +251,7 @@ namespace NORBETRO
                                "       be dealt 4 cards and so on until someone\n" +
                                "       who does not have a two is dealt the\n" +
                                "       accumulated penalty of cards.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 10:
                         _font_Shortcut_20.DrawText("OTHER CARDS", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -259,17 +259,17 @@ namespace NORBETRO
                         _pos.Y += _diff;
 
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards, new Vector2(cardOffSet - ImageRectangles.Cards.Joker.Width * 0.5f * 0.8f,
-                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Diamonds_King, Microsoft.Xna.Framework.Graphics.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
+                            SharedCode.Shared.mBounds2D_Screen.Height * 0.29f), ImageRectangles.Cards.Diamonds_King, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, new Vector2(0.8f, 0.8f), SpriteEffects.None, 0.0f);
 
                         _str = "    (face value or 10 points)";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale * 1.2f);
                         _pos.Y += 30;
 
                         _str = "   - All other cards are playable based on the\n" +
                                "       suit and rank of the card on the pile.\n\n" +
                                "   - Kings and Queens are worth 10 points and\n" +
                                "       the rest are worth the face value.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 11:
                         _font_Shortcut_20.DrawText("HIGH CARDING", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -291,7 +291,7 @@ namespace NORBETRO
                                "     turn will switch to the player sitting clockwise\n" +
                                "     or counter-clockwise from the dealer\n" +
                                "     depending on the direction of the game.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                         break;
                     case 12:
                         _font_Shortcut_20.DrawText("TIME LIMIT", _pageNum, Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, _pageNumScale, 0.0f, 0.01f, SpriteEffects.None);
@@ -302,14 +302,14 @@ namespace NORBETRO
                                "     no one will receive a win.\n\n" +
                                " - The sum of each players cards will be added to\n" +
                                "     their scores and a new round will begin.";
-                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.Black, FontShared.Align.Left, _bodyScale);
+                        _font_Accidental_Presidency_20.DrawText(_str, _pos, Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.Black, FontShared.Align.Left, _bodyScale);
                     break;
                 }
 
                 float _y = SharedCode.Shared.mBounds2D_Screen.Height * 0.817f;
                 float _x = SharedCode.Shared.mBounds2D_Screen.Width * 0.1f;
                 Vector2 _iconScale = new Vector2(0.6f, 1.6f);
-                Microsoft.Xna.Framework.Graphics.Color _iconColor = Microsoft.Xna.Framework.Graphics.Color.DarkGray;
+                Microsoft.Xna.Framework.Color _iconColor = Microsoft.Xna.Framework.Color.DarkGray;
                 int _leftRightIconOffset = 2;
 
                 _x = SharedCode.Shared.mBounds2D_Screen.Width * 0.54f;

@@ -10,8 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using SwordsAndShovels;
-using SwordsAndShovels.Particles;
 using EZFX;
 using SharedCode;
 using System.IO;
@@ -324,7 +322,7 @@ namespace NORBETRO
                 {
                     m_lastCard_Pattern.Add(button);
                     if (Main._networkHelper.NetworkSession.IsHost)
-                        Main._networkHelper.ServerMessages.Add(new ServerMessage((NetworkMessage.MessageType)(short)NetworkMessage.ServerMessageType.LastCardAddButton, 0, SendDataOptions.ReliableInOrder, m_index, (int)button));
+                        Main._networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.LastCard_Button, 0, SendDataOptions.ReliableInOrder, m_index, (int)button));
                 }
 
                 if (m_lastCard_Pattern.Count == Main._NumLastCardPatternButtons &&

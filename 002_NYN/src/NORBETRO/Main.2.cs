@@ -15,7 +15,7 @@ namespace NORBETRO
         {
 			try
 			{
-				Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+				Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 				
 				float fyStart = _hudYPosition_Min;
 				
@@ -158,7 +158,7 @@ namespace NORBETRO
 		{
 			try
 			{
-				Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+				Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 				
 				float fyStart = _hudYPosition_Min;
 				
@@ -235,7 +235,7 @@ namespace NORBETRO
 			{
 				string strMessage = "Thank you for playing Nuke Your Neighbor.\nPlease purchase the full version to continue the match.";
 				
-				Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+				Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 				
 				float fyStart = _hudYPosition_Min;
 				
@@ -305,7 +305,7 @@ namespace NORBETRO
 			{
 				string strMessage = "Please purchase the full version to unlock this feature.";
 				
-				Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+				Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 				
 				float fyStart = _hudYPosition_Min;
 				

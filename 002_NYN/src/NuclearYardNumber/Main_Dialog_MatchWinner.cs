@@ -1,4 +1,3 @@
-using NYN;
 using SharedCode;
 using System;
 using System.Collections.Generic;
@@ -323,7 +322,7 @@ namespace NORBETRO
                 Vector2 blackBarPosition = _blackBarPosition;
                 int iHeight = (int)_font_Shortcut_20.MeasureText("SUDDEN DEATH", new Vector2(2, 2), Fonts.Shortcut_20.FontStyle.Regular).Y + 20;
 
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                 // Black bar background
                 Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y, Shared.mBounds2D_Screen.Width, iHeight + _numFireworks), 
                     ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)_blackBarAlpha), 0, Vector2.Zero, SpriteEffects.None, 0.1f);

@@ -306,7 +306,7 @@ namespace NORBETRO
                                         }
                                         if (readyToStart == true)
                                         {
-                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.HostReadyToStart, 0, SendDataOptions.Reliable, true));
+                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.EnableGameplay, 0, SendDataOptions.Reliable, true));
                                             _networkHelper.NetworkSession.AllowJoinInProgress = false;
                                         }
                                     }

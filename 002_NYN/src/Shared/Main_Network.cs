@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
-using NORBETRO.SharedCode;
+using SharedCode;
 
 namespace NORBETRO
 {
@@ -436,7 +436,7 @@ namespace NORBETRO
                             break;
                         case NetworkMessage.MessageType.PlayerTeam:
                             (sender.Tag as Player).m_team = (Player.Team)Enum.ToObject(typeof(Player.Team), this.clientPacketReader.ReadInt32());
-                            Main._GameQueues.Add(new GameQueue("ServerSendPlayerTeams", Main._gameTime.TotalGameTime, SharedCode.Shared.Interval.AddMilliseconds, 1, 1, new object[0]));
+                            Main._GameQueues.Add(new GameQueue("ServerSendPlayerTeams", Main._gameTime.TotalGameTime, SharedCode.Shared.Interval.Milliseconds, 1, 1, new object[0]));
                             break;
                         case NetworkMessage.MessageType.PlayCard:
                             playerIndex = this.clientPacketReader.ReadInt32();
@@ -871,7 +871,7 @@ namespace NORBETRO
                                     // Required to do events related to clicked to master machine
                                     if (!this.IsJoiningMachine)
                                     {
-                                        Main._GameQueues.Add(new GameQueue("AddClient_LastCardButton", m_gameTime.TotalGameTime, SharedCode.Shared.Interval.AddMilliseconds, 1, 1, new object[] { newSeed, nextValue }));
+                                        Main._GameQueues.Add(new GameQueue("AddClient_LastCardButton", m_gameTime.TotalGameTime, SharedCode.Shared.Interval.Milliseconds, 1, 1, new object[] { newSeed, nextValue }));
                                     }
                                     break;
                                 case NetworkMessage.MessageType.LastCard_Pattern:

@@ -108,6 +108,10 @@ namespace Fonts
         {
             return DrawText(text, position, style, color, align, size, rotation, depth, effects, XOffsets, 0);
         }
+        public Rectangle DrawText(String text, Vector2 position, Color color, FontShared.Align align, Vector2 scale, int[] limits = null)
+        {
+            return DrawText(text, position, FontStyle.Regular, color, align, scale, m_defaultrotation, m_defaultdepth, m_defaulteffects, new int[] { }, limits == null ? 0 : limits[0]);
+        }
         public Rectangle DrawText(String text, Vector2 position, FontStyle style, Color color, FontShared.Align align, Vector2 size, float rotation, float depth, SpriteEffects effects, int[] XOffsets, int maxWidth)
         {
             if (FontCharacter.mBypassFonts == true)

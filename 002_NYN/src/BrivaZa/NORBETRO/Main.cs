@@ -248,7 +248,7 @@ namespace NORBETRO
                                         }
                                     }
 
-                                    _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.DisconnectMsg, disconnectedGamer.Id, SendDataOptions.ReliableInOrder, "Lost connection to the host."));
+                                    _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage_DropGamer, disconnectedGamer.Id, SendDataOptions.ReliableInOrder, "Lost connection to the host."));
 
                                     _networkHelper.ServerMessages.Requests.RemoveGamerRequests(disconnectedGamer);
                                     _networkHelper.ServerMessages.Requests.ClearDeadRequests();
@@ -260,7 +260,7 @@ namespace NORBETRO
                                 {
                                     foreach (NetworkHelper.Responses response in _networkHelper.PendingResponses)
                                     {
-                                        _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.Respond, response.m_gamerIndex, SendDataOptions.Reliable, response.m_requestID));
+                                        _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.RequestResponse, response.m_gamerIndex, SendDataOptions.Reliable, response.m_requestID));
                                     }
 
                                     _networkHelper.PendingResponses.Clear();
@@ -279,7 +279,7 @@ namespace NORBETRO
                                         {
                                             if (!GamePad.GetState(localGamer.SignedInGamer.PlayerIndex).IsConnected)
                                             {
-                                                this.PauseGame(true, gameTime.TotalGameTime);
+                                                PauseGame(true, gameTime.TotalGameTime);
 
                                                 break;
                                             }
@@ -349,7 +349,7 @@ namespace NORBETRO
                                 {
                                     if (gamer.Tag != null)
                                     {
-                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.Records, gamer.Id, SendDataOptions.Reliable, this.Records_GetForPlayer(gamer.Tag as Player)));
+                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.Records, gamer.Id, SendDataOptions.Reliable, Records_GetForPlayer(gamer.Tag as Player)));
                                     }
                                 }
 
@@ -534,7 +534,7 @@ namespace NORBETRO
                                 if (_State_PlayerOne.IsButtonPressed(Buttons.B))
                                 {
                                     _ShowControlsScreen = false;
-                                    this._sound.Play("MenuBack");
+                                    _sound.Play("MenuBack");
                                 }
                             }
                             else if (_ShowCredits)
@@ -554,7 +554,7 @@ namespace NORBETRO
                         {
                             if (!_SplashScreenShown && !QueueExists("ShowLogoScreen"))
                             {
-                                _GameQueues.Add(new GameQueue("ShowLogoScreen", gameTime.TotalGameTime, Shared.Interval.Second, 5, 1, null));
+                                _GameQueues.Add(new GameQueue("ShowLogoScreen", gameTime.TotalGameTime, Shared.Interval.Seconds, 5, 1, null));
                             }
 
                             Sound_StartMusic(_music_introFile);
@@ -820,11 +820,11 @@ namespace NORBETRO
 
                     if (_networkHelper.NetworkSession.IsHost)
                     {
-                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ChangeTy, gamer.Id, SendDataOptions.Reliable, (gamer.Tag as Player).m_teamChatOn));
+                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ToggleTeamChat, gamer.Id, SendDataOptions.Reliable, (gamer.Tag as Player).m_teamChatOn));
                     }
                     else
                     {
-                        _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.ChangeTy, gamer.Id, SendDataOptions.Reliable, (gamer.Tag as Player).m_teamChatOn));
+                        _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.ToggleTeamChat, gamer.Id, SendDataOptions.Reliable, (gamer.Tag as Player).m_teamChatOn));
                     }
                 }
             }

@@ -325,7 +325,7 @@ namespace NORBETRO
                 {
                     if (gamer.Tag != null)
                     {
-                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.TEAM_SET, (int)gamer.Id, SendDataOptions.Reliable, null));
+                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayerTeam, (int)gamer.Id, SendDataOptions.Reliable, null));
                     }
                 }
             }
@@ -458,7 +458,7 @@ namespace NORBETRO
                     CPUString += "^";
                 }
 
-                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.JUST_JOINED, (int)joiningGamer.Id, SendDataOptions.ReliableInOrder, new object[] { GamerString, CPUString }));
+                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.InitializeJoiningConsole, (int)joiningGamer.Id, SendDataOptions.ReliableInOrder, new object[] { GamerString, CPUString }));
 
                 return true;
             }
@@ -516,7 +516,7 @@ namespace NORBETRO
                 MatchInformation += Match.m_fastestLastCard_Previous;                 MatchInformation += "|";
                 MatchInformation += Match.m_fastestLastCard_Previous_Player == null ? -1 : Match.m_fastestLastCard_Previous_Player.m_index;
 
-                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.SYNCRONIZE, (int)joiningGamer.Id, SendDataOptions.ReliableInOrder,
+                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ConfigureJoiningConsole, (int)joiningGamer.Id, SendDataOptions.ReliableInOrder,
                     new object[] { CardsInformation,
                                     Server._turn,
                                     _deck._clockwise,

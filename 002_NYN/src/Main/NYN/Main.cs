@@ -153,7 +153,7 @@ namespace NORBETRO
 		{
 			try
 			{
-				Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+				Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
 				if (_deck != null)
 				{

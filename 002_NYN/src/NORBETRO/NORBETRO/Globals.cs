@@ -962,7 +962,7 @@ namespace NORBETRO
         /// </summary>
         /// <param name="clockwise"></param>
         /// <param name="skip"></param>
-        public static void SwitchTurn(bool clockwise, bool skip)
+        public static void SwitchTurn(bool clockwise, bool skip = false)
         {
             try
             {
@@ -1065,7 +1065,7 @@ namespace NORBETRO
             }
             return returnPosition;
         }
-        public static int GetNextPlayerID(int turn, bool clockwise, bool skip)
+        public static int GetNextPlayerID(int turn, bool clockwise, bool skip = false)
         {
             try
             {

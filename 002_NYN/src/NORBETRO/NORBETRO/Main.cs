@@ -16,7 +16,6 @@ using EZFX;
 using SharedCode;
 using Shared = SharedCode.Shared;
 
-using SoundSynthesis;
 
 namespace NORBETRO
 {

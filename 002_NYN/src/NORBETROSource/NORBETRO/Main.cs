@@ -26,9 +26,9 @@ namespace NORBETRO
         {
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
-                Color color = Microsoft.Xna.Framework.Graphics.Color.White;
+                Color color = Microsoft.Xna.Framework.Color.White;
                 Vector2 pos = Shared.Coordinates_ScreenToPixels_Vector2(new Vector2(0.35f, 0.35f));
                 float scale = 1.2f;
 
@@ -516,7 +516,7 @@ namespace NORBETRO
 
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
                 string message = "Round Over";
                 if (_ShowTimesUpTexture)
@@ -1011,7 +1011,7 @@ namespace NORBETRO
                 Sound_StartMusic(_music_lobbyFile);
 
                 _liveMatchCountDown_Started = TimeSpan.Zero;
-                _GameQueues.Add(new GameQueue("HaltButtonInput", _gameTime.TotalGameTime, Shared.Interval.Once, 1, 1));
+                _GameQueues.Add(new GameQueue("HaltButtonInput", _gameTime.TotalGameTime, Shared.Interval.Seconds, 1, 1));
             }
             catch (Exception e)
             {
@@ -1086,7 +1086,7 @@ namespace NORBETRO
                     }
                 }
                 #endregion
-                _GameQueues.Add(new GameQueue("HaltButtonInput", _gameTime.TotalGameTime, Shared.Interval.Once, 1, 1));
+                _GameQueues.Add(new GameQueue("HaltButtonInput", _gameTime.TotalGameTime, Shared.Interval.Seconds, 1, 1));
             }
             catch (Exception e)
             {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using SharedCode;
-using SharedCode.CardShared;
 using Microsoft.Xna.Framework.Storage;
 using System.IO;
 using FontShared;
@@ -18,13 +17,11 @@ namespace NORBETRO
     {
         #region Music Constants
 
-        const string _music_introFile = "Intro3";
 
         #endregion
 
         #region HUD Constants
 
-        const float _hudYPosition_Min = 1.1f;
 
         #endregion
 
@@ -32,35 +29,16 @@ namespace NORBETRO
 
         #region Properties
         //CUSTOM TYPES
-        bool _disableMusic = false;
-        Fonts.Accidental_Presidency_20 _font_Accidental_Presidency_20;
-        Fonts.Shortcut_20 _font_Shortcut_20;
         #endregion
 
         //SCREENS
-        public int _pregameSignInSwitch = 0;
 
         //MENUS
-        public static LastCardDifficulty _enum_LastCardDifficulty;
-        TitleMenus _enum_titleMenu = TitleMenus.StartMenu;
 
         //**********************************
         //**********************************
-        bool _ContinuousSearch = false;
-        bool _ShowRecords_Pregame = false;
-        bool _showChooseLocalPlayers = false;
-        bool _showChooseLocalPlayers_StartTutorialOnClose = false;
-        bool _ShowControlsScreen = false;
-        bool _ShowRulesScreen = false;
-        bool _ShowSearching = false;
-        bool _ShowCredits = false;
-        bool _ShowTrialFeatureDisabled = false;
-        public int _rankedStats_SelectedProfileIndex;
-        public Main.Textures _textures = new Main.Textures();
 
-        public static Sound _sound = new Sound();
 
-        public static List<GameQueue> _GameQueues = new List<GameQueue>();
         //**********************************
         //**********************************
 
@@ -141,9 +119,6 @@ namespace NORBETRO
             }
         }
 
-        public static GameType _enum_GameType = GameType.LocalGame;
-        public static MatchType _enum_MatchType = MatchType.DeathMatch;
-        public static SessionType _enum_sessionType = SessionType.network;
         
         void HandleSelection_TitleScreen_Options(GameTime gameTime)
         {
@@ -182,7 +157,7 @@ namespace NORBETRO
             {
                 if (Main._enum_sessionType == SessionType.network)
                 {
-                    _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Interval1, 1 ));   
+                    _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 1, 1));   
                     NetworkSession_CreateXboxLive();
                     Main._sound.Play("MenuForward");
                 }
@@ -199,9 +174,6 @@ namespace NORBETRO
         }
         
         //used for all modes, local, network, ranked, custom
-        public static StatsType _enum_statsType = StatsType.Ranked;
-        public static LobbyAction _enum_lobbyAction = LobbyAction.Create;
-        public static GameOptions _enum_GameOptions = GameOptions.Controls;
 
         void HandleSelection_TitleScreen_LobbyAction(GameTime gameTime)
         {
@@ -215,7 +187,7 @@ namespace NORBETRO
                             case GameType.SystemLink:
                                 {
                                     _enum_statsType = StatsType.Custom;
-                                    _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Interval2));
+                                    _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 1, 1));
                                     if (IsAnyLocalPlayersPlaying() == false)
                                     {
                                         _showChooseLocalPlayers = true;
@@ -240,7 +212,7 @@ namespace NORBETRO
                                     {
                                         if (Main._enum_sessionType == SessionType.network)
                                         {
-                                            _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Interval2));
+                                            _GameQueues.Add(new GameQueue("HaltButtonInput", gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 1, 1));
                                             NetworkSession_CreateXboxLive();
                                             SessionProperties_SaveBackup();
                                             Main._sound.Play("MenuForward");
@@ -264,7 +236,7 @@ namespace NORBETRO
                         else
                         {
                             //Try to find a session to join
-                            _GameQueues.Add(new GameQueue("Session_SearchAvailable", gameTime.TotalGameTime, SharedCode.Shared.Interval.Interval2));
+                            _GameQueues.Add(new GameQueue("Session_SearchAvailable", gameTime.TotalGameTime, SharedCode.Shared.Interval.Milliseconds, 100, 1));
                             _ShowSearching = true;
                             Main._sound.Play("MenuForward");
                         }
@@ -276,7 +248,7 @@ namespace NORBETRO
                         }
                         else
                         {
-                            _GameQueues.Add(new GameQueue("Session_SearchAvailable", gameTime.TotalGameTime, SharedCode.Shared.Interval.Interval2));
+                            _GameQueues.Add(new GameQueue("Session_SearchAvailable", gameTime.TotalGameTime, SharedCode.Shared.Interval.Milliseconds, 100, 1));
                             _ContinuousSearch = false;
                             _ShowSearching = true;
                             Main._sound.Play("MenuForward");

@@ -250,7 +250,7 @@ namespace NORBETRO
                         Records_SetLastCardsWon(player);
 
                         Main._networkHelper.ServerMessages.Add(new ServerMessage(
-                            NetworkMessage.MessageType.EndLastCard,
+                            NetworkMessage.MessageType.LastCard_Ended,
                             Microsoft.Xna.Framework.Net.SendDataOptions.ReliableInOrder,
                             player.m_index, timer, Server._lastCardPlayedBy));
                         Server._AIDelay = -1;
@@ -301,7 +301,7 @@ namespace NORBETRO
                         }
                         Server._lastCardPlayedBy = 0;
                         _GameQueues.Add(new GameQueue("EndmLastCardCalled",
-                            gameTime.TotalGameTime, SharedCode.Shared.Interval.None, 3, 1));
+                            gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 3, 1));
                         if (_networkHelper.NetworkSession.IsHost)
                         {
                             GenerateLastCard_Pattern();
@@ -361,12 +361,12 @@ namespace NORBETRO
                         }
                         _sound.Play("lastCardMissed");
                         Main._networkHelper.ServerMessages.Add(new ServerMessage(
-                            NetworkMessage.MessageType.EndLastCard,
+                            NetworkMessage.MessageType.LastCard_Ended,
                             Microsoft.Xna.Framework.Net.SendDataOptions.ReliableInOrder,
                             -1, 0, Server._lastCardPlayedBy));
                         Server._lastCardPlayedBy = 0;
                         _GameQueues.Add(new GameQueue("EndmLastCardCalled",
-                            gameTime.TotalGameTime, SharedCode.Shared.Interval.None, 3, 1));
+                            gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 3, 1));
 
                         //  LOG MESSAGE
                         _LogTextLines.Add(new LogTextLine(
@@ -400,12 +400,12 @@ namespace NORBETRO
                         }
                         _sound.Play("lastCardMissed");
                         Main._networkHelper.ServerMessages.Add(new ServerMessage(
-                            NetworkMessage.MessageType.EndLastCard,
+                            NetworkMessage.MessageType.LastCard_Ended,
                             Microsoft.Xna.Framework.Net.SendDataOptions.ReliableInOrder,
                             -1, 0, Server._lastCardPlayedBy));
                         Server._lastCardPlayedBy = 0;
                         _GameQueues.Add(new GameQueue("EndmLastCardCalled",
-                            gameTime.TotalGameTime, SharedCode.Shared.Interval.None, 3, 1));
+                            gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 3, 1));
 
                         //  LOG MESSAGE
                         _LogTextLines.Add(new LogTextLine(
@@ -518,7 +518,7 @@ namespace NORBETRO
                             }
                             Server._lastCardPlayedBy = 0;
                             _GameQueues.Add(new GameQueue("EndmLastCardCalled",
-                                gameTime.TotalGameTime, SharedCode.Shared.Interval.None, 3, 1));
+                                gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 3, 1));
                         }
                         else
                         {
@@ -574,7 +574,7 @@ namespace NORBETRO
                     _sound.Play("lastCardMissed");
                     Server._lastCardPlayedBy = 0;
                     _GameQueues.Add(new GameQueue("EndmLastCardCalled",
-                        gameTime.TotalGameTime, SharedCode.Shared.Interval.None, 3, 1));
+                        gameTime.TotalGameTime, SharedCode.Shared.Interval.Seconds, 3, 1));
                     if (playersHaveMissed)
                     {
                         //  LOG MESSAGE

@@ -10,9 +10,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using SharedCode;
 using EZFX;
-using EZFX.Emitters;
-using EZFX.Particles;
-using ButtonLib;
 using Fonts;
 
 namespace NORBETRO

@@ -10,8 +10,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Net;
 using System.IO;
 using System.Xml.Serialization;
-using Round = SharedCode.Shared.Round;
-using Prompt = SharedCode.PromptUser.Prompt;
 using Debug = System.Diagnostics.Debug;
 
 namespace NORBETRO
@@ -514,7 +512,7 @@ namespace NORBETRO
                             int[] records = Main.Records_GetForPlayer(gamer.Tag as Player);
                             if (records.Length == 6)
                             {
-                                _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.PlayerRecords, gamer.Id, SendDataOptions.Reliable, records [0], records [1], records [2], records [3], records [4], records [5]));
+                                _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.Records, gamer.Id, SendDataOptions.Reliable, records [0], records [1], records [2], records [3], records [4], records [5]));
                             }
                         }
                     }
@@ -604,7 +602,7 @@ namespace NORBETRO
                     {
                         _TimeLimit_RoundLimit_CurrentTime = time;
                         _RoundTimeLeft--;//do not put in the below statement or messageque will occur
-                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.InitialUpdate_RoundTimeLeft, SendDataOptions.Reliable));
+                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.TimeLeft, SendDataOptions.Reliable));
                     }
                     if (_RoundTimeLeft < 11)
                     {
@@ -651,7 +649,7 @@ namespace NORBETRO
                     }
                     _GameQueues.Add(
                         new GameQueue("HaltButtonInput", _gameTime.TotalGameTime,
-                        SharedCode.Shared.Interval.One, 1, 1));
+                        SharedCode.Shared.Interval.Seconds, 1, 1));
                     _ShowMatchStats = false;
                     _sound.Play("MenuForward");
                 }

@@ -59,7 +59,7 @@ namespace NORBETRO
                 //Use wild cards aggressively wether you have teammates or not
                 if (_enum_MatchType == MatchType.EliminationMatch || _enum_MatchType == MatchType.HeadsUpEliminationMatch || _enum_MatchType == MatchType.TeamEliminationMatch &&
                 //protect team from being attacked
-                this.GetPlayerForIndex(Globals.GetNextPlayerID(turn, deck._clockwise, false)) != null && this.GetPlayerForIndex(Globals.GetNextPlayerID(turn, deck._clockwise, false)).m_team != GetPlayerForIndex(Server._turn).m_team
+                GetPlayerForIndex(Globals.GetNextPlayerID(turn, deck._clockwise, false)) != null && GetPlayerForIndex(Globals.GetNextPlayerID(turn, deck._clockwise, false)).m_team != GetPlayerForIndex(Server._turn).m_team
                 || this.GetNextNeighborsCardCount(turn, deck) < 3
                 //or protect yourself from being attacked
                 || GetPlayerForIndex(Globals.GetNextPlayerID(turn, deck._clockwise, false)).m_BonusBlocks > 2
@@ -180,7 +180,7 @@ namespace NORBETRO
             try
             {
                 bool teamMatch = false;
-                if (this.GetPlayerForIndex(Server._turn).m_team != Player.Team.None)
+                if (GetPlayerForIndex(Server._turn).m_team != Player.Team.None)
                     teamMatch = true;
 
                 foreach (Cards card in playableCards)
@@ -413,7 +413,7 @@ namespace NORBETRO
             {
                 _fadeTextQueue.RemoveAll(Predicate_KillFadeText);
 
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
                 if (_fadeTextCaptionSwitch < 30)
                     _fadeTextCaptionSwitch++;
@@ -453,7 +453,7 @@ namespace NORBETRO
                                 color = Color.White;
                         }
                         else
-                            color = new Color(255, 255, 255, (byte)(255 - _lastCardDialogSwitch));
+                            color = new Color((byte)255, (byte)255, (byte)255, (byte)(255 - _lastCardDialogSwitch));
 
                         int doubleTextCount = _deck._numActiveTwos;
                         if (doubleTextCount == 0)

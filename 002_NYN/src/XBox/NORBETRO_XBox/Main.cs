@@ -41,7 +41,7 @@ namespace NORBETRO
                     else
                         trans = (float)timeLeft_l / 2000;
 
-                    SharedCode.Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                    SharedCode.Shared.mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     SharedCode.Shared.mSpriteBatch.Draw(_textures.m_LucidLogo, Shared.mBounds2D_SafeArea, new Color(Color.White, trans));
                     SharedCode.Shared.mSpriteBatch.End();
                 }
@@ -62,10 +62,10 @@ namespace NORBETRO
                 #endregion
 
                 #region in a session
-                else if (this._networkHelper.NetworkSession != null)
+                else if (_networkHelper.NetworkSession != null)
                 {
                     #region lobby screen
-                    if (this._networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
+                    if (_networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
                     {
                         #region no guests allowed
                         if (this._ShowGuestsNotAllowed)
@@ -88,7 +88,7 @@ namespace NORBETRO
                         }
                         #endregion
                         #region draw pregame lobby
-                        else if (this._enum_GameType == GameType.Tutorial)
+                        else if (_enum_GameType == GameType.Tutorial)
                         {
                             DrawScreen_Loading();
                         }
@@ -102,7 +102,7 @@ namespace NORBETRO
                     {
                         DrawScreen_Loading();
                     }
-                    else if (this._networkHelper.NetworkSession.SessionState == NetworkSessionState.Playing)
+                    else if (_networkHelper.NetworkSession.SessionState == NetworkSessionState.Playing)
                     {
                         #region draw background
                         DrawBackground_GamePlay();
@@ -113,7 +113,7 @@ namespace NORBETRO
                         #endregion
 
                         #region player input hack
-                        if (!Server._EnableGameplayInput && this._networkHelper.NetworkSession.RemoteGamers.Count == 0)
+                        if (!Server._EnableGameplayInput && _networkHelper.NetworkSession.RemoteGamers.Count == 0)
                             Server._EnableGameplayInput = true;
                         #endregion
 
@@ -139,7 +139,7 @@ namespace NORBETRO
                                 break;
                         }
 
-                        SharedCode.Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                        SharedCode.Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                         foreach (Player player in players)
                         {
                             DrawSprite_PlayerCards(player);
@@ -148,11 +148,11 @@ namespace NORBETRO
                         #endregion
 
                         #region Player AFK/Disconnected
-                        if (this._networkHelper.NetworkSession.IsHost)
+                        if (_networkHelper.NetworkSession.IsHost)
                         {
                             int outTime = 0;
 
-                            NetworkGamer delayedGamer = this._networkHelper.ServerMessages.Requests.GetDelayedGamer(gameTime,
+                            NetworkGamer delayedGamer = _networkHelper.ServerMessages.Requests.GetDelayedGamer(gameTime,
                                 ref outTime);
 
                             bool outAFKHasChanged = false;
@@ -173,15 +173,15 @@ namespace NORBETRO
                                 }
 
                                 if (outAFKHasChanged)
-                                    this._networkHelper.ServerMessages.Add(new ServerMessage(
-                                        NetworkMessage.MessageType.WaitingForConsole,
+                                    _networkHelper.ServerMessages.Add(new ServerMessage(
+                                        NetworkMessage.MessageType.PlayerNotResponding,
                                         SendDataOptions.Reliable, Server._indexesNotResponding));
 
                                 DrawCaption_WaitingForPlayer(delayedGamer, outTime);
 
                                 Server._waitingForConsole = true;
 
-                                _pauseTime = this._gameTime.TotalGameTime;
+                                _pauseTime = _gameTime.TotalGameTime;
                             }
                             else if (Server._waitingForConsole) //unpause
                             {
@@ -191,8 +191,8 @@ namespace NORBETRO
                                 foreach (Player player in GetAllPlayers())
                                     player.m_notResponding = false;
 
-                                this._networkHelper.ServerMessages.Add(new ServerMessage(
-                                    NetworkMessage.MessageType.WaitingForConsole,
+                                _networkHelper.ServerMessages.Add(new ServerMessage(
+                                    NetworkMessage.MessageType.PlayerNotResponding,
                                     SendDataOptions.Reliable, Server._indexesNotResponding));
                             }
                         }
@@ -216,15 +216,15 @@ namespace NORBETRO
                         #endregion
 
                         #region lighten up disabled cards
-                        switch (this._enum_gameState)
+                        switch (_enum_gameState)
                         {
                             case GameState.Deal:
                                 ChangeCardColors(true);
                                 break;
 
                             case GameState.Play:
-                                ChangeCardColors((this._deck._DealCardsMoving > 0 ||
-                                    this._deck._cardMoving != null || Server._LastCardCalled || QueueExists("ChooseSuit")));
+                                ChangeCardColors((_deck._DealCardsMoving > 0 ||
+                                    _deck._cardMoving != null || Server._LastCardCalled || QueueExists("ChooseSuit")));
                                 break;
 
                             case GameState.TallyPoints:
@@ -260,7 +260,7 @@ namespace NORBETRO
                         #endregion
 
                         #region draw card hints
-                        if (this._deck != null && this._deck._DealCardsMoving <= 0 && this._deck._cardMoving == null)
+                        if (_deck != null && _deck._DealCardsMoving <= 0 && _deck._cardMoving == null)
                             DrawCaption_CardHints();
                         #endregion
 
@@ -273,7 +273,7 @@ namespace NORBETRO
                         #endregion
 
                         #region draw chat buttons
-                        if (this._enum_sessionType == SessionType.network)
+                        if (_enum_sessionType == SessionType.network)
                             DrawSprite_ChatIcons();
                         #endregion
 
@@ -289,35 +289,35 @@ namespace NORBETRO
                         #endregion
 
                         #region round countdown
-                        if (this._enum_gameState == GameState.Play)
+                        if (_enum_gameState == GameState.Play)
                             DrawCaption_RoundCountdown();
                         #endregion
 
                         #region round number
-                        if (this._enum_gameState == GameState.DrawRoundNumber)
+                        if (_enum_gameState == GameState.DrawRoundNumber)
                         {
                             DrawCaption_RoundNumber();
                         }
                         #endregion
 
                         #region sudden death
-                        if (this._enum_gameState == GameState.DrawSuddenDeath)
+                        if (_enum_gameState == GameState.DrawSuddenDeath)
                             DrawCaption_SuddenDeath();
                         #endregion
 
                         #region draw last card diolog
-                        if (this._deck != null &&
-                            this._deck._cardMoving == null && this._deck._numCardsMoving == 0 &&
-                            this._enum_gameState == GameState.Play)
+                        if (_deck != null &&
+                            _deck._cardMoving == null && _deck._numCardsMoving == 0 &&
+                            _enum_gameState == GameState.Play)
                         {
-                            if (Server._lastCardPlayedBy > 0 && _LastCardButtons.Count == this._NumLastCardPatternButtons)
+                            if (Server._lastCardPlayedBy > 0 && _LastCardButtons.Count == _NumLastCardPatternButtons)
                             {
                                 DrawDialog_LastCard();
                             }
-                            else if (this._PlayerOfJoker != null)
+                            else if (_PlayerOfJoker != null)
                             {
-                                if (Globals.IsIndexLocal(this._PlayerOfJoker.m_index) ||
-                                    (this._PlayerOfJoker.m_team != Team.None && this._PlayerOfJoker.m_team == Globals.localTeam))
+                                if (Globals.IsIndexLocal(_PlayerOfJoker.m_index) ||
+                                    (_PlayerOfJoker.m_team != Team.None && _PlayerOfJoker.m_team == Globals.localTeam))
                                 {
                                     if (!QueueExists("ChooseSuit"))
                                     {
@@ -352,13 +352,13 @@ namespace NORBETRO
                         #endregion
 
                         #region draw tutorial hints
-                        if (this._enum_GameType == GameType.Tutorial)
-                            if (this._enum_TutorialTips != TutorialTips.none)
+                        if (_enum_GameType == GameType.Tutorial)
+                            if (_enum_TutorialTips != TutorialTips.none)
                                 DrawDialog_Tutorial(gameTime);
                         #endregion
 
                         #region draw pause and game start
-                        if (this._GamePaused)
+                        if (_GamePaused)
                         {
                             if (this._ShowControlsScreen)
                                 DrawScreen_GameControls();
@@ -391,12 +391,12 @@ namespace NORBETRO
                 #endregion
 
                 #region lost connection
-                else if (this._ShowLostConnection)
+                else if (_ShowLostConnection)
                     DrawScreen_ErrorMessage("Lost connection to the host."); //draw error message box
                 #endregion
 
                 #region lost connection to internet
-                else if (this._ShowLostConnectionToInternet)
+                else if (_ShowLostConnectionToInternet)
                     DrawScreen_ErrorMessage("Lost connection to the network."); //draw error message box
                 #endregion
 
@@ -412,12 +412,12 @@ namespace NORBETRO
 				#endregion
 
 				#region removed by host
-                else if (this._ShowRemovedByHost)
+                else if (_ShowRemovedByHost)
                     DrawScreen_ErrorMessage("You were removed from the game by the host.");
 				#endregion
 
 				#region removed by host for guests
-                else if (this._ShowRemovedForGuests)
+                else if (_ShowRemovedForGuests)
                     DrawScreen_ErrorMessage("Multiple local players are not allowed in Deathmatch or Elimination!\n" +
                         "Choose a different match type or remove local players at the Choose Players menu.");
 				#endregion
@@ -433,7 +433,7 @@ namespace NORBETRO
 				#endregion
 
                 #region available sessions
-                else if (this._networkHelper.AvailableSessions != null)
+                else if (_networkHelper.AvailableSessions != null)
                 {
                     DrawScreen_AvailableSessions_XboxLive();
                 }
@@ -499,7 +499,7 @@ namespace NORBETRO
         {
             try
             {
-                Shared.mSpriteBatch.Begin(_smokeEmitter[0].Settings.m_SpriteBlendMode);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.Deferred, _smokeEmitter[0].Settings.m_SpriteBlendMode);
                 for (int i = 0; i < _smokeEmitter.Length; ++i)
                     _smokeEmitter[i].Draw(ref Shared.mSpriteBatch);
 
@@ -638,15 +638,15 @@ namespace NORBETRO
                 //sort cards in hand
                 if (events.CardStop)
                 {
-                    this._deck.ReorderOrderIDs(Server._turn);
-                    this._deck.ReArrangeCards(Server._turn);
+                    _deck.ReorderOrderIDs(Server._turn);
+                    _deck.ReArrangeCards(Server._turn);
                 }
 
                 //switch turn
                 if (events.SwitchTurn)
                 {
                     this._cardFrameSwitch = 0;
-                    Globals.SwitchTurn(this._deck._clockwise, false);
+                    Globals.SwitchTurn(_deck._clockwise, false);
                 }
             }
             catch (Exception ex)
@@ -675,34 +675,34 @@ namespace NORBETRO
         {
             try
             {
-                switch (this._enum_LastCardDifficulty)
+                switch (_enum_LastCardDifficulty)
                 {
                     case LastCardDifficulty.Off:
-                        this._NumLastCardPatternButtons = -1;
+                        _NumLastCardPatternButtons = -1;
                         break;
 
                     case LastCardDifficulty.Newbie:
-                        this._NumLastCardPatternButtons = 2;
+                        _NumLastCardPatternButtons = 2;
                         break;
 
                     case LastCardDifficulty.Easy:
-                        this._NumLastCardPatternButtons = 3;
+                        _NumLastCardPatternButtons = 3;
                         break;
 
                     case LastCardDifficulty.Normal:
-                        this._NumLastCardPatternButtons = 4;
+                        _NumLastCardPatternButtons = 4;
                         break;
 
                     case LastCardDifficulty.Hard:
-                        this._NumLastCardPatternButtons = 5;
+                        _NumLastCardPatternButtons = 5;
                         break;
 
                     case LastCardDifficulty.Expert:
-                        this._NumLastCardPatternButtons = 6;
+                        _NumLastCardPatternButtons = 6;
                         break;
 
                     case LastCardDifficulty.Insane:
-                        this._NumLastCardPatternButtons = 6;
+                        _NumLastCardPatternButtons = 6;
                         break;
                 }
             }
@@ -720,11 +720,11 @@ namespace NORBETRO
             try
             {    
                 //reset position of hud
-                this._hudYPosition_Current = this._hudYPosition_Min;
+                this._hudYPosition_Current = _hudYPosition_Min;
 
                 Initialize_LastCardDifficulty();
 
-                this._fadeTextQueue.Clear();
+                _fadeTextQueue.Clear();
 
                 this._gameLogLineIndex = 0;
 
@@ -732,11 +732,11 @@ namespace NORBETRO
 
                 this._packetLogLineIndex_Received = 0;
 
-                this._LogTextLines.Clear();
+                _LogTextLines.Clear();
 
-                this._GameQueues.Clear();
+                _GameQueues.Clear();
 
-                this._RoundTimeLeft = 0;
+                _RoundTimeLeft = 0;
 
                 #region reset players
                 Match.Reset();
@@ -779,11 +779,11 @@ namespace NORBETRO
             try
             {
                 //tutorial tips        
-                if (this._enum_GameType == GameType.Tutorial)
-                    this._tutorialTipsShown = new bool[16];
+                if (_enum_GameType == GameType.Tutorial)
+                    _tutorialTipsShown = new bool[16];
 
                 #region match
-                if (this._RoundNumber == 1)
+                if (_RoundNumber == 1)
                 {
                     foreach (Player player in GetAllPlayers())
                     {
@@ -829,25 +829,25 @@ namespace NORBETRO
                 #region last card
                 this._numLastCardsThisRound = 0;
 
-                this._Rumbles.Clear();
+                _Rumbles.Clear();
                 this._tallyFadeTextCards.Clear();
 
                 Server._lastCardPlayedBy = 0;
 
                 this._lastCardTimer = new TimeSpan();
 
-                this._LastCardButtons.Clear();
+                _LastCardButtons.Clear();
 
                 Server._LastCardCalled = false;
                 this._ShowLastCardButtons = false;
                 #endregion
 
                 #region hud
-                this._fadeTextQueue.Clear();
+                _fadeTextQueue.Clear();
                 #endregion
 
                 #region draw queues
-                this._PlayerOfJoker = null;
+                _PlayerOfJoker = null;
                 this._tallySwitchOn = false;
                 #endregion
             }
@@ -1005,7 +1005,7 @@ namespace NORBETRO
         {
             try
             {
-                if (this._RoundMinutes == 0)
+                if (_RoundMinutes == 0)
                     return;
 
                 if (_enum_statsType == StatsType.Custom)
@@ -1014,11 +1014,11 @@ namespace NORBETRO
                 int minutes = 0;
                 int seconds = 0;
 
-                if (60 * this._RoundMinutes - _RoundTimeLeft > 0)
-                    minutes = (60 * this._RoundMinutes - _RoundTimeLeft) / 60;
+                if (60 * _RoundMinutes - _RoundTimeLeft > 0)
+                    minutes = (60 * _RoundMinutes - _RoundTimeLeft) / 60;
 
-                if (60 * this._RoundMinutes - _RoundTimeLeft > 0)
-                    seconds = (60 * this._RoundMinutes - _RoundTimeLeft) % 60;
+                if (60 * _RoundMinutes - _RoundTimeLeft > 0)
+                    seconds = (60 * _RoundMinutes - _RoundTimeLeft) % 60;
 
                 TimeSpan timeSpanRound = new TimeSpan(0, 0, minutes, seconds);
 
@@ -1037,7 +1037,7 @@ namespace NORBETRO
         {
             try
             {
-                if (this._RoundMinutes == 0)
+                if (_RoundMinutes == 0)
                     return;
 
                 if (_enum_statsType == StatsType.Custom)
@@ -1186,17 +1186,17 @@ namespace NORBETRO
         {
             try
             {
-                if (this._deck != null && !Server.GameHalted && !Server._waitingForConsole)
+                if (_deck != null && !Server.GameHalted && !Server._waitingForConsole)
                 {
-                    foreach (Cards card in this._deck._cards)
+                    foreach (Cards card in _deck._cards)
                     {
-                        if (this._enum_gameState == GameState.TallyPoints || this._enum_gameState == GameState.RoundOver)
+                        if (_enum_gameState == GameState.TallyPoints || _enum_gameState == GameState.RoundOver)
                         {
                             if (card.visible && !card.faceUp)
                                 card.faceUp = true;
                         }
 
-                        Handle_CardEvents(gameTime, card.UpdateSprite(gameTime, elapsedTime, ref this._deck), card);
+                        Handle_CardEvents(gameTime, card.UpdateSprite(gameTime, elapsedTime, ref _deck), card);
                     }
                 }
             }

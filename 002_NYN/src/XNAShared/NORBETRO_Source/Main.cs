@@ -15,11 +15,9 @@ using Interval = SharedCode.Shared.Interval;
 
 namespace NORBETRO
 {
-    public class Main : GameBase
+    public partial class Main : GameBase
     {
-        private const string _music_lobbyFile = "NYNPostGame";
 
-        private const int _numFireworks = 10;
 
         private static int preferredWindowWidth = 1024;
         private static int preferredWindowHeight = 768;
@@ -46,8 +44,6 @@ namespace NORBETRO
         public static TimeSpan _liveMatchCountDown_Started = TimeSpan.Zero;
         public static int _RoundNumber = 0;
         public static int _RoundTimeLeft = 0;
-        public int _winnerCCIndex;
-        public TimeSpan _TimeLimit_Player_StartTime;
         public static TimeSpan _pauseTime = new TimeSpan();
         public static GameTime _gameTime = new GameTime();
 
@@ -87,11 +83,9 @@ namespace NORBETRO
         public static bool _GamePaused = false;
         public static Player _PlayerOfJoker = null;
         public static int _SelectedSuitToChoose = 0;
-        private int _selectedStatIndex = 0;
 
         public static bool _HaltSwitchTurn = false;
 
-        private bool _SplashScreenShown = false;
 
         //Network
         public static bool _ShowLostConnection = false;
@@ -100,10 +94,6 @@ namespace NORBETRO
         public static bool _ShowRemovedByHost = false;
         public static bool _ShowRemovedForGuests = false;
         public static List<string> _lobbyActivity = new List<string>();
-        private bool _ShowLastCardButtons = false;
-        private bool _ShowTimesUpTexture = false;
-        private bool _ShowRoundOverTexture = false;
-        private bool _ShowMatchStats = false;
 
         public static NetworkHelper _networkHelper = new NetworkHelper();
 
@@ -139,12 +129,12 @@ namespace NORBETRO
 
         private struct SmokePlume
         {
-            public EZFX2D.ParticleEmitter2D m_particleSystem;
+            public ParticleEmitter2D m_particleSystem;
             public TimeSpan m_lastParticleAdded;
             public int m_frequency;
             private Interval m_interval;
 
-            public SmokePlume(EZFX2D.ParticleEmitter2D particleSystem, int frequency, Interval interval)
+            public SmokePlume(ParticleEmitter2D particleSystem, int frequency, Interval interval)
             {
                 this.m_particleSystem = particleSystem;
                 this.m_frequency = frequency;
@@ -184,11 +174,11 @@ namespace NORBETRO
 
         public struct FirePlume
         {
-            public EZFX2D.ParticleEmitter2D m_plumeSmall;
-            public EZFX2D.ParticleEmitter2D m_plumeEmbers;
-            public EZFX2D.ParticleEmitter2D m_smokePlume;
+            public ParticleEmitter2D m_plumeSmall;
+            public ParticleEmitter2D m_plumeEmbers;
+            public ParticleEmitter2D m_smokePlume;
 
-            public FirePlume(EZFX2D.ParticleEmitter2D plumeSmall, EZFX2D.ParticleEmitter2D embers, EZFX2D.ParticleEmitter2D smokePlume)
+            public FirePlume(ParticleEmitter2D plumeSmall, ParticleEmitter2D embers, ParticleEmitter2D smokePlume)
             {
                 this.m_plumeSmall = plumeSmall;
                 this.m_plumeEmbers = embers;
@@ -235,12 +225,12 @@ namespace NORBETRO
 
         public struct FirePlume_Perimeter
         {
-            public EZFX2D.ParticleEmitter2D m_particleSystem;
+            public ParticleEmitter2D m_particleSystem;
             private TimeSpan m_lastParticleAdded;
             private int m_frequency;
             private Interval m_interval;
 
-            public FirePlume_Perimeter(EZFX2D.ParticleEmitter2D particleSystem, int frequency, Interval interval)
+            public FirePlume_Perimeter(ParticleEmitter2D particleSystem, int frequency, Interval interval)
             {
                 this.m_particleSystem = particleSystem;
                 this.m_frequency = frequency;
@@ -795,7 +785,7 @@ namespace NORBETRO
                             QuitGame(true);
                             break;
                         case "ChooseSuit":
-                            _fadeTextQueue.Add(new FadeText(0, 0, 0, "Changing the Suit", Color.White, GetPlayerForIndex((int)queue._args[0]).GetCaptionPosition(), gameTime, _captionFontSize));
+                            _fadeTextQueue.Add(new FadeText(0, 0, 0, "Changing the Suit", Color.White, GetPlayerForIndex((int)queue._args[0]).GetCaptionPosition(), gameTime, _captionFontSize, Vector2.Zero, FadeText.Background.InfoBox, FontShared.Align.Center));
 
                             _TimeLimit_Player_StartTime = currentTime;
                             Server._AIDelay = -1;
@@ -821,14 +811,14 @@ namespace NORBETRO
                                     if (networkGamer.Tag != null)
                                     {
                                         _networkHelper.ServerMessages.Add(new ServerMessage(
-                                                                    NetworkMessage.MessageType.serverSendsClients_playerTeam,
+                                                                    NetworkMessage.MessageType.PlayerTeam,
                                                                     (int)networkGamer.Id,
                                                                     Microsoft.Xna.Framework.Net.SendDataOptions.Reliable,
                                                                     null));
                                         if (_liveMatchCountDown_Started != TimeSpan.Zero)
                                         {
                                             _networkHelper.ServerMessages.Add(new ServerMessage(
-                                                        NetworkMessage.MessageType.serverSendsClients_liveMatchCountDown_Started,
+                                                        NetworkMessage.MessageType.StartLobbyCountDown,
                                                         Microsoft.Xna.Framework.Net.SendDataOptions.Reliable,
                                                         null));
                                         }

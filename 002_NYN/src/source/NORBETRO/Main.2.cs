@@ -32,7 +32,7 @@ namespace NORBETRO
                     int num_BlueTeamEliminated = 0;
 
 
-                    foreach (Player iPlayer in this.GetAllPlayers())
+                    foreach (Player iPlayer in GetAllPlayers())
                     {
                         if (iPlayer.m_eliminated)
                         {
@@ -50,14 +50,14 @@ namespace NORBETRO
                             (Main._RoundMinutes > 0 && Main._RoundTimeLeft == 0) ||
                            ((Main._enum_MatchType == MatchType.EliminationMatch ||
                              Main._enum_MatchType == MatchType.HeadsUpEliminationMatch) &&
-                             (num_Eliminated == this.GetAllPlayers().Count ||
-                             (num_Eliminated == this.GetAllPlayers().Count - 1 &&
-                              !this.GetPlayerForLocation(ccIter.location).m_eliminated))) ||
+                             (num_Eliminated == GetAllPlayers().Count ||
+                             (num_Eliminated == GetAllPlayers().Count - 1 &&
+                              !GetPlayerForLocation(ccIter.location).m_eliminated))) ||
                            (Main._enum_MatchType == MatchType.TeamEliminationMatch &&
-                             (num_Eliminated == this.GetAllPlayers().Count ||
+                             (num_Eliminated == GetAllPlayers().Count ||
                              ((num_RedTeamEliminated == this.GetAllPlayersForTeam(Player.Team.Red).Count ||
                               num_BlueTeamEliminated == this.GetAllPlayersForTeam(Player.Team.Blue).Count) &&
-                               !this.GetPlayerForLocation(ccIter.location).m_eliminated))))
+                               !GetPlayerForLocation(ccIter.location).m_eliminated))))
                         {
                             if (Main._deck._cardOnPile.rank != Globals.Rank.Four && Main._deck._numActiveTwos <= 0)
                             {
@@ -79,7 +79,7 @@ namespace NORBETRO
                                     // If the current turn does not have any playable cards enabled, draw a card for them before
                                     // ending the round.
                                     //
-                                    if (this.GetPlayableCards(Server._turn).Count <= 0)
+                                    if (GetPlayableCards(Server._turn).Count <= 0)
                                     {
                                         Main._deck.GetNextDeckCard().DrawCard(Server._turn);
                                     }
@@ -95,21 +95,21 @@ namespace NORBETRO
                                 {
                                     this._winnerCCIndex = Globals.GetIndexForLocation(ccIter.location);
                                     this._ShowRoundOverTexture = true;
-                                    this.GetPlayerForIndex(this._winnerCCIndex).m_roundsWon++;
+                                    GetPlayerForIndex(this._winnerCCIndex).m_roundsWon++;
 
                                     this.Increment_TotalMatchTime();
 
-                                    this.Records_SetFastestRoundWon(this.GetPlayerForIndex(this._winnerCCIndex), gameTime);
-                                    this.Records_SetRoundsWon(this.GetPlayerForIndex(this._winnerCCIndex));
+                                    this.Records_SetFastestRoundWon(GetPlayerForIndex(this._winnerCCIndex), gameTime);
+                                    this.Records_SetRoundsWon(GetPlayerForIndex(this._winnerCCIndex));
 
-                                    this.GetPlayerForIndex(this._winnerCCIndex).m_matchStats.RoundsWon++;
+                                    GetPlayerForIndex(this._winnerCCIndex).m_matchStats.RoundsWon++;
 
-                                    if (!this.GetPlayerForLocation(ccIter.location).m_eliminated)
+                                    if (!GetPlayerForLocation(ccIter.location).m_eliminated)
                                     {
                                         if (Main._enum_MatchType == MatchType.EliminationMatch ||
                                             Main._enum_MatchType == MatchType.HeadsUpEliminationMatch)
                                         {
-                                            if (num_Eliminated != this.GetAllPlayers().Count)
+                                            if (num_Eliminated != GetAllPlayers().Count)
                                             {
                                                 List<Cards> cardsToRemove = this.GetCardsForLocation(ccIter.location);
 
@@ -123,7 +123,7 @@ namespace NORBETRO
                                         else if (Main._enum_MatchType == MatchType.TeamEliminationMatch)
                                         {
                                             foreach (Player iPlayer in
-                                                this.GetAllPlayersForTeam(this.GetPlayerForLocation(ccIter.location).m_team))
+                                                this.GetAllPlayersForTeam(GetPlayerForLocation(ccIter.location).m_team))
                                             {
                                                 List<Cards> cardsToRemove = this.GetCardsForLocation(Globals.GetLocationForIndex(iPlayer.m_index));
 
@@ -139,20 +139,20 @@ namespace NORBETRO
                                     this.LaunchFireworks_RoundOver(gameTime);
                                     Main._GameQueues.Add(new GameQueue("hide end textures", gameTime.TotalGameTime, Shared.Interval.Seconds, 4, 1, null));
 
-                                    if (this.GetPlayerForIndex(this._winnerCCIndex).m_team != Player.Team.None)
+                                    if (GetPlayerForIndex(this._winnerCCIndex).m_team != Player.Team.None)
                                     {
                                         Main._LogTextLines.Add(new LogTextLine(
-                                            new LogTextPair(this.GetPlayerForIndex(this._winnerCCIndex).m_team.ToString() + " team wins the round!", Color.Orange)));
+                                            new LogTextPair(GetPlayerForIndex(this._winnerCCIndex).m_team.ToString() + " team wins the round!", Color.Orange)));
                                     }
                                     else
                                     {
                                         Main._LogTextLines.Add(new LogTextLine(
-                                            new LogTextPair(this.GetPlayerForIndex(this._winnerCCIndex).m_name + " wins the round!", Color.Orange)));
+                                            new LogTextPair(GetPlayerForIndex(this._winnerCCIndex).m_name + " wins the round!", Color.Orange)));
                                     }
                                 }
 
                                 // Find out who had their wild mode on so we can update their match stats.
-                                foreach (Player player in this.GetAllPlayers())
+                                foreach (Player player in GetAllPlayers())
                                 {
                                     if (player.m_BonusBlocks >= 3 &&
                                         Main._sound.m_cueFire.Length > (player.m_index - 1))
@@ -169,7 +169,7 @@ namespace NORBETRO
                                 }
 
                                 // Reset the wild mode fire for all players.
-                                foreach (Player player in this.GetAllPlayers())
+                                foreach (Player player in GetAllPlayers())
                                 {
                                     player.m_BonusBlocks = 0;
                                 }

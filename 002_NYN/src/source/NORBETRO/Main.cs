@@ -139,7 +139,7 @@ namespace NORBETRO
                     {
                         Vector2 position = Shared.Coordinates_ScreenToPixels_Vector2(player.GetIconFramePosition());
 
-                        Rectangle picRectangle = new Rectangle((int)position.X, (int)position.Y, (int)(ImageRectangles.QUATEREL_Images.IconFrame.Width * iconFrameScale), (int)(ImageRectangles.QUATEREL_Images.IconFrame.Height * iconFrameScale));
+                        Rectangle picRectangle = new Rectangle((int)position.X, (int)position.Y, (int)(ImageRectangles.NYN_Images.IconFrame.Width * iconFrameScale), (int)(ImageRectangles.NYN_Images.IconFrame.Height * iconFrameScale));
                         player.m_firePlume.AddParticles(picRectangle);
                     }
                 }
@@ -212,7 +212,7 @@ namespace NORBETRO
 
             try
             {
-                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ChooseSuitEnded, SendDataOptions.ReliableInOrder, _SelectedSuitToChoose));
+                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.SuitChosen, SendDataOptions.ReliableInOrder, _SelectedSuitToChoose));
 
                 switch(_SelectedSuitToChoose)
                 {
@@ -638,7 +638,7 @@ namespace NORBETRO
 
                                     else if (player.m_selectedCard != null && _HaltSwitchTurn && player.IsButtonPressed(Buttons.Y) && _deck._numActiveTwos == 0)
                                     {
-                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayerCheck, SendDataOptions.ReliableInOrder, player.m_index));
+                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.CheckCard, SendDataOptions.ReliableInOrder, player.m_index));
                                         PlayerCheck(player.m_index, gameTime);
                                     }
 
@@ -647,7 +647,7 @@ namespace NORBETRO
                             }
                             else if (player.IsButtonPressed(Buttons.A) && player.m_selectedCard != null && Globals.IsIndexLocal(player.m_index) && player.m_selectedCard.visible && !player.m_selectedCard.moving && player.m_selectedCard.location == Globals.GetLocationForIndex(Server._turn))
                             {
-                                _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.ClientCardSelected, GetGamerForIndex(player.m_index).Id, SendDataOptions.ReliableInOrder, player.m_index, player.m_selectedCard.identity));
+                                _networkHelper.ClientMessages.Add(new ClientMessage(NetworkMessage.MessageType.PlayCard, GetGamerForIndex(player.m_index).Id, SendDataOptions.ReliableInOrder, player.m_index, player.m_selectedCard.identity));
                             }
                         }
 

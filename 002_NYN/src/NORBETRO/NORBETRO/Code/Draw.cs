@@ -16,8 +16,8 @@ namespace NORBETRO
 
                 string caption = "";
                 Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(0, SharedCode.Shared.mBounds2D_Screen.Height * 0.3f);
-                Microsoft.Xna.Framework.Graphics.Color color = new Microsoft.Xna.Framework.Graphics.Color(Microsoft.Xna.Framework.Graphics.Color.White, 255);
-                Microsoft.Xna.Framework.Graphics.Color greyedColor = Microsoft.Xna.Framework.Graphics.Color.DarkGray;
+                Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(Microsoft.Xna.Framework.Color.White, 255);
+                Microsoft.Xna.Framework.Color greyedColor = Microsoft.Xna.Framework.Color.DarkGray;
 
                 #endregion
 
@@ -25,7 +25,7 @@ namespace NORBETRO
 
                 //background
                 if (_networkHelper.NetworkSession != null)
-                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Rectangle(0, 0, SharedCode.Shared.mBounds2D_Screen.Width, SharedCode.Shared.mBounds2D_Screen.Height), ImageRectangles.NYN_Images.BlackBar, new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 125), 0, Microsoft.Xna.Framework.Vector2.Zero, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1f);
+                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Rectangle(0, 0, SharedCode.Shared.mBounds2D_Screen.Width, SharedCode.Shared.mBounds2D_Screen.Height), ImageRectangles.NYN_Images.BlackBar, new Microsoft.Xna.Framework.Color(255, 255, 255, 125), 0, Microsoft.Xna.Framework.Vector2.Zero, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1f);
                 else
                     DrawBackground_Scrolling(true);
 
@@ -61,13 +61,13 @@ namespace NORBETRO
                 Microsoft.Xna.Framework.Vector2 adjust = position;
                 Microsoft.Xna.Framework.Vector2 scale = new Microsoft.Xna.Framework.Vector2(1.5f, 1.5f);
                 adjust.Y += 10;
-                _font_Shortcut_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2((SharedCode.Shared.mBounds2D_Screen.Width * 0.5f), adjust.Y), Fonts.Shortcut_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White, FontShared.Align.Center, scale, 0, depth);
+                _font_Shortcut_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2((SharedCode.Shared.mBounds2D_Screen.Width * 0.5f), adjust.Y), Fonts.Shortcut_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White, FontShared.Align.Center, scale, 0, depth);
 
                 //game values
                 //y adjustment for each value
                 int offset = 30;
                 int xValueAdjust = (int)(SharedCode.Shared.mBounds2D_Screen.Width * 0.6f);
-                Microsoft.Xna.Framework.Graphics.Color selectedColor = Microsoft.Xna.Framework.Graphics.Color.Yellow;
+                Microsoft.Xna.Framework.Color selectedColor = Microsoft.Xna.Framework.Color.Yellow;
                 Microsoft.Xna.Framework.Vector2 scaleValues = new Microsoft.Xna.Framework.Vector2(0.8f, 1.8f);
 
                 IsGuestsPresent();
@@ -76,9 +76,9 @@ namespace NORBETRO
 
                 //game type
                 adjust.Y += SharedCode.Shared.mBounds2D_Screen.Height * 0.1f;
-                _font_Accidental_Presidency_20.DrawText("GAME TYPE:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
+                _font_Accidental_Presidency_20.DrawText("GAME TYPE:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
                 caption = _enum_statsType == StatsType.Ranked ? "Ranked" : "Custom";
-                _font_Accidental_Presidency_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.StatsType ? selectedColor : (_enum_GameType == GameType.SystemLink ? Microsoft.Xna.Framework.Graphics.Color.Gray : Microsoft.Xna.Framework.Graphics.Color.White), FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.StatsType ? selectedColor : (_enum_GameType == GameType.SystemLink ? Microsoft.Xna.Framework.Color.Gray : Microsoft.Xna.Framework.Color.White), FontShared.Align.Right);
 
                 /*
                  * Stats Game
@@ -98,7 +98,7 @@ namespace NORBETRO
 
                 //match type
                 adjust.Y += offset;
-                _font_Accidental_Presidency_20.DrawText("MATCH TYPE:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
+                _font_Accidental_Presidency_20.DrawText("MATCH TYPE:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
                 switch (_enum_MatchType)
                 {
                     case MatchType.DeathMatch:
@@ -122,7 +122,7 @@ namespace NORBETRO
                     default:
                         break;
                 }
-                _font_Accidental_Presidency_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.MatchType ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.White, FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText(caption, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.MatchType ? selectedColor : Microsoft.Xna.Framework.Color.White, FontShared.Align.Right);
                 if (_enum_CustomSettings == CustomSettings.MatchType)
                 {
                     //arrow right
@@ -156,8 +156,8 @@ namespace NORBETRO
 
                 //player
                 adjust.Y += offset;
-                _font_Accidental_Presidency_20.DrawText("TOTAL PLAYERS:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
-                _font_Accidental_Presidency_20.DrawText(_enum_statsType == StatsType.Ranked ? " - " : _TotalPlayers.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Graphics.Color.Gray : (_enum_CustomSettings == CustomSettings.TotalPlayers ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.White), FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText("TOTAL PLAYERS:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
+                _font_Accidental_Presidency_20.DrawText(_enum_statsType == StatsType.Ranked ? " - " : _TotalPlayers.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Color.Gray : (_enum_CustomSettings == CustomSettings.TotalPlayers ? selectedColor : Microsoft.Xna.Framework.Color.White), FontShared.Align.Right);
                 if (_enum_CustomSettings == CustomSettings.TotalPlayers)
                 {
                     //arrow
@@ -177,8 +177,8 @@ namespace NORBETRO
 
                 //cards/player
                 adjust.Y += offset;
-                _font_Accidental_Presidency_20.DrawText("DEAL CARDS:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
-                _font_Accidental_Presidency_20.DrawText(_CardsPerPlayer.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Graphics.Color.Gray : (_enum_CustomSettings == CustomSettings.DealCards ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.White), FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText("DEAL CARDS:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
+                _font_Accidental_Presidency_20.DrawText(_CardsPerPlayer.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Color.Gray : (_enum_CustomSettings == CustomSettings.DealCards ? selectedColor : Microsoft.Xna.Framework.Color.White), FontShared.Align.Right);
                 if (_enum_CustomSettings == CustomSettings.DealCards)
                 {
                     //arrow
@@ -188,8 +188,8 @@ namespace NORBETRO
 
                 //difficulty
                 adjust.Y += offset;
-                _font_Accidental_Presidency_20.DrawText("DIFFICULTY:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
-                _font_Accidental_Presidency_20.DrawText(_enum_LastCardDifficulty.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.LastCardDifficulty ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.White, FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText("DIFFICULTY:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
+                _font_Accidental_Presidency_20.DrawText(_enum_LastCardDifficulty.ToString(), new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_CustomSettings == CustomSettings.LastCardDifficulty ? selectedColor : Microsoft.Xna.Framework.Color.White, FontShared.Align.Right);
                 if (_enum_CustomSettings == CustomSettings.LastCardDifficulty)
                 {
                     //arrow right
@@ -205,8 +205,8 @@ namespace NORBETRO
 
                 //time limit
                 adjust.Y += offset;
-                _font_Accidental_Presidency_20.DrawText("ROUND TIME:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Graphics.Color.White);
-                _font_Accidental_Presidency_20.DrawText(_RoundMinutes > 0 ? _RoundMinutes.ToString() : "None", new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Graphics.Color.Gray : (_enum_CustomSettings == CustomSettings.TimeLimit ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.White), FontShared.Align.Right);
+                _font_Accidental_Presidency_20.DrawText("ROUND TIME:", adjust, Fonts.Accidental_Presidency_20.FontStyle.Regular, Microsoft.Xna.Framework.Color.White);
+                _font_Accidental_Presidency_20.DrawText(_RoundMinutes > 0 ? _RoundMinutes.ToString() : "None", new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust, adjust.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, _enum_statsType == StatsType.Ranked ? Microsoft.Xna.Framework.Color.Gray : (_enum_CustomSettings == CustomSettings.TimeLimit ? selectedColor : Microsoft.Xna.Framework.Color.White), FontShared.Align.Right);
                 if (_enum_CustomSettings == CustomSettings.TimeLimit)
                 {
                     //arrow
@@ -225,9 +225,9 @@ namespace NORBETRO
                 bool isNeedBotsCaption = false;
 
                 if (_enum_GameType == GameType.LocalGame || _networkHelper.NetworkSession == null)
-                    Draw_Button(Microsoft.Xna.Framework.Input.Buttons.A, new Microsoft.Xna.Framework.Vector2(xOptions, yOptions), "CREATE MATCH", isNeedBotsCaption ? Microsoft.Xna.Framework.Graphics.Color.Gray : Microsoft.Xna.Framework.Graphics.Color.White);
+                    Draw_Button(Microsoft.Xna.Framework.Input.Buttons.A, new Microsoft.Xna.Framework.Vector2(xOptions, yOptions), "CREATE MATCH", isNeedBotsCaption ? Microsoft.Xna.Framework.Color.Gray : Microsoft.Xna.Framework.Color.White);
                 else
-                    Draw_Button(Microsoft.Xna.Framework.Input.Buttons.A, new Microsoft.Xna.Framework.Vector2(xOptions, yOptions), "ACCEPT", isNeedBotsCaption ? Microsoft.Xna.Framework.Graphics.Color.Gray : Microsoft.Xna.Framework.Graphics.Color.White);
+                    Draw_Button(Microsoft.Xna.Framework.Input.Buttons.A, new Microsoft.Xna.Framework.Vector2(xOptions, yOptions), "ACCEPT", isNeedBotsCaption ? Microsoft.Xna.Framework.Color.Gray : Microsoft.Xna.Framework.Color.White);
 
                 xOptions = SharedCode.Shared.mBounds2D_Screen.Width * 0.7f; //back
                 Draw_Button(Microsoft.Xna.Framework.Input.Buttons.B, new Microsoft.Xna.Framework.Vector2(xOptions, yOptions), "BACK");
@@ -266,39 +266,39 @@ namespace NORBETRO
                 //card color
                 if (winner)
                 {
-                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X, position.Y), ImageRectangles.Cards2.winner, Microsoft.Xna.Framework.Graphics.Color.White,
+                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X, position.Y), ImageRectangles.Cards2.winner, Microsoft.Xna.Framework.Color.White,
                         rotation, cardOrigin, scale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
                 else
                 {
-                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X, position.Y), ImageRectangles.Cards2.loser, Microsoft.Xna.Framework.Graphics.Color.White,
+                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X, position.Y), ImageRectangles.Cards2.loser, Microsoft.Xna.Framework.Color.White,
                         rotation, cardOrigin, scale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
 
                 //icon
                 if (player != null && player.m_picture != null)
                 {
-                    SharedCode.Shared.mSpriteBatch.Draw(player.m_picture, new Microsoft.Xna.Framework.Vector2(position.X - iconOffSet, position.Y + iconOffSet), new Microsoft.Xna.Framework.Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Microsoft.Xna.Framework.Graphics.Color.White,
+                    SharedCode.Shared.mSpriteBatch.Draw(player.m_picture, new Microsoft.Xna.Framework.Vector2(position.X - iconOffSet, position.Y + iconOffSet), new Microsoft.Xna.Framework.Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Microsoft.Xna.Framework.Color.White,
                         rotation, iconOrigin, scaleIcon, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
                 else
                 {
-                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(position.X - iconOffSet, position.Y + iconOffSet), ImageRectangles.NYN_Images.CPUIcon, Microsoft.Xna.Framework.Graphics.Color.White,
+                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(position.X - iconOffSet, position.Y + iconOffSet), ImageRectangles.NYN_Images.CPUIcon, Microsoft.Xna.Framework.Color.White,
                         rotation, iconOrigin, scaleIcon, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
 
                 //frame
-                SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X + 1, position.Y + 1), ImageRectangles.Cards2.winnerFrame, Microsoft.Xna.Framework.Graphics.Color.White,
+                SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Microsoft.Xna.Framework.Vector2(position.X + 1, position.Y + 1), ImageRectangles.Cards2.winnerFrame, Microsoft.Xna.Framework.Color.White,
                         rotation, cardOrigin, scale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
 
                 //name and score caption
 
                 captionOrigin = _spriteFont_Accidental_Presidency18.MeasureString(name) * 0.5f;
-                SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, name, new Microsoft.Xna.Framework.Vector2(position.X, position.Y + yAdjust), Microsoft.Xna.Framework.Graphics.Color.Black,
+                SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, name, new Microsoft.Xna.Framework.Vector2(position.X, position.Y + yAdjust), Microsoft.Xna.Framework.Color.Black,
                     rotation, captionOrigin, captionScale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
 
                 captionOrigin = _spriteFont_Accidental_Presidency18.MeasureString(score) * 0.5f;
-                SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, score, new Microsoft.Xna.Framework.Vector2(position.X, position.Y + yAdjust * 2.5f), Microsoft.Xna.Framework.Graphics.Color.Black,
+                SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, score, new Microsoft.Xna.Framework.Vector2(position.X, position.Y + yAdjust * 2.5f), Microsoft.Xna.Framework.Color.Black,
                     rotation, captionOrigin, captionScale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
             }
             catch (Exception ex)

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
-using Sponge;
 
 using FontShared;
 using SharedCode;
@@ -52,7 +51,7 @@ namespace NORBETRO
                                         SessionProperties_ApplyFromConsole();
 
                                         _lobbyActivity.Add(_networkHelper.NetworkSession.Host.Gamertag + " changed the settings");
-                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.LobbyNotification, 0, SendDataOptions.ReliableInOrder));
+                                        _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.GameSettings, 0, SendDataOptions.ReliableInOrder));
                                     }
                                 }
                                 else if (_State_PlayerOne.IsButtonPressed(Buttons.B))
@@ -74,7 +73,7 @@ namespace NORBETRO
                                     #region Host Removes NetworkGamer
                                         if (_selectedNetworkGamer < _networkHelper.NetworkSession.RemoteGamers.Count)
                                         {
-                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.SessionDrop, SendDataOptions.ReliableInOrder,
+                                            _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.GamerDropped, SendDataOptions.ReliableInOrder,
                                                 true, _networkHelper.NetworkSession.RemoteGamers[_selectedNetworkGamer].Id));
                                             _GameQueues.Add(new GameQueue("DropGamer", gameTime.TotalGameTime, Shared.Interval.Milliseconds, 500, 1,
                                                 _networkHelper.NetworkSession.RemoteGamers[_selectedNetworkGamer]));
@@ -201,7 +200,7 @@ namespace NORBETRO
                                                                     bluePlayers++;
                                                                 }
 
-                                                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayerTeamSwitch, loopGamer.Id, SendDataOptions.Reliable));
+                                                                _networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayerTeam, loopGamer.Id, SendDataOptions.Reliable));
                                                             }
                                                         }
                                                     }
@@ -311,7 +310,7 @@ namespace NORBETRO
         {
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
                 //Draw Icon Frames
                 for (int i = 1; i <= 8; i++)
@@ -378,7 +377,7 @@ namespace NORBETRO
                     
                     //player name
                     playerName = player.m_name;
-                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), FontStyle.Normal, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
+                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
 
                     //player score
                     Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, scoreString + InsertCommasInScore(player.GetCurrentScore()), Shared.Coordinates_ScreenToPixels_Vector2(player.GetScorePosition()), tColor, 0f, Vector2.Zero, scoreScale, SpriteEffects.None, .99f);
@@ -410,7 +409,7 @@ namespace NORBETRO
                     Shared.mSpriteBatch.Draw(_textures.m_Images, Shared.Coordinates_ScreenToPixels_Vector2(player.GetIconFramePosition()), ImageRectangles.NYN_Images.IconFrame, player.m_team == Player.Team.Blue ? _teamcolor_blue : player.m_team == Player.Team.Red ? _teamcolor_red : Color.White, 0, Vector2.One, iconFrameScale, SpriteEffects.None, 1f);
 
                     playerName = player.m_name;
-                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), FontStyle.Normal, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
+                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
 
                     //player score
                     Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, scoreString + InsertCommasInScore(player.GetCurrentScore()), Shared.Coordinates_ScreenToPixels_Vector2(player.GetScorePosition()), tColor, 0f, Vector2.Zero, scoreScale, SpriteEffects.None, .99f);
@@ -520,7 +519,7 @@ namespace NORBETRO
         {
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                 Color tColor = Color.Black;
 
                 foreach (NetworkGamer gamer in _networkHelper.NetworkSession.AllGamers)

@@ -8,10 +8,8 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Storage;
-using EzFx;
 using SharedCode;
 using Fonts;
-using Clouds;
 
 namespace NORBETRO
 {
@@ -322,8 +320,7 @@ namespace NORBETRO
                     case LastCardDifficulty.Insane:
                         _networkHelper.ServerMessages.Add(
                             new ServerMessage(
-                                (NetworkMessage.MessageType
-                            )ServerMessage.ServerMessageType.LastCardPattern,
+                                NetworkMessage.MessageType.LastCard_Pattern,
                                 0,
                                 SendDataOptions.InOrder | SendDataOptions.ReliableInOrder,
                                 Server._lastCardPattern[0],
@@ -336,8 +333,7 @@ namespace NORBETRO
                     case LastCardDifficulty.Hard:
                         _networkHelper.ServerMessages.Add(
                             new ServerMessage(
-                                (NetworkMessage.MessageType
-                            )ServerMessage.ServerMessageType.LastCardPattern,
+                                NetworkMessage.MessageType.LastCard_Pattern,
                                 0,
                                 SendDataOptions.InOrder | SendDataOptions.ReliableInOrder,
                                 Server._lastCardPattern[0],
@@ -349,8 +345,7 @@ namespace NORBETRO
                     case LastCardDifficulty.Normal:
                         _networkHelper.ServerMessages.Add(
                             new ServerMessage(
-                                (NetworkMessage.MessageType
-                            )ServerMessage.ServerMessageType.LastCardPattern,
+                                NetworkMessage.MessageType.LastCard_Pattern,
                                 0,
                                 SendDataOptions.InOrder | SendDataOptions.ReliableInOrder,
                                 Server._lastCardPattern[0],
@@ -361,8 +356,7 @@ namespace NORBETRO
                     case LastCardDifficulty.Easy:
                         _networkHelper.ServerMessages.Add(
                             new ServerMessage(
-                                (NetworkMessage.MessageType
-                            )ServerMessage.ServerMessageType.LastCardPattern,
+                                NetworkMessage.MessageType.LastCard_Pattern,
                                 0,
                                 SendDataOptions.InOrder | SendDataOptions.ReliableInOrder,
                                 Server._lastCardPattern[0],
@@ -372,8 +366,7 @@ namespace NORBETRO
                     case LastCardDifficulty.Newbie:
                         _networkHelper.ServerMessages.Add(
                             new ServerMessage(
-                                (NetworkMessage.MessageType
-                            )ServerMessage.ServerMessageType.LastCardPattern,
+                                NetworkMessage.MessageType.LastCard_Pattern,
                                 0,
                                 SendDataOptions.InOrder | SendDataOptions.ReliableInOrder,
                                 Server._lastCardPattern[0],
@@ -438,7 +431,7 @@ namespace NORBETRO
         {
             try
             {
-                Shared.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
                 Color infoColor = Color.White;
                 String displayInfo = "";

@@ -8,11 +8,10 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using Fonts = Fonts;
-using ImageRectangles = ImageRectangles;
-using Sound = Sound;
+using Fonts;
+using ImageRectangles;
 using Error = SharedCode.Error;
-using FontShared = SharedCode.FontShared;
+using FontShared;
 using SharedCode;
 using System.Xml.Linq;
 namespace NORBETRO

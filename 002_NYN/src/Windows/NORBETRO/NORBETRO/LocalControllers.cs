@@ -404,7 +404,7 @@ namespace NORBETRO
                         m_JoiningGamers[i].SetState(GamerState.Remove);
                     else if (Main._gameTime.TotalGameTime.Subtract(m_JoiningGamers[i].m_joined).Seconds > 20)
                     {
-                        Main._networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.Message, m_JoiningGamers[i].m_gamer.Id, SendDataOptions.ReliableInOrder, "An error occurred while joining the session."));
+                        Main._networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.ErrorMessage, m_JoiningGamers[i].m_gamer.Id, SendDataOptions.ReliableInOrder, "An error occurred while joining the session."));
                         m_JoiningGamers[i].SetState(GamerState.Remove);
                     }
                 }
@@ -414,7 +414,7 @@ namespace NORBETRO
                 if (removingUsers > 0 && m_JoiningGamers.Count == 0)
                 {
                     Server._EnableGameplayInput = true;
-                    Main._networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.EnableGameplayInput, SendDataOptions.ReliableInOrder, null));
+                    Main._networkHelper.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.EnableGameplay, SendDataOptions.ReliableInOrder, true));
                 }
             }
             catch (Exception ex)

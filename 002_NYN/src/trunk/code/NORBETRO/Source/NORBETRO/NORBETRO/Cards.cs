@@ -386,8 +386,8 @@ namespace NORBETRO
                 Main._deck.GetNextDeckCard().visible = true;
 
                 Main._LogTextLines.Add(new LogTextLine(
-                    new LogTextPair(Main.GetPlayerForIndex(turn).m_name,Microsoft.Xna.Framework.Graphics.Color.White),
-                    new LogTextPair("draws 1 card", Microsoft.Xna.Framework.Graphics.Color.Orange)));
+                    new LogTextPair(Main.GetPlayerForIndex(turn).m_name,Microsoft.Xna.Framework.Color.White),
+                    new LogTextPair("draws 1 card", Microsoft.Xna.Framework.Color.Orange)));
 
                 Main._fadeTextQueue.Add(new FadeText(1, 0, 25, "Draws 1 Card", Color.White, 
                     Main.GetPlayerForIndex(turn).GetCaptionPosition(), 

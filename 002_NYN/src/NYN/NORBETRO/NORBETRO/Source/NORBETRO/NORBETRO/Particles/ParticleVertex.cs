@@ -20,20 +20,16 @@ namespace NORBETRO
         // Describe the layout of this vertex structure.
         public static readonly VertexElement[] VertexElements = new VertexElement[]
         {
-            new VertexElement(0, 0, VertexElementFormat.Vector3,
-                                    VertexElementMethod.Default,
+            new VertexElement(0, VertexElementFormat.Vector3,
                                     VertexElementUsage.Position, 0),
 
-            new VertexElement(0, 12, VertexElementFormat.Vector3,
-                                     VertexElementMethod.Default,
+            new VertexElement(12, VertexElementFormat.Vector3,
                                      VertexElementUsage.Normal, 0),
 
-            new VertexElement(0, 24, VertexElementFormat.Color,
-                                     VertexElementMethod.Default,
+            new VertexElement(24, VertexElementFormat.Color,
                                      VertexElementUsage.Color, 0),
 
-            new VertexElement(0, 28, VertexElementFormat.Single,
-                                     VertexElementMethod.Default,
+            new VertexElement(28, VertexElementFormat.Single,
                                      VertexElementUsage.TextureCoordinate, 0)
         };
     }
