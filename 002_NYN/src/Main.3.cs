@@ -345,7 +345,7 @@ namespace NORBETRO
                 }
 
                 NetworkSessionProperties searchProperties = new NetworkSessionProperties();
-                searchProperties[(int)SetDirectionHeader.isNORBETRO] = (int)SetDirectionValue.NORBETRO;
+                searchProperties[(int)SearchProperties.CurrentBuild] = 9;
 
                 if (_enum_GameType == GameType.SystemLink)
                 {
@@ -426,7 +426,7 @@ namespace NORBETRO
                             {
                                 if (_networkHelper.AvailableSessions != null && _networkHelper.AvailableSessions.Count > 0)
                                 {
-                                    if (_enum_lobbyAction == LobbyAction.JoinLive)
+                                    if (_enum_lobbyAction == LobbyAction.Search)
                                     {
                                         _selectedSessionIndex = 0;
                                         NetworkSession_JoinSelectedSession();
@@ -438,7 +438,7 @@ namespace NORBETRO
                                 }
                                 else
                                 {
-                                    if (_enum_lobbyAction == LobbyAction.JoinLive)
+                                    if (_enum_lobbyAction == LobbyAction.Search)
                                     {
                                         _enum_statsType = StatsType.Custom;
 

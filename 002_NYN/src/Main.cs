@@ -104,7 +104,7 @@ namespace NORBETRO
         private List<Cards> _tallyFadeTextCards = new List<Cards>();
 
         private TitleMenus _enum_titleMenu;
-        private RoundSummarySortColumns _enum_RoundSummarySortColumn = RoundSummarySortColumns.Total;
+        private RoundSummarySortColumns _enum_RoundSummarySortColumn = RoundSummarySortColumns.Score;
 
         private bool _IndexesAssigned = false;
         private bool _KillSession = false;

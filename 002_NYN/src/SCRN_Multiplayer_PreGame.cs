@@ -103,7 +103,7 @@ namespace NORBETRO
                 m_score = 0;
                 m_selectedCard = null;
                 m_showCardHints = true;
-                m_team = Team.None;
+                m_team = Player.Team.None;
 
                 m_dropped = false;
                 m_teamChatOn = false;

@@ -233,7 +233,7 @@ namespace NORBETRO
                             }
 
                             if (Globals.IsIndexLocal(player.m_index) == true || 
-                                (Globals.IsTeamLocal(player.m_team) == true && player.m_team != Player.Team.Spectator))
+                                (Globals.IsTeamLocal(player.m_team) == true && player.m_team != Player.Team.None))
                             {
                                 _sound.Play("CardSelect");
                             }
@@ -254,7 +254,7 @@ namespace NORBETRO
                             player.m_selectedCard = playableCards[orderIndex];
 
                             if (Globals.IsIndexLocal(player.m_index) == true || 
-                                (Globals.IsTeamLocal(player.m_team) == true && player.m_team != Player.Team.Spectator))
+                                (Globals.IsTeamLocal(player.m_team) == true && player.m_team != Player.Team.None))
                             {
                                 _sound.Play("CardSelect");
                             }
@@ -319,7 +319,7 @@ namespace NORBETRO
                 }
 
 
-                if (ignoreLastCard == false && _enum_LastCardDifficulty != LastCardDifficulty.Disabled)
+                if (ignoreLastCard == false && _enum_LastCardDifficulty != LastCardDifficulty.Off)
                 {
                     // on last card
                     if (GetCardCounts(Server._turn, false) == 1 && Server._lastCardPlayedBy == 0)
@@ -336,7 +336,7 @@ namespace NORBETRO
                                 new LogTextPair("called last card with a Four!", Color.LightBlue)));
 
                             if ((Globals.IsTeamLocal(Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_team) == true
-                            && Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_team != Player.Team.Spectator)
+                            && Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_team != Player.Team.None)
                             || Globals.IsIndexLocal(_bonusPoints.cardPlayedBy) == true)
                             {
                                 Main._sound.Play("Ring");

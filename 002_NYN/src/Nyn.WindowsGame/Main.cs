@@ -742,7 +742,7 @@ namespace NORBETRO
                         }
                         else
                         {
-                            if (_enum_PauseMenuItem == PauseMenuItems.None)
+                            if (_enum_PauseMenuItem == PauseMenuItems.GuestSignIn)
                             {
                                 _enum_PauseMenuItem = PauseMenuItems.Tutorial;
                             }
@@ -750,7 +750,7 @@ namespace NORBETRO
                     }
                     else
                     {
-                        if (_enum_PauseMenuItem == PauseMenuItems.None)
+                        if (_enum_PauseMenuItem == PauseMenuItems.GuestSignIn)
                         {
                             _enum_PauseMenuItem = PauseMenuItems.Tutorial;
                         }
@@ -843,7 +843,7 @@ namespace NORBETRO
                 {
                     _enum_PauseMenuItem = PauseMenuItems.Tutorial;
                 }
-                if (_enum_sessionType == SessionType.single)
+                if (_enum_sessionType == SessionType.local)
                 {
                     Server.GameHalted = _GamePaused;
                 }

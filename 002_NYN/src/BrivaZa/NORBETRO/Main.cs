@@ -292,7 +292,7 @@ namespace NORBETRO
                             _networkHelper.Update_Begin(gameTime, this);
 
                             //handle tutorial tips input
-                            if (_enum_GameType == GameType.Tutorial && _enum_TutorialTips != TutorialTips.Inactive)
+                            if (_enum_GameType == GameType.Tutorial && _enum_TutorialTips != TutorialTips.None)
                             {
                                 HandleInput_Tutorial(gameTime);
                             }
@@ -409,7 +409,7 @@ namespace NORBETRO
                             }
 
                             #region Tutorial Game Over
-							if (_enum_GameType == GameType.Tutorial && _enum_TutorialTips != TutorialTips.Inactive)
+							if (_enum_GameType == GameType.Tutorial && _enum_TutorialTips != TutorialTips.None)
 							{
 								Update_TutorialScrollingText(gameTime);
 							}
@@ -496,7 +496,7 @@ namespace NORBETRO
                             {
                                 NetworkSession_EndSearch();
                             }
-                            else if (_enum_lobbyAction != NetworkHelper.LobbyAction.quick && _State_PlayerOne.IsButtonPressed(Buttons.X))
+                            else if (_enum_lobbyAction != LobbyAction.QuickMatch && _State_PlayerOne.IsButtonPressed(Buttons.X))
                             {
                                 _ContinuousSearch = !_ContinuousSearch;
                             }

@@ -60,7 +60,7 @@ namespace NORBETRO
                 _RoundMinutes = Properties[5].Value;
                 if (Globals.SignedInGamers.Count > 1)
                 {
-                    if (_enum_MatchType == MatchType.Deathmatch)
+                    if (_enum_MatchType == MatchType.DeathMatch)
                     {
                         _errorMessage = "Guests are not allowed in Deathmatch";
 
@@ -72,7 +72,7 @@ namespace NORBETRO
 
                         return;
                     }
-                    else if (_enum_MatchType == MatchType.Deathmatch)
+                    else if (_enum_MatchType == MatchType.DeathMatch)
                     {
                         _errorMessage = "Guests are not allowed in Elimination";
 
@@ -565,7 +565,7 @@ namespace NORBETRO
                             newDeck._cards[newDeck._cards.Count - 1].visible = Int32.Parse(cardFields[4]) == 1;
                             newDeck._cards[newDeck._cards.Count - 1].layerDepth = float.Parse(cardFields[3]);
 
-                            if (newDeck._cards[newDeck._cards.Count - 1].location != Globals.Location.RandomMover &&
+                            if (newDeck._cards[newDeck._cards.Count - 1].location != Globals.Location.Pile &&
                                 !Globals.IsLocationInDeck(newDeck._cards[newDeck._cards.Count - 1].location))
                             {
                                 newDeck.UpdateCardCounts(newDeck._cards[newDeck._cards.Count - 1], true);
@@ -683,7 +683,7 @@ namespace NORBETRO
                 }
 
                 if (_Rumbles.Count == 0 &&
-                    _enum_locationToSetRumble == Globals.Location.InvalidLocation)
+                    _enum_locationToSetRumble == Globals.Location.Pile)
                 {
                     GamePad.SetVibration(PlayerIndex.One, 0, 0);
                     GamePad.SetVibration(PlayerIndex.Two, 0, 0);

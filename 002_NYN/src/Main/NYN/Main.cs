@@ -177,7 +177,7 @@ namespace NORBETRO
 									Color drawColor = card.color;
 									if (!Globals.IsPositionInDeck(card.position) && !card.faceUp)
 									{
-										if (Globals.localTeam != Player.Team.Indie && GetPlayerForIndex(Globals.GetIndexForLocation(card.location)).m_team == Globals.localTeam)
+										if (Globals.localTeam != Player.Team.None && GetPlayerForIndex(Globals.GetIndexForLocation(card.location)).m_team == Globals.localTeam)
 										{
 											card.faceUp = true;
 										}
@@ -309,7 +309,7 @@ namespace NORBETRO
 						if (card.visible && card.position == Globals.GetLocationPosition(card.location, card.orderIndex))
 						{
 							Color drawColor = card.color;
-							if (Globals.localTeam != Player.Team.Indie && GetPlayerForIndex(Globals.GetIndexForLocation(card.location)).m_team == Globals.localTeam)
+							if (Globals.localTeam != Player.Team.None && GetPlayerForIndex(Globals.GetIndexForLocation(card.location)).m_team == Globals.localTeam)
 							{
 								card.faceUp = true;
 							}

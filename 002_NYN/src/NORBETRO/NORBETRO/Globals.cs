@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace NORBETRO
 {
-    public class Globals
+    public static class Globals
     {
         // Setting and receiving Rectangles
         public static Rectangle cardDimensions = new Rectangle(0,0, 45, 55);
@@ -691,7 +691,7 @@ namespace NORBETRO
         /// </summary>
         /// <param name="location"></param>
         /// <returns></returns>
-        public static bool IsLocationInDeck(Location location)
+        public static bool IsLocationInDeck(this Location location)
         {
             try
             {
@@ -868,7 +868,7 @@ namespace NORBETRO
         /// </summary>
         /// <param name="userLocation"></param>
         /// <returns></returns>
-        public static bool IsLocationLocal(Location userLocation)
+        public static bool IsLocationLocal(this Location userLocation)
         {
             try
             {

@@ -573,7 +573,7 @@ namespace NORBETRO
 			float x = GetMenuPosition().Y;
 			float y = GetMenuPosition().X;
 
-			if(_enum_lobbyAction != LobbyAction.HostGame){
+			if(_enum_lobbyAction != LobbyAction.Create){
 			   Draw_Button(Buttons.X, new Vector2(y, x), (_ContinuousSearch ? "DISABLE" : "ENABLE") + " CONTINUOUS");
 			   x -= 25;
 			}

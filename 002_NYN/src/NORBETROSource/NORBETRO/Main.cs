@@ -810,7 +810,7 @@ namespace NORBETRO
                                 {
                                     switch (info)
                                     {
-                                        case GameLeaderInfo.Name:
+                                        case GameLeaderInfo.GLI_Name:
                                             return plr.m_name;
                                         default:
                                             return InsertCommasInScore(plr.m_score);
@@ -829,7 +829,7 @@ namespace NORBETRO
                                 {
                                     switch (info)
                                     {
-                                        case GameLeaderInfo.Name:
+                                        case GameLeaderInfo.GLI_Name:
                                             return plr.m_name;
                                         default:
                                             return InsertCommasInScore(plr.m_score);
@@ -848,7 +848,7 @@ namespace NORBETRO
                                 {
                                     switch (info)
                                     {
-                                        case GameLeaderInfo.Name:
+                                        case GameLeaderInfo.GLI_Name:
                                             return plr.m_name;
                                         default:
                                             return InsertCommasInScore(plr.m_score);
@@ -904,7 +904,7 @@ namespace NORBETRO
                                 _networkHelper.IsJoiningMachine = true;
                                 if (IsGuestCountIllegal())
                                 {
-                                    if (_enum_MatchType == MatchType.FreeForAll || _enum_MatchType == MatchType.EliminationMatch)
+                                    if (_enum_MatchType == MatchType.DeathMatch || _enum_MatchType == MatchType.EliminationMatch)
                                     {
                                         _errorMessage = "Guests are not allowed in Deathmatch or Elimination.\nFind a Cooperative or Heads Up session instead.";
 
@@ -967,7 +967,7 @@ namespace NORBETRO
                 }
 
                 #region Option Set
-                if (_enum_statsType == StatsType.Default)
+                if (_enum_statsType == StatsType.Ranked)
                 {
                     ResetDefaultSettings();
                 }
@@ -1042,7 +1042,7 @@ namespace NORBETRO
 
                 #region Option Set
                 #region _enum_statsType
-                if (_enum_statsType == StatsType.Default)
+                if (_enum_statsType == StatsType.Ranked)
                 {
                     ResetDefaultSettings();
                 }

@@ -112,10 +112,10 @@ namespace NORBETRO
 
 					SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Rectangle((int)pos.X, (int)pos.Y, width, height), ImageRectangles.Cards2.FolderTab, Color.White, 0, Vector2.Zero, SpriteEffects.None, 1);
 
-					if (_enum_MatchType != MatchType.FreeForAll)
+					if (_enum_MatchType != MatchType.DeathMatch)
 						SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Rectangle((int)pos.X, (int)pos.Y, width, height), ImageRectangles.Cards2.FolderTab, Color.DarkGray, 0, Vector2.Zero, SpriteEffects.None, 0.9f);
 
-					SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, "DEATHMATCH", new Vector2(pos.X + move, pos.Y + 78), _enum_MatchType == MatchType.FreeForAll ? Color.Black : new Color(Color.Black, 100), (float)(-1.57), Vector2.Zero, scale, SpriteEffects.None, 0.8f);
+					SharedCode.Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, "DEATHMATCH", new Vector2(pos.X + move, pos.Y + 78), _enum_MatchType == MatchType.DeathMatch ? Color.Black : new Color(Color.Black, 100), (float)(-1.57), Vector2.Zero, scale, SpriteEffects.None, 0.8f);
 
 					pos.Y += height;
 

@@ -60,7 +60,7 @@ namespace NORBETRO
                     }
                     else
                     {
-                        if (_enum_sessionType == SessionType.Local)
+                        if (_enum_sessionType == SessionType.local)
                         {
                             sOutput = "LOCAL ";
 
@@ -180,7 +180,7 @@ namespace NORBETRO
                     tempMaxValue = Records_GetRoundsPlayed(player);
                     tempCurrentValue = Records_GetRoundsWon(player);
 
-                    if (_enum_gameState > GameState.WaitingForRound)
+                    if (_enum_gameState > GameState.DrawRoundNumber)
                     {
                         --tempMaxValue;
                     }
@@ -228,7 +228,7 @@ namespace NORBETRO
                     tempMaxValue = Records_GetMatchesPlayed(player);
                     tempCurrentValue = Records_GetMatchesWon(player);
 
-                    if (_enum_gameState > GameState.WaitingForRound)
+                    if (_enum_gameState > GameState.DrawRoundNumber)
                     {
                         --tempMaxValue;
                     }

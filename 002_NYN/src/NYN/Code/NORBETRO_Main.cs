@@ -393,7 +393,7 @@ namespace NORBETRO
                 Main._sound.Play("MenuClick2");
                 if (Left)
                 {
-                    if (_enum_LastCardDifficulty > LastCardDifficulty.Legendary) //left
+                    if (_enum_LastCardDifficulty > LastCardDifficulty.Insane) //left
                     {
                         _enum_LastCardDifficulty = _enum_LastCardDifficulty - 1;
                     }
@@ -539,7 +539,7 @@ namespace NORBETRO
                 Shared.mSpriteBatch.Begin();
 
                     //BACKGROUND
-                    base.DrawBackground_Scrolling(true);
+                    DrawBackground_Scrolling(true);
 
                     //TITLE
                     Vector2 vTitlePosition = new Vector2(0, Shared.mBounds2D_Screen.Height * 0.22f);

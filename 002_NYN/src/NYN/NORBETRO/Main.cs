@@ -223,7 +223,7 @@ namespace NORBETRO
                         lastCardFound = true;
 
                         //  PLAY SOUND
-                        if (Globals.IsTeamLocal(player.m_team) && player.m_team != Team.Spectator || Globals.IsIndexLocal(player.m_index))
+                        if (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None || Globals.IsIndexLocal(player.m_index))
                         {
                             _sound.Play("Ring");
                         }
@@ -260,7 +260,7 @@ namespace NORBETRO
                         {
                             reward_CardDrawing = false;
                         }
-                        else if(GetPlayerForIndex(Server._lastCardPlayedBy).m_team != Team.Spectator &&
+                        else if(GetPlayerForIndex(Server._lastCardPlayedBy).m_team != Player.Team.None &&
                             GetPlayerForIndex(Server._lastCardPlayedBy).m_team == player.m_team)
                         {
                             _fadeTextQueue.Add(new FadeText(2, 0, 0, player.m_name, Color.Gold,
@@ -441,7 +441,7 @@ namespace NORBETRO
                             lastCardFound = true;
 
                             //  PLAY SOUND
-                            if (Globals.IsTeamLocal(player.m_team) && player.m_team != Team.Spectator || Globals.IsIndexLocal(player.m_index))
+                            if (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None || Globals.IsIndexLocal(player.m_index))
                             {
                                 _sound.Play("Ring");
                             }
@@ -478,7 +478,7 @@ namespace NORBETRO
                             {
                                 reward_CardDrawing = false;
                             }
-                            else if (GetPlayerForIndex(lastCardPlayedBy).m_team != Team.Spectator &&
+                            else if (GetPlayerForIndex(lastCardPlayedBy).m_team != Player.Team.None &&
                                 GetPlayerForIndex(lastCardPlayedBy).m_team == player.m_team)
                             {
                                 _fadeTextQueue.Add(new FadeText(2, 0, 0, player.m_name, Color.Gold,
@@ -611,7 +611,7 @@ namespace NORBETRO
                 bs.Add(Buttons.B);
                 bs.Add(Buttons.X);
                 bs.Add(Buttons.Y);
-                if (_enum_LastCardDifficulty > LastCardDifficulty.Foul)
+                if (_enum_LastCardDifficulty > LastCardDifficulty.Normal)
                 {
                     bs.Add(Buttons.DPadDown);
                     bs.Add(Buttons.DPadUp);

@@ -23,7 +23,7 @@ namespace NORBETRO
                 if (_networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
                 {
                     _IndexesAssigned = false;
-                    var teamMode = (_networkHelper.NetworkSession.LocalGamers.Count > 1 && (_enum_MatchType == MatchType.Rebuttle || _enum_MatchType == MatchType.EliminationMatch)) || _enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch;
+                    var teamMode = (_networkHelper.NetworkSession.LocalGamers.Count > 1 && (_enum_MatchType == MatchType.DeathMatch || _enum_MatchType == MatchType.EliminationMatch)) || _enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch;
 
                     var arrNetworkPlayerIndexes = networkGamersIndexesAndTeams.Split('^');
                     InitializePlayers_ForceClient(teamMode);
@@ -108,7 +108,7 @@ namespace NORBETRO
                 switch (_enum_GameType)
                 {
                     case GameType.LocalGame:
-                        if (_enum_statsType == StatsType.Profile)
+                        if (_enum_statsType == StatsType.Ranked)
                         {
                             _TotalPlayers = 8;
                         }
@@ -160,7 +160,7 @@ namespace NORBETRO
                         break;
                 }
 
-                if (_enum_sessionType == SessionType.singleDevice)
+                if (_enum_sessionType == SessionType.local)
                 {
                     if (teamMode)
                     {
@@ -643,7 +643,7 @@ namespace NORBETRO
                 }
                 if (_State_PlayerOne.IsButtonPressed(Buttons.A))
                 {
-                    if (_enum_sessionType == SessionType.singleDevice)
+                    if (_enum_sessionType == SessionType.local)
                     {
                         QuitGame(false);
                     }

@@ -26,7 +26,7 @@ namespace NORBETRO
                 #region draw error message
                 if (this._errorMessage != "") //draw error message box
                 {
-                    base.DrawScreen_ErrorMessage(this._errorMessage);
+                    DrawScreen_ErrorMessage(this._errorMessage);
                 }
                 #endregion
 
@@ -201,7 +201,7 @@ namespace NORBETRO
                         #endregion
 
                         #region draw team totals
-                        if (GetPlayerForIndex(1) != null && GetPlayerForIndex(1).m_team != Team.None)
+                        if (GetPlayerForIndex(1) != null && GetPlayerForIndex(1).m_team != Player.Team.None)
                             DrawDialog_TeamScores();
                         #endregion
 
@@ -317,7 +317,7 @@ namespace NORBETRO
                             else if (_PlayerOfJoker != null)
                             {
                                 if (Globals.IsIndexLocal(_PlayerOfJoker.m_index) ||
-                                    (_PlayerOfJoker.m_team != Team.None && _PlayerOfJoker.m_team == Globals.localTeam))
+                                    (_PlayerOfJoker.m_team != Player.Team.None && _PlayerOfJoker.m_team == Globals.localTeam))
                                 {
                                     if (!QueueExists("ChooseSuit"))
                                     {
@@ -353,7 +353,7 @@ namespace NORBETRO
 
                         #region draw tutorial hints
                         if (_enum_GameType == GameType.Tutorial)
-                            if (_enum_TutorialTips != TutorialTips.none)
+                            if (_enum_TutorialTips != TutorialTips.None)
                                 DrawDialog_Tutorial(gameTime);
                         #endregion
 

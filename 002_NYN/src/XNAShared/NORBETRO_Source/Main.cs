@@ -891,7 +891,7 @@ namespace NORBETRO
                 List<Rumble> syncRumbles = new List<Rumble>();
                 foreach (Rumble rumble in _Rumbles)
                 {
-                    if (rumble._sequence == Rumble.OrderType.synchronous)
+                    if (rumble._sequence == Rumble.OrderType.sequential)
                     {
                         syncRumbles.Add(rumble);
                     }

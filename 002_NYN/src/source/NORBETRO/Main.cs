@@ -90,7 +90,7 @@ namespace NORBETRO
                                 _SelectedSuitToChoose = 3;
                             }
 
-                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Globals.Teams.None))
+                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None))
                             {
                                 _sound.Play("CardSelect");
                             }
@@ -106,7 +106,7 @@ namespace NORBETRO
                                 _SelectedSuitToChoose = 0;
                             }
 
-                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Globals.Teams.None))
+                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None))
                             {
                                 _sound.Play("CardSelect");
                             }
@@ -575,7 +575,7 @@ namespace NORBETRO
                         {
                             player.m_selectedCard = GetNextPlayableCard(player.m_selectedCard.orderIndex, SelectDirection.Left);
 
-                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Globals.Teams.None))
+                            if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None))
                             {
                                 _sound.Play("CardSelect");
                             }
@@ -586,7 +586,7 @@ namespace NORBETRO
                             {
                                 player.m_selectedCard = GetNextPlayableCard(player.m_selectedCard.orderIndex, SelectDirection.Right);
 
-                                if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Globals.Teams.None))
+                                if (Globals.IsIndexLocal(player.m_index) || (Globals.IsTeamLocal(player.m_team) && player.m_team != Player.Team.None))
                                 {
                                     _sound.Play("CardSelect");
                                 }
@@ -695,7 +695,7 @@ namespace NORBETRO
             try
             {
                 // give the user who is quitting, their current points (if online)
-                if (_networkHelper.NetworkSession != null && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby && !quitToLobby && _enum_gameState == GameState.Play && _enum_statsType == StatsType.Standard)
+                if (_networkHelper.NetworkSession != null && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby && !quitToLobby && _enum_gameState == GameState.Play && _enum_statsType == StatsType.Ranked)
                 {
                     foreach (Player player in GetAllPlayers())
                     {

@@ -199,7 +199,7 @@ namespace NORBETRO
                     //arrow left
                     if (_enum_LastCardDifficulty == LastCardDifficulty.Normal || _enum_LastCardDifficulty == LastCardDifficulty.Insane)
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust - 145, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowLeft, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
-                    else if (_enum_LastCardDifficulty != LastCardDifficulty.Trivial)
+                    else if (_enum_LastCardDifficulty != LastCardDifficulty.Newbie)
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust - 115, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowLeft, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
                 }
 

@@ -102,7 +102,7 @@ namespace NORBETRO
                         if (player.IsButtonPressed(Buttons.Start))
                         {
                             #region Host Remove Gamers
-                                if (_enum_GameType != GameType.OfflineGame && _networkHelper.NetworkSession.RemoteGamers.Count > 0)
+                                if (_enum_GameType != GameType.LocalGame && _networkHelper.NetworkSession.RemoteGamers.Count > 0)
                                 {
                                     _sound.Play("MenuClick2");
                                     _showRemovePlayer = true;
@@ -120,7 +120,7 @@ namespace NORBETRO
                         {
                             #region Host Starts Match
                                 #region - Check If Host is Starting a Ranked Minimum Deathmatch -
-                                    if (_enum_GameType == GameType.XboxLiveGame && _networkHelper.NetworkSession.RemoteGamers.Count < _minRanked_DeathMatch && _enum_statsType == StatsType.Competitive)
+                                    if (_enum_GameType == GameType.XboxLiveGame && _networkHelper.NetworkSession.RemoteGamers.Count < _minRanked_DeathMatch && _enum_statsType == StatsType.Ranked)
                                     {
                                         bypass_min_players_check = _networkHelper.NetworkSession.IsHost;
                                     }
@@ -135,7 +135,7 @@ namespace NORBETRO
                                                             #region Assign Unassigned Players to Teams
                                                                 foreach (NetworkGamer loopGamer in _networkHelper.NetworkSession.AllGamers)
                                                                 {
-                                                                    if ((loopGamer.Tag as Player).m_team == Player.Team.Unassigned)
+                                                                    if ((loopGamer.Tag as Player).m_team == Player.Team.None)
                                                                     {
                                                                         return; //halt start sequence
                                                                     }
@@ -162,7 +162,7 @@ namespace NORBETRO
                                                         #region Assign Unassigned Players to Teams
                                                         foreach (NetworkGamer loopGamer in _networkHelper.NetworkSession.AllGamers)
                                                         {
-                                                            if ((loopGamer.Tag as Player).m_team == Player.Team.Unassigned)
+                                                            if ((loopGamer.Tag as Player).m_team == Player.Team.None)
                                                             {
                                                                 return; //halt start sequence
                                                             }
@@ -187,7 +187,7 @@ namespace NORBETRO
 
                                                         foreach (NetworkGamer loopGamer in _networkHelper.NetworkSession.AllGamers)
                                                         {
-                                                            if ((loopGamer.Tag as Player).m_team == Player.Team.Unassigned)
+                                                            if ((loopGamer.Tag as Player).m_team == Player.Team.None)
                                                             {
                                                                 if (redPlayers < bluePlayers)
                                                                 {
@@ -217,7 +217,7 @@ namespace NORBETRO
                         #region Allow Ready Up
                             if (_enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch)
                             {
-                                if ((gamer.Tag as Player).m_team == Player.Team.Unassigned)
+                                if ((gamer.Tag as Player).m_team == Player.Team.None)
                                 {
                                     return; //halt start sequence
                                 }
@@ -350,7 +350,7 @@ namespace NORBETRO
 
                 if (player.m_isComputer)
                 {
-                    if (player.m_team != Player.Team.Unassigned)
+                    if (player.m_team != Player.Team.None)
                     {
                         tColor = Color.White;
                     }
@@ -377,14 +377,14 @@ namespace NORBETRO
                     
                     //player name
                     playerName = player.m_name;
-                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
+                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, new int[] { }, 125);
 
                     //player score
                     Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, scoreString + InsertCommasInScore(player.GetCurrentScore()), Shared.Coordinates_ScreenToPixels_Vector2(player.GetScorePosition()), tColor, 0f, Vector2.Zero, scoreScale, SpriteEffects.None, .99f);
                 }
                 else
                 {
-                    if (player.m_team != Player.Team.Unassigned)
+                    if (player.m_team != Player.Team.None)
                     {
                         tColor = Color.White;
                     }
@@ -409,7 +409,7 @@ namespace NORBETRO
                     Shared.mSpriteBatch.Draw(_textures.m_Images, Shared.Coordinates_ScreenToPixels_Vector2(player.GetIconFramePosition()), ImageRectangles.NYN_Images.IconFrame, player.m_team == Player.Team.Blue ? _teamcolor_blue : player.m_team == Player.Team.Red ? _teamcolor_red : Color.White, 0, Vector2.One, iconFrameScale, SpriteEffects.None, 1f);
 
                     playerName = player.m_name;
-                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, 125);
+                    _font_Accidental_Presidency_20.DrawText(playerName, Shared.Coordinates_ScreenToPixels_Vector2(player.GetNamePosition()), Accidental_Presidency_20.FontStyle.Regular, tColor, FontShared.Align.Center, new Vector2(0.8f), 0.0f, 0.9f, SpriteEffects.None, new int[] { }, 125);
 
                     //player score
                     Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, scoreString + InsertCommasInScore(player.GetCurrentScore()), Shared.Coordinates_ScreenToPixels_Vector2(player.GetScorePosition()), tColor, 0f, Vector2.Zero, scoreScale, SpriteEffects.None, .99f);

@@ -504,7 +504,7 @@ namespace NORBETRO
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                             new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
                             new Rectangle?(rect_clickable_label),
-                            _enum_GameType == GameType.SystemLink ? Color.Gray : (_enum_CustomSettings == CustomSettings.GameType && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
+                            _enum_GameType == GameType.SystemLink ? Color.Gray : (_enum_CustomSettings == CustomSettings.StatsType && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
                             
                             
 
@@ -512,7 +512,7 @@ namespace NORBETRO
                     _font_Shortcut_20.DrawText("STATISTICS: " + GetDescription_CurrentStatType(),
                         new Vector2(x, pos_label_clickable.Y),
                         Fonts.Shortcut_20.FontStyle.Regular,
-                            _enum_GameType == GameType.SystemLink ? Color.Gray : (_enum_CustomSettings == CustomSettings.GameType && _EditSettings) ? Color.Red : Color.White,
+                            _enum_GameType == GameType.SystemLink ? Color.Gray : (_enum_CustomSettings == CustomSettings.StatsType && _EditSettings) ? Color.Red : Color.White,
                         FontShared.Align.Left, standrardScale, 0.0f, depth);
 
 

@@ -83,7 +83,7 @@ namespace NORBETRO
                         {
                             switch (_enum_MatchType)
                             {
-                                case MatchType.XboxLiveMatch:
+                                case MatchType.DeathMatch:
                                     stringsList.Add("Play against up to 7 players where everyone is your enemy and the outcome depends on you");
                                     stringsList.Add("Competitive - No Guests");
                                     break;
@@ -118,7 +118,7 @@ namespace NORBETRO
                         {
                             switch (_enum_MatchType)
                             {
-                                case MatchType.XboxLiveMatch:
+                                case MatchType.DeathMatch:
                                     stringsList.Add("Play against up to 7 players where everyone is your enemy and the outcome depends on you");
                                     stringsList.Add("Competitive - No Guests");
                                     break;
@@ -251,7 +251,7 @@ namespace NORBETRO
                             curSize.Y = curSize.Y - 30;
                             curLoc.Y -= (menuSpacingY * 6);
                         }
-                        else if (_enum_lobbyAction == LobbyAction.QuickStart)
+                        else if (_enum_lobbyAction == LobbyAction.QuickMatch)
                         {
                             strPrimaryLabel = "- Search for and join the first available match found\n- If no match is found a custom match will be created";
                             curSize.Y = curSize.Y - 30;

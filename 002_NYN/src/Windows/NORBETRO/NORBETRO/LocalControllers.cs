@@ -240,6 +240,12 @@ namespace NORBETRO
                 m_state = state;
             }
         }
+        // seconds a joining gamer waits in a state before the host takes up the next step
+        public enum TimerType
+        {
+            InitInProgress = 1,
+            SynchReady = 2,
+        }
         public enum GamerState
         {
             PendingInit = 0,

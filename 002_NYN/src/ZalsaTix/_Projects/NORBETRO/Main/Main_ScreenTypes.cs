@@ -39,7 +39,7 @@ namespace NORBETRO
 				int lineBreak_Small = 18;
 				int linebreak_Column = 250;
 				//TITLE
-				_font_Shortcut_20.DrawText(((_enum_sessionType == SessionType.Local) ? "LOCAL" : "XBOX LIVE") + " RANKED STATISTICS", new Vector2(titlePos.X, titlePos.Y - lineBreak_Medium), Fonts.Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, new Vector2(1.0f), 0f, 0.01f, SpriteEffects.None);
+				_font_Shortcut_20.DrawText(((_enum_sessionType == SessionType.local) ? "LOCAL" : "XBOX LIVE") + " RANKED STATISTICS", new Vector2(titlePos.X, titlePos.Y - lineBreak_Medium), Fonts.Shortcut_20.FontStyle.Regular, Color.Black, FontShared.Align.Center, new Vector2(1.0f), 0f, 0.01f, SpriteEffects.None);
 
 				switch (_enum_MatchType)
 				{

@@ -176,7 +176,7 @@ namespace NORBETRO
 
                                 if (deck._DealCardsMoving > 0)
                                     vel = new Vector2(16f);
-                                else if (Main._enum_gameState < Main.GameState.NewRoundDrawCard)
+                                else if (Main._enum_gameState < Main.GameState.InitializeHighCard)
                                     vel = new Vector2(10f);
                                 else
                                 {
