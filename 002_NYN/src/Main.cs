@@ -291,7 +291,7 @@ namespace NORBETRO
             try
             {
                 #region Particle_Systems
-                _particleSystem_explosion_nuke = new EZFX.EZFX2D.ParticleEmitter2D(@".\ParticleSettings\Ring_fire", 1, this.Content);
+                _particleSystem_explosion_nuke = new EZFX.EZFX2D.ParticleEmitter2D(@".\ParticleSettings\Ring_Fire", 1, this.Content);
                 _particleSystem_smoke_nuke = new EZFX.EZFX2D.ParticleEmitter2D(@".\ParticleSettings\Smoke", 1, this.Content);
 
                 _particleSystem_explosion_mini_nuke = new EZFX.EZFX2D.ParticleEmitter2D(@".\ParticleSettings\Missile_Explosion", 1, this.Content);

@@ -19,6 +19,7 @@ namespace NORBETRO
         {
             using (Main game = new Main())
             {
+                game.Components.Add(new KeyboardGamePad(game));
                 game.Run();
             }
         }
