@@ -100,15 +100,18 @@ namespace Microsoft.Xna.Framework.GamerServices
                 return;
 
             for (int i = 0; i < paneCount && i < 4; i++)
-            {
-                PlayerIndex index = (PlayerIndex)i;
-                if (Gamer.SignedInList.Exists(g => g.PlayerIndex == index))
-                    continue;
+                SignIn((PlayerIndex)i);
+        }
 
-                SignedInGamer gamer = new SignedInGamer(index);
-                Gamer.SignedInList.Add(gamer);
-                SignedInGamer.RaiseSignedIn(gamer);
-            }
+        // signs the local profile of a free PlayerIndex in
+        internal static void SignIn(PlayerIndex index)
+        {
+            if (Gamer.SignedInList.Exists(g => g.PlayerIndex == index))
+                return;
+
+            SignedInGamer gamer = new SignedInGamer(index);
+            Gamer.SignedInList.Add(gamer);
+            SignedInGamer.RaiseSignedIn(gamer);
         }
 
         // nothing can be bought here
@@ -128,8 +131,25 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
+    /// <summary>
+    /// The Guide: the Guide button of a controller signs that controller's profile in
+    /// </summary>
     public class GamerServicesComponent : GameComponent
     {
+        readonly bool[] m_guideWasDown = new bool[4];
+
         public GamerServicesComponent(Game game) : base(game) { }
+
+        public override void Update(GameTime gameTime)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                bool guideDown = Input.GamePad.GetState((PlayerIndex)i).IsButtonDown(Input.Buttons.BigButton);
+                if (guideDown && !m_guideWasDown[i])
+                    Guide.SignIn((PlayerIndex)i);
+                m_guideWasDown[i] = guideDown;
+            }
+            base.Update(gameTime);
+        }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Xbox 360 controller, which these machines do not have: when no controller is connected,
 // it attaches an SDL virtual game controller for PlayerIndex.One (MonoGame sees it as a connected pad from the
 // next frame) and sets its buttons, sticks and triggers from the held keys each Update. A real controller keeps working.
-// Keys: arrows = DPad, Enter = A, Escape = B, X = X, Y = Y, Space = Start, Tab = Back, Q / E = shoulders,
+// Keys: arrows = DPad, Enter = A, Escape = B, X = X, Y = Y, Space = Start, Tab = Back, Home = Guide, Q / E = shoulders,
 // Z / C = triggers, W A S D = left thumbstick.
 using System;
 using System.Runtime.InteropServices;
@@ -29,7 +29,7 @@ namespace Microsoft.Xna.Framework.Input
             Keys.X,      // 2 X
             Keys.Y,      // 3 Y
             Keys.Tab,    // 4 Back
-            Keys.None,   // 5 Guide
+            Keys.Home,   // 5 Guide
             Keys.Space,  // 6 Start
             Keys.None,   // 7 left stick
             Keys.None,   // 8 right stick
