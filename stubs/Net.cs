@@ -265,6 +265,7 @@ namespace Microsoft.Xna.Framework.Net
         readonly NetworkMachine m_localMachine = new NetworkMachine();
         readonly Dictionary<NetworkSession, NetworkMachine> m_machines = new Dictionary<NetworkSession, NetworkMachine>();
         readonly List<Action> m_pendingEvents = new List<Action>();
+        NetworkSessionState m_state;
         bool m_ended;
 
         public static event EventHandler<InviteAcceptedEventArgs> InviteAccepted;
@@ -278,6 +279,7 @@ namespace Microsoft.Xna.Framework.Net
         NetworkSession(SessionHub hub)
         {
             m_hub = hub;
+            m_state = hub.m_state;
             m_localMachine.m_owner = this;
             m_machines[this] = m_localMachine;
             hub.m_views.Add(this);
@@ -354,7 +356,8 @@ namespace Microsoft.Xna.Framework.Net
         public bool AllowJoinInProgress { get; set; }
         public bool AllowHostMigration { get; set; }
         public NetworkSessionProperties SessionProperties { get { return m_hub.m_properties; } }
-        public NetworkSessionState SessionState { get { return m_ended ? NetworkSessionState.Ended : m_hub.m_state; } }
+        // as in XNA, the state changes when Update raises GameStarted or GameEnded
+        public NetworkSessionState SessionState { get { return m_ended ? NetworkSessionState.Ended : m_state; } }
         public NetworkSessionType SessionType { get { return m_hub.m_type; } }
 
         #endregion
@@ -386,21 +389,28 @@ namespace Microsoft.Xna.Framework.Net
                 m_machines[info.Owner] = machine;
             }
             gamer.Machine = machine;
-            machine.m_gamers.Add(gamer);
-            m_gamers.Add(gamer);
 
-            m_pendingEvents.Add(() => { if (GamerJoined != null) GamerJoined(this, new GamerJoinedEventArgs(gamer)); });
+            // as in XNA, the session's gamers change when Update raises the event
+            m_pendingEvents.Add(() =>
+            {
+                machine.m_gamers.Add(gamer);
+                m_gamers.Add(gamer);
+                if (GamerJoined != null) GamerJoined(this, new GamerJoinedEventArgs(gamer));
+            });
         }
 
         internal void RemoveGamer(GamerInfo info)
         {
-            NetworkGamer gamer = FindGamer(info.Id);
-            if (gamer == null)
-                return;
+            m_pendingEvents.Add(() =>
+            {
+                NetworkGamer gamer = FindGamer(info.Id);
+                if (gamer == null)
+                    return;
 
-            m_gamers.Remove(gamer);
-            gamer.Machine.m_gamers.Remove(gamer);
-            m_pendingEvents.Add(() => { if (GamerLeft != null) GamerLeft(this, new GamerLeftEventArgs(gamer)); });
+                m_gamers.Remove(gamer);
+                gamer.Machine.m_gamers.Remove(gamer);
+                if (GamerLeft != null) GamerLeft(this, new GamerLeftEventArgs(gamer));
+            });
         }
 
         #endregion
@@ -411,14 +421,14 @@ namespace Microsoft.Xna.Framework.Net
         {
             m_hub.m_state = NetworkSessionState.Playing;
             foreach (NetworkSession view in m_hub.m_views)
-                view.m_pendingEvents.Add(() => { if (view.GameStarted != null) view.GameStarted(view, new GameStartedEventArgs()); });
+                view.m_pendingEvents.Add(() => { view.m_state = NetworkSessionState.Playing; if (view.GameStarted != null) view.GameStarted(view, new GameStartedEventArgs()); });
         }
 
         public void EndGame()
         {
             m_hub.m_state = NetworkSessionState.Lobby;
             foreach (NetworkSession view in m_hub.m_views)
-                view.m_pendingEvents.Add(() => { if (view.GameEnded != null) view.GameEnded(view, new GameEndedEventArgs()); });
+                view.m_pendingEvents.Add(() => { view.m_state = NetworkSessionState.Lobby; if (view.GameEnded != null) view.GameEnded(view, new GameEndedEventArgs()); });
         }
 
         public void ResetReady()

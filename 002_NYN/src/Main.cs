@@ -423,7 +423,7 @@ namespace NORBETRO
             #region Debugging
                 try
                 {
-                    if (!_IndexesAssigned && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
+                    if (!_IndexesAssigned && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Playing)
                     {
                         bool forceTeam = (((_networkHelper.NetworkSession.LocalGamers.Count > 1) && ((_enum_MatchType == MatchType.DeathMatch) || _enum_MatchType == MatchType.EliminationMatch)) || (_enum_MatchType == MatchType.TeamMatch) || (_enum_MatchType == MatchType.TeamEliminationMatch));
 
@@ -492,7 +492,7 @@ namespace NORBETRO
             #region Debugging
             try
             {
-                if (!_IndexesAssigned && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
+                if (!_IndexesAssigned && _networkHelper.NetworkSession.SessionState == NetworkSessionState.Playing)
                 {
                     bool forceTeam = (((_networkHelper.NetworkSession.LocalGamers.Count > 1) && ((_enum_MatchType == MatchType.DeathMatch) || _enum_MatchType == MatchType.EliminationMatch)) || (_enum_MatchType == MatchType.TeamMatch) || (_enum_MatchType == MatchType.TeamEliminationMatch));
  

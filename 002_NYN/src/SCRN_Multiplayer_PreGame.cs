@@ -545,7 +545,7 @@ namespace NORBETRO
             try
             {
                 container = device.OpenContainer("NukeYourNeighbor");
-                string filename = container.Path + "\\" + username.Replace(" ", "_") + ".sav";
+                string filename = container.Path + Path.DirectorySeparatorChar + username.Replace(" ", "_") + ".sav";
                 string statsXML = Player.ProfileStats_GetXML(stats, isComputer);
                 string playType = "stats/" + (isComputer ? "CPU" : "USER")
                     + "/" + Main._enum_GameType.ToString()
@@ -734,15 +734,15 @@ namespace NORBETRO
             string filename = "";
             try
             {
-                string playType = Main._enum_GameType.ToString() + "\\" +
-                    Main._enum_MatchType.ToString() + "\\" +
+                string playType = Main._enum_GameType.ToString() + Path.DirectorySeparatorChar +
+                    Main._enum_MatchType.ToString() + Path.DirectorySeparatorChar +
                     Main._enum_LastCardDifficulty.ToString();
-                if (!Directory.Exists("NukeYourNeighbor\\" + (this.m_isComputer ? "CPU" : "USER") + "\\" + playType))
+                if (!Directory.Exists("NukeYourNeighbor" + Path.DirectorySeparatorChar + (this.m_isComputer ? "CPU" : "USER") + Path.DirectorySeparatorChar + playType))
                 {
                     m_profileStats = new SaveGameData();
                     return false;
                 }
-                container = device.OpenContainer("NukeYourNeighbor\\" + (this.m_isComputer ? "CPU" : "USER") + "\\" + playType);
+                container = device.OpenContainer("NukeYourNeighbor" + Path.DirectorySeparatorChar + (this.m_isComputer ? "CPU" : "USER") + Path.DirectorySeparatorChar + playType);
 
                 filename = Path.Combine(container.Path, this.m_name + "_savegame.sav");
 
@@ -790,13 +790,13 @@ namespace NORBETRO
                 this.m_statsLoaded = true;
 
                 container = device.OpenContainer("NukeYourNeighbor");
-                string oldPath = container.Path.Substring(0, container.Path.LastIndexOf("\\"));
-                filename = Path.Combine(oldPath + "\\" + (this.m_isComputer ? "CPU" : "USER") + 
-                    "\\" + Main._enum_GameType.ToString() + 
-                    "\\" + Main._enum_MatchType.ToString() + 
-                    "\\" + Main._enum_LastCardDifficulty.ToString() +
-                    container.Path.Substring(container.Path.LastIndexOf("\\")), this.m_name + "_savegame.sav");
-                filename = container.Path + "\\" + this.m_name.Replace(" ", "_") + ".sav";
+                string oldPath = container.Path.Substring(0, container.Path.LastIndexOf(Path.DirectorySeparatorChar));
+                filename = Path.Combine(oldPath + Path.DirectorySeparatorChar + (this.m_isComputer ? "CPU" : "USER") + 
+                    Path.DirectorySeparatorChar + Main._enum_GameType.ToString() + 
+                    Path.DirectorySeparatorChar + Main._enum_MatchType.ToString() + 
+                    Path.DirectorySeparatorChar + Main._enum_LastCardDifficulty.ToString() +
+                    container.Path.Substring(container.Path.LastIndexOf(Path.DirectorySeparatorChar)), this.m_name + "_savegame.sav");
+                filename = container.Path + Path.DirectorySeparatorChar + this.m_name.Replace(" ", "_") + ".sav";
 
                 string playType = "stats/" + (this.m_isComputer ? "CPU" : "USER")
                     + "/" + Main._enum_GameType.ToString()

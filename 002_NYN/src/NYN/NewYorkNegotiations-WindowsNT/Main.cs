@@ -20,7 +20,7 @@ namespace NORBETRO
         {
             try
             {
-                if (_networkHelper.NetworkSession.SessionState == NetworkSessionState.Lobby)
+                if (_networkHelper.NetworkSession.SessionState == NetworkSessionState.Playing)
                 {
                     _IndexesAssigned = false;
                     var teamMode = (_networkHelper.NetworkSession.LocalGamers.Count > 1 && (_enum_MatchType == MatchType.DeathMatch || _enum_MatchType == MatchType.EliminationMatch)) || _enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch;
