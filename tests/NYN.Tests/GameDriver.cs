@@ -41,7 +41,14 @@ namespace NYN.Tests
             SDL_JoystickSetVirtualAxis(m_pad, 5, short.MinValue);
             Game.RunOneFrame();
             Game.RunOneFrame();
+            Frames(10);
+            TitleScreenAtStart = !Get<bool>("_ShowTitleMenu") && Main._networkHelper.NetworkSession == null && Get<string>("_errorMessage") == "";
+            ErrorsAtStart = UnexpectedErrors();
         }
+
+        // what the game showed and reported right after it started
+        public readonly bool TitleScreenAtStart;
+        public readonly string[] ErrorsAtStart;
 
         /// <summary>
         /// Runs n frames: Update then Draw, as the game loop does
@@ -94,6 +101,25 @@ namespace NYN.Tests
             Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick,
             Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight
         };
+
+        /// <summary>
+        /// From wherever the game is: out of any session, signed in, on the title menu's main menu
+        /// </summary>
+        public void ToTitleMenu()
+        {
+            if (Main._networkHelper.NetworkSession != null)
+            {
+                Call("QuitGame", false);
+                Frames(5);
+            }
+            if (Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers.Count == 0)
+                Press(Buttons.BigButton);
+            Until(() => Get<bool>("_SplashScreenShown"), 10);
+            if (!Get<bool>("_ShowTitleMenu"))
+                Press(Buttons.Start);
+            Set("_enum_titleMenu", Main.TitleMenus.MainMenu);
+            Seconds(1.1);
+        }
 
         public T Get<T>(string field)
         {

@@ -17,8 +17,6 @@ namespace NYN.Tests
         [Fact]
         public void Start_LoadsAllContentAndShowsTheTitleScreen()
         {
-            m_game.Frames(10);
-
             NORBETRO.Main.Textures textures = m_game.Get<NORBETRO.Main.Textures>("_textures");
             Assert.NotNull(textures.m_Cards);
             Assert.NotNull(textures.m_Cards2);
@@ -26,8 +24,8 @@ namespace NYN.Tests
             Assert.NotNull(m_game.Get<SpriteFont>("_spriteFont_Accidental_Presidency18"));
             Assert.NotNull(m_game.Get<Fonts.Shortcut_20>("_font_Shortcut_20"));
             Assert.NotNull(m_game.Get<EZFX.EZFX2D.ParticleEmitter2D[]>("_embersEmitter")[0].Settings);
-            Assert.False(m_game.Get<bool>("_ShowTitleMenu"));
-            Assert.Empty(GameDriver.UnexpectedErrors());
+            Assert.True(m_game.TitleScreenAtStart);
+            Assert.Empty(m_game.ErrorsAtStart);
         }
     }
 }
