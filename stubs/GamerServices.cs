@@ -114,8 +114,11 @@ namespace Microsoft.Xna.Framework.GamerServices
             SignedInGamer.RaiseSignedIn(gamer);
         }
 
-        // nothing can be bought here
-        public static void ShowMarketplace(PlayerIndex player) { }
+        // purchases need a profile signed in to Xbox LIVE, and nobody is: the marketplace refuses, as XNA's does
+        public static void ShowMarketplace(PlayerIndex player)
+        {
+            throw new InvalidOperationException("The profile of " + player + " is not signed in to Xbox LIVE and cannot purchase games.");
+        }
 
         // XNA 3.x storage device selector: the one local device is chosen at once
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)

@@ -31,6 +31,10 @@ namespace NYN.Tests
         public readonly Main Game;
         readonly IntPtr m_pad;
         TimeSpan m_total;
+        int m_frame;
+
+        // draw one frame in so many (long runs of the game draw less often)
+        public int DrawEvery = 1;
 
         public GameDriver()
         {
@@ -61,7 +65,8 @@ namespace NYN.Tests
                 m_total += s_frame;
                 GameTime time = new GameTime(m_total, s_frame);
                 s_update.Invoke(Game, new object[] { time });
-                s_draw.Invoke(Game, new object[] { time });
+                if (++m_frame % DrawEvery == 0)
+                    s_draw.Invoke(Game, new object[] { time });
             }
         }
 

@@ -1,0 +1,81 @@
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using NORBETRO;
+using Xunit;
+
+namespace NYN.Tests
+{
+    [Collection("Game")]
+    public class MenuTests
+    {
+        readonly GameDriver m_game;
+
+        public MenuTests(GameDriver game)
+        {
+            m_game = game;
+        }
+
+        void ToOptionsMenu()
+        {
+            m_game.ToTitleMenu();
+            Main._enum_GameType = Main.GameType.Tutorial;
+            m_game.Press(Buttons.DPadDown);
+            Assert.Equal(Main.GameType.Options, Main._enum_GameType);
+            m_game.Press(Buttons.A);
+            Assert.Equal(Main.TitleMenus.OptionsMenu, m_game.Get<Main.TitleMenus>("_enum_titleMenu"));
+        }
+
+        [Fact]
+        public void Options_OpenControlsRulesAndCreditsAndGoBack()
+        {
+            ToOptionsMenu();
+            m_game.Set("_enum_GameOptions", Main.GameOptions.Controls);
+
+            string[] screens = { "_ShowControlsScreen", "_ShowRulesScreen", null, "_ShowCredits" };
+            foreach (string screen in screens)
+            {
+                if (screen != null)
+                {
+                    m_game.Press(Buttons.A);
+                    Assert.True(m_game.Get<bool>(screen), screen);
+                    m_game.Press(Buttons.B);
+                    Assert.False(m_game.Get<bool>(screen), screen);
+                }
+                m_game.Press(Buttons.DPadDown);
+            }
+            Assert.Equal(Main.GameOptions.Controls, m_game.Get<Main.GameOptions>("_enum_GameOptions"));
+        }
+
+        [Fact]
+        public void Options_SoundsTurnsTheMusicOffAndOn()
+        {
+            ToOptionsMenu();
+            m_game.Set("_enum_GameOptions", Main.GameOptions.Sounds);
+            bool musicOff = m_game.Get<bool>("_disableMusic");
+
+            m_game.Press(Buttons.A);
+            Assert.Equal(!musicOff, m_game.Get<bool>("_disableMusic"));
+            m_game.Press(Buttons.A);
+            Assert.Equal(musicOff, m_game.Get<bool>("_disableMusic"));
+        }
+
+        [Fact]
+        public void Trial_SystemLinkShowsTheFeatureDisabledScreenAndTheMarketplaceDeclines()
+        {
+            m_game.ToTitleMenu();
+            Main._enum_GameType = Main.GameType.SystemLink;
+            m_game.Press(Buttons.A);
+            Assert.True(m_game.Get<bool>("_ShowTrialFeatureDisabled"));
+            Assert.Null(Main._networkHelper.NetworkSession);
+
+            m_game.Press(Buttons.B);
+            Assert.False(m_game.Get<bool>("_ShowTrialFeatureDisabled"));
+
+            m_game.ToTitleMenu();
+            m_game.Press(Buttons.Y);
+            Assert.Contains("not authorized to purchase", m_game.Get<string>("_errorMessage"));
+            m_game.Press(Buttons.A);
+            Assert.Equal("", m_game.Get<string>("_errorMessage"));
+        }
+    }
+}
