@@ -484,6 +484,8 @@ namespace NORBETRO
 				DrawEZFX2DParticles();
 
 				DrawEZFX3DParticles();
+
+				Debugging.DrawExceptions(Shared.mSpriteBatch);
 			}
 			catch (Exception ex)
 			{
