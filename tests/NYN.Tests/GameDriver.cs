@@ -101,6 +101,18 @@ namespace NYN.Tests
             Frames(2);
         }
 
+        /// <summary>
+        /// Holds an axis (0/1 left stick, 4/5 triggers) at a value for the given frames, then lets it go
+        /// </summary>
+        public void Hold(int axis, short value, int frames)
+        {
+            short rest = axis >= 4 ? short.MinValue : (short)0;
+            SDL_JoystickSetVirtualAxis(m_pad, axis, value);
+            Frames(frames);
+            SDL_JoystickSetVirtualAxis(m_pad, axis, rest);
+            Frames(2);
+        }
+
         static readonly Buttons[] s_buttons =
         {
             Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick,
@@ -116,6 +128,11 @@ namespace NYN.Tests
             {
                 Call("QuitGame", false);
                 Frames(5);
+            }
+            if (Get<bool>("_ShowMatchStats"))
+            {
+                Seconds(1.1);
+                Press(Buttons.A);
             }
             if (Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers.Count == 0)
                 Press(Buttons.BigButton);

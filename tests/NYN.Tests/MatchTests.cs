@@ -17,7 +17,7 @@ namespace NYN.Tests
         }
 
         // title menu -> local game -> choose players -> create -> lobby -> ready -> start: the match is dealt
-        void StartLocalMatch()
+        void StartLocalMatch(int cardsPerPlayer = 7, int roundMinutes = 5, int roundsToWin = 3)
         {
             m_game.ToTitleMenu();
             Main._enum_GameType = Main.GameType.LocalGame;
@@ -31,6 +31,9 @@ namespace NYN.Tests
             m_game.Press(Buttons.A);
             m_game.Seconds(1.1);
             Assert.Equal(NetworkSessionState.Lobby, Main._networkHelper.NetworkSession.SessionState);
+            Main._CardsPerPlayer = cardsPerPlayer;
+            Main._RoundMinutes = roundMinutes;
+            Main._RoundsToWinMatch = roundsToWin;
             m_game.Press(Buttons.A); // ready
             m_game.Press(Buttons.A); // the host starts the match
             Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.Play, 40), Main._enum_gameState.ToString());
@@ -56,6 +59,93 @@ namespace NYN.Tests
             }, 90);
             Assert.True(turnsSeen >= 3, "CPU turns taken: " + turnsSeen);
             Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void PlayerTimeLimit_PlaysForThePlayerWhoWaits()
+        {
+            StartLocalMatch();
+            Player human = Main.GetAllPlayers().Single(p => !p.m_isComputer);
+
+            Assert.True(m_game.Until(() => Server._turn == human.m_index && Main._deck._cardMoving == null, 120));
+            int cards = Main._deck.GetCardCounts(human.m_index);
+            Assert.False(m_game.Until(() => Server._turn != human.m_index, 14));
+            Assert.True(m_game.Until(() => Server._turn != human.m_index, 3));
+            Assert.NotEqual(cards, Main._deck.GetCardCounts(human.m_index));
+        }
+
+        [Fact]
+        public void RoundEnd_TalliesTheCardsAndStartsTheNextRound()
+        {
+            StartLocalMatch(cardsPerPlayer: 3, roundMinutes: 0, roundsToWin: 3);
+            m_game.DrawEvery = 10;
+
+            Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.TallyPoints, 600));
+            Player winner = Main.GetAllPlayers().Single(p => p.m_roundsWon == 1);
+            Assert.Equal(0, Main._deck.GetCardCounts(winner.m_index));
+            Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.RoundOver, 30));
+            Assert.Contains(Main.GetAllPlayers(), p => p.m_pointsEarned + p.m_score > 0);
+            Assert.Equal(0, winner.m_pointsEarned + winner.m_score);
+
+            Assert.True(m_game.Until(() => m_game.Get<int>("_RoundNumber") == 2 && Main._enum_gameState == Main.GameState.Play, 60));
+            m_game.DrawEvery = 1;
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void MatchEnd_ShowsTheWinnerAndTheStatsThenTheTitleMenu()
+        {
+            StartLocalMatch(cardsPerPlayer: 3, roundMinutes: 0, roundsToWin: 1);
+            m_game.DrawEvery = 10;
+            bool winnerShown = false;
+
+            Assert.True(m_game.Until(() =>
+            {
+                winnerShown |= Main._enum_gameState == Main.GameState.DrawMatchWinner;
+                return m_game.Get<bool>("_ShowMatchStats");
+            }, 600));
+            m_game.DrawEvery = 1;
+            Assert.True(winnerShown);
+
+            m_game.Seconds(1.1);
+            m_game.Press(Buttons.A);
+            Assert.False(m_game.Get<bool>("_ShowMatchStats"));
+            Assert.Null(Main._networkHelper.NetworkSession);
+            Assert.True(m_game.Get<bool>("_ShowTitleMenu"));
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void PauseMenu_PausesResumesAndQuitsToTheTitleMenu()
+        {
+            StartLocalMatch();
+
+            m_game.Press(Buttons.Start);
+            Assert.True(Main._GamePaused);
+            m_game.Press(Buttons.B);
+            Assert.False(Main._GamePaused);
+
+            m_game.Press(Buttons.Start);
+            m_game.Hold(1, short.MaxValue, 2); // down to Controls
+            m_game.Hold(1, short.MaxValue, 2); // down to Quit
+            m_game.Press(Buttons.A);
+            m_game.Frames(5);
+            Assert.Null(Main._networkHelper.NetworkSession);
+            Assert.False(Main._GamePaused);
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void GameLog_SlidesUpWhileTheLeftTriggerIsHeld()
+        {
+            StartLocalMatch();
+            float hidden = m_game.Get<float>("_hudYPosition_Current");
+
+            m_game.Hold(4, short.MaxValue, 30);
+            Assert.True(m_game.Get<float>("_hudYPosition_Current") < hidden);
+            Assert.NotEqual(0, Main._LogTextLines.Count());
+            m_game.Seconds(1);
+            Assert.Equal(hidden, m_game.Get<float>("_hudYPosition_Current"));
         }
     }
 }
