@@ -80,11 +80,19 @@ namespace NYN.Tests
             StartLocalMatch(cardsPerPlayer: 3, roundMinutes: 0, roundsToWin: 3);
             m_game.DrawEvery = 10;
 
-            Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.TallyPoints, 600));
+            // the points of the cards left in each hand when the round ends
+            int[] handPoints = null;
+            Assert.True(m_game.Until(() =>
+            {
+                if (Main._enum_gameState == Main.GameState.Play)
+                    handPoints = Main.GetAllPlayers().Select(p => Main._deck.GetAllCardsForIndex(p.m_index).Sum(c => c.points)).ToArray();
+                return Main._enum_gameState == Main.GameState.TallyPoints;
+            }, 600));
             Player winner = Main.GetAllPlayers().Single(p => p.m_roundsWon == 1);
             Assert.Equal(0, Main._deck.GetCardCounts(winner.m_index));
+
             Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.RoundOver, 30));
-            Assert.Contains(Main.GetAllPlayers(), p => p.m_pointsEarned + p.m_score > 0);
+            Assert.Equal(handPoints, Main.GetAllPlayers().Select(p => p.m_pointsEarned + p.m_score).ToArray());
             Assert.Equal(0, winner.m_pointsEarned + winner.m_score);
 
             Assert.True(m_game.Until(() => m_game.Get<int>("_RoundNumber") == 2 && Main._enum_gameState == Main.GameState.Play, 60));
@@ -146,6 +154,38 @@ namespace NYN.Tests
             Assert.NotEqual(0, Main._LogTextLines.Count());
             m_game.Seconds(1);
             Assert.Equal(hidden, m_game.Get<float>("_hudYPosition_Current"));
+        }
+    
+        [Fact]
+        public void Tutorial_ShowsItsTipsInOrderAndEachIsDismissed()
+        {
+            m_game.ToTitleMenu();
+            Main._enum_GameType = Main.GameType.Tutorial;
+            m_game.Press(Buttons.A);
+            if (m_game.Get<bool>("_showChooseLocalPlayers"))
+            {
+                m_game.Seconds(1.1);
+                m_game.Press(Buttons.Start);
+                m_game.Press(Buttons.A);
+            }
+
+            Assert.True(m_game.Until(() => Main._enum_TutorialTips != Main.TutorialTips.None, 30));
+            Assert.Equal(Main.TutorialTips.Highcarding, Main._enum_TutorialTips);
+            Assert.True(Server.GameHalted);
+
+            m_game.Press(Buttons.A); // the whole page at once
+            m_game.Press(Buttons.A); // the next page
+            Assert.Equal(1, Main._tutorialTip_CurrentPage);
+            m_game.Seconds(2);       // written out
+            m_game.Press(Buttons.A); // closed
+            Assert.Equal(Main.TutorialTips.None, Main._enum_TutorialTips);
+            Assert.False(Server.GameHalted);
+
+            Assert.True(m_game.Until(() => Main._enum_TutorialTips != Main.TutorialTips.None, 30));
+            Assert.Equal(Main.TutorialTips.Dealing, Main._enum_TutorialTips);
+            m_game.Press(Buttons.B);
+            Assert.Equal(Main.TutorialTips.None, Main._enum_TutorialTips);
+            Assert.Empty(GameDriver.UnexpectedErrors());
         }
     }
 }
