@@ -143,6 +143,19 @@ namespace NYN.Tests
             Seconds(1.1);
         }
 
+        /// <summary>
+        /// When the game asks who plays, player one joins (Start) and goes on (A)
+        /// </summary>
+        public void JoinIfAsked()
+        {
+            Seconds(1.1);
+            if (Get<bool>("_showChooseLocalPlayers"))
+            {
+                Press(Buttons.Start);
+                Press(Buttons.A);
+            }
+        }
+
         public T Get<T>(string field)
         {
             FieldInfo info = typeof(Main).GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);

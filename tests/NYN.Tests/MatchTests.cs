@@ -22,12 +22,7 @@ namespace NYN.Tests
             m_game.ToTitleMenu();
             Main._enum_GameType = Main.GameType.LocalGame;
             m_game.Press(Buttons.A);
-            m_game.Seconds(1.1);
-            if (m_game.Get<bool>("_showChooseLocalPlayers"))
-            {
-                m_game.Press(Buttons.Start);
-                m_game.Press(Buttons.A);
-            }
+            m_game.JoinIfAsked();
             m_game.Press(Buttons.A);
             m_game.Seconds(1.1);
             Assert.Equal(NetworkSessionState.Lobby, Main._networkHelper.NetworkSession.SessionState);
@@ -162,12 +157,7 @@ namespace NYN.Tests
             m_game.ToTitleMenu();
             Main._enum_GameType = Main.GameType.Tutorial;
             m_game.Press(Buttons.A);
-            if (m_game.Get<bool>("_showChooseLocalPlayers"))
-            {
-                m_game.Seconds(1.1);
-                m_game.Press(Buttons.Start);
-                m_game.Press(Buttons.A);
-            }
+            m_game.JoinIfAsked();
 
             Assert.True(m_game.Until(() => Main._enum_TutorialTips != Main.TutorialTips.None, 30));
             Assert.Equal(Main.TutorialTips.Highcarding, Main._enum_TutorialTips);

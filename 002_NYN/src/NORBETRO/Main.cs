@@ -414,7 +414,7 @@ namespace NORBETRO
                         if (Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_BonusBlocks == 3)
                         {
                             Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1] = Main._sound.GetCue("fire 2");
-                            Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1].Play();
+                            Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1]?.Play();
 
                             Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_wildModeStarted = gameTime.TotalGameTime;
                         }
@@ -447,7 +447,7 @@ namespace NORBETRO
 
                         if (Main.GetPlayerForIndex(Server._turn).m_BonusBlocks >= 3)
                         {
-                            Main._sound.m_cueFire[Server._turn - 1].Stop(AudioStopOptions.Immediate);
+                            Main._sound.m_cueFire[Server._turn - 1]?.Stop(AudioStopOptions.Immediate);
 
                             Main.GetPlayerForIndex(Server._turn).m_matchStats.TimeOnFire +=
                                 gameTime.TotalGameTime.Subtract(Main.GetPlayerForIndex(Server._turn).m_wildModeStarted).Seconds;
@@ -525,7 +525,7 @@ namespace NORBETRO
                             if (Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_BonusBlocks == 3)
                             {
                                 Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1] = Main._sound.GetCue("fire 2");
-                                Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1].Play();
+                                Main._sound.m_cueFire[_bonusPoints.cardPlayedBy - 1]?.Play();
 
                                 Main.GetPlayerForIndex(_bonusPoints.cardPlayedBy).m_wildModeStarted = gameTime.TotalGameTime;
                             }
@@ -551,7 +551,7 @@ namespace NORBETRO
 
                             if (Main.GetPlayerForIndex(Server._turn).m_BonusBlocks >= 3)
                             {
-                                Main._sound.m_cueFire[Server._turn - 1].Stop(AudioStopOptions.Immediate);
+                                Main._sound.m_cueFire[Server._turn - 1]?.Stop(AudioStopOptions.Immediate);
 
                                 Main.GetPlayerForIndex(Server._turn).m_matchStats.TimeOnFire +=
                                     gameTime.TotalGameTime.Subtract(Main.GetPlayerForIndex(Server._turn).m_wildModeStarted).Seconds;

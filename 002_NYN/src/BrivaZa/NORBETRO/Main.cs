@@ -692,13 +692,13 @@ namespace NORBETRO
 
                 if (_sound.m_cueIntroMusic == null)
                 {
-                    _sound.m_cueIntroMusic = _sound.soundBank.GetCue(strFile);
-                    _sound.m_cueIntroMusic.Play();
+                    _sound.m_cueIntroMusic = _sound.soundBank?.GetCue(strFile);
+                    _sound.m_cueIntroMusic?.Play();
                 }
                 else if (!_sound.m_cueIntroMusic.IsPlaying)
                 {
-                    _sound.m_cueIntroMusic = _sound.soundBank.GetCue(strFile);
-                    _sound.m_cueIntroMusic.Play();
+                    _sound.m_cueIntroMusic = _sound.soundBank?.GetCue(strFile);
+                    _sound.m_cueIntroMusic?.Play();
                 }
             }
             catch (Exception ex)

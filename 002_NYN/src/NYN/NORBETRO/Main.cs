@@ -283,7 +283,7 @@ namespace NORBETRO
 
                             if (GetPlayerForIndex(Server._lastCardPlayedBy).m_BonusBlocks >= 3)
                             {
-                                _sound.m_cueFire[Server._lastCardPlayedBy - 1].Stop(AudioStopOptions.Immediate);
+                                _sound.m_cueFire[Server._lastCardPlayedBy - 1]?.Stop(AudioStopOptions.Immediate);
                                 GetPlayerForIndex(Server._lastCardPlayedBy).m_matchStats.TimeOnFire +=
                                     gameTime.TotalGameTime.Subtract(GetPlayerForIndex(Server._lastCardPlayedBy).m_wildModeStarted).Seconds;
                             }
@@ -345,7 +345,7 @@ namespace NORBETRO
                                 GetPlayerForIndex(playerID).m_matchStats.LastCard_Losses++;
                                 if (GetPlayerForIndex(playerID).m_BonusBlocks >= 3)
                                 {
-                                    _sound.m_cueFire[playerID - 1].Stop(AudioStopOptions.Immediate);
+                                    _sound.m_cueFire[playerID - 1]?.Stop(AudioStopOptions.Immediate);
                                     GetPlayerForIndex(playerID).m_matchStats.TimeOnFire +=
                                         gameTime.TotalGameTime.Subtract(GetPlayerForIndex(playerID).m_wildModeStarted).Seconds;
                                 }
@@ -384,7 +384,7 @@ namespace NORBETRO
                                 GetPlayerForIndex(playerID).m_matchStats.LastCard_Losses++;
                                 if (GetPlayerForIndex(playerID).m_BonusBlocks >= 3)
                                 {
-                                    _sound.m_cueFire[playerID - 1].Stop(AudioStopOptions.Immediate);
+                                    _sound.m_cueFire[playerID - 1]?.Stop(AudioStopOptions.Immediate);
                                     GetPlayerForIndex(playerID).m_matchStats.TimeOnFire +=
                                         gameTime.TotalGameTime.Subtract(GetPlayerForIndex(playerID).m_wildModeStarted).Seconds;
                                 }
@@ -465,7 +465,7 @@ namespace NORBETRO
                             if (player.m_BonusBlocks == 3)
                             {
                                 _sound.m_cueFire[player.m_index - 1] = _sound.GetCue("fire 2");
-                                _sound.m_cueFire[player.m_index - 1].Play();
+                                _sound.m_cueFire[player.m_index - 1]?.Play();
                                 player.m_wildModeStarted = gameTime.TotalGameTime;
                             }
                             Records_SetFastestLastCardCalled(player, gameTime, winnerTime);
@@ -499,7 +499,7 @@ namespace NORBETRO
 
                                 if (GetPlayerForIndex(lastCardPlayedBy).m_BonusBlocks >= 3)
                                 {
-                                    _sound.m_cueFire[lastCardPlayedBy - 1].Stop(AudioStopOptions.Immediate);
+                                    _sound.m_cueFire[lastCardPlayedBy - 1]?.Stop(AudioStopOptions.Immediate);
 
                                     GetPlayerForIndex(lastCardPlayedBy).m_matchStats.TimeOnFire +=
                                         gameTime.TotalGameTime.Subtract(GetPlayerForIndex(lastCardPlayedBy).m_wildModeStarted).Seconds;
@@ -557,7 +557,7 @@ namespace NORBETRO
                             GetPlayerForIndex(playerID).m_matchStats.LastCard_Losses++;
                             if (GetPlayerForIndex(playerID).m_BonusBlocks >= 3)
                             {
-                                _sound.m_cueFire[playerID - 1].Stop(AudioStopOptions.Immediate);
+                                _sound.m_cueFire[playerID - 1]?.Stop(AudioStopOptions.Immediate);
                                 GetPlayerForIndex(playerID).m_matchStats.TimeOnFire +=
                                     gameTime.TotalGameTime.Subtract(GetPlayerForIndex(playerID).m_wildModeStarted).Seconds;
                             }

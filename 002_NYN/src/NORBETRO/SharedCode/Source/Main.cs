@@ -436,7 +436,7 @@ namespace NORBETRO
                         _sound.m_cueFire[player.m_index - 1] = _sound.GetCue("fire 2");
                     }
 
-                    if (_sound.m_cueFire[player.m_index - 1].IsPrepared && !_sound.m_cueFire[player.m_index - 1].IsPlaying)
+                    if (_sound.m_cueFire[player.m_index - 1]?.IsPrepared == true && !_sound.m_cueFire[player.m_index - 1].IsPlaying)
                     {
                         _sound.m_cueFire[player.m_index - 1].Play();
                     }

@@ -1,0 +1,98 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using NORBETRO;
+using Xunit;
+
+namespace NYN.Tests
+{
+    [Collection("Game")]
+    public class NetworkTests
+    {
+        readonly GameDriver m_game;
+
+        public NetworkTests(GameDriver game)
+        {
+            m_game = game;
+            m_game.ToTitleMenu();
+        }
+
+        static SignedInGamer SignIn(PlayerIndex index)
+        {
+            Guide.ShowSignIn((int)index + 1, false);
+            return Gamer.SignedInGamers.First(g => g.PlayerIndex == index);
+        }
+
+        [Fact]
+        public void HostedSession_CarriesAPlayedCardFromTheHostsPacketToTheOtherConsolesGame()
+        {
+            NetworkHelper host = new NetworkHelper();
+            host.NetworkSession = NetworkSession.Create(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.One) }, 8, 0, new NetworkSessionProperties());
+            AvailableNetworkSessionCollection found = NetworkSession.EndFind(
+                NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.Two) }, new NetworkSessionProperties(), null, null));
+            NetworkHelper client = new NetworkHelper();
+            client.NetworkSession = NetworkSession.Join(found.Single());
+            host.NetworkSession.Update();
+            client.NetworkSession.Update();
+
+            NetworkHelper mainHelper = Main._networkHelper;
+            try
+            {
+                Deck.PlayerCardCounts.Clear();
+                Main._deck = Deck.GetNewDeck();
+                Main._deck.DealCards_ToPlayer(2, 3);
+                Cards card = Main._deck.GetAllCardsForIndex(2)[1];
+                GameTime time = new GameTime(System.TimeSpan.FromSeconds(1), System.TimeSpan.FromSeconds(1.0 / 60));
+
+                // the host writes the card it played into a packet to every other console...
+                Main._networkHelper = host;
+                host.ServerMessages.Add(new ServerMessage(NetworkMessage.MessageType.PlayCard, 0, SendDataOptions.ReliableInOrder, 2, card.identity));
+                host.Update_Begin(time, m_game.Game);
+
+                // ...and the console that joined reads it and plays that card in its own game
+                Main._networkHelper = client;
+                client.Update_Begin(time, m_game.Game);
+
+                Assert.True(card == Main._deck._cardOnPile, string.Join("\n", GameDriver.UnexpectedErrors()));
+                Assert.Equal(Globals.Location.Pile, card.location);
+                Assert.True(GameDriver.UnexpectedErrors().Length == 0, string.Join("\n", GameDriver.UnexpectedErrors()));
+            }
+            finally
+            {
+                Main._networkHelper = mainHelper;
+                client.NetworkSession.Dispose();
+                host.NetworkSession.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Search_WithNoSessionsOpenShowsThatNoneWereFound()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                Main._enum_GameType = Main.GameType.SystemLink;
+                m_game.Press(Buttons.A);
+                Assert.Equal(Main.LobbyAction.QuickMatch, Main._enum_lobbyAction);
+                m_game.JoinIfAsked();
+                m_game.Press(Buttons.A);
+                Assert.True(m_game.Get<bool>("_ShowSearching"));
+
+                Assert.True(m_game.Until(() => !m_game.Get<bool>("_ShowSearching"), 20));
+                Assert.NotNull(Main._networkHelper.AvailableSessions);
+                Assert.Empty(Main._networkHelper.AvailableSessions);
+                Assert.Null(Main._networkHelper.NetworkSession);
+                Assert.Empty(GameDriver.UnexpectedErrors());
+
+                m_game.Press(Buttons.B);
+                Assert.Null(Main._networkHelper.AvailableSessions);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+    }
+}
