@@ -13,6 +13,7 @@ namespace NYN.Tests
 
         public MatchTests(GameDriver game)
         {
+            SharedCode.Error._XBOXErrorLog.Clear(); // each test looks at the errors of its own run
             m_game = game;
         }
 

@@ -12,6 +12,7 @@ namespace NYN.Tests
 
         public MenuTests(GameDriver game)
         {
+            SharedCode.Error._XBOXErrorLog.Clear(); // each test looks at the errors of its own run
             m_game = game;
         }
 

@@ -15,6 +15,7 @@ namespace NYN.Tests
 
         public NetworkTests(GameDriver game)
         {
+            SharedCode.Error._XBOXErrorLog.Clear(); // each test looks at the errors of its own run
             m_game = game;
             m_game.ToTitleMenu();
         }

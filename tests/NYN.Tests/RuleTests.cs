@@ -17,6 +17,7 @@ namespace NYN.Tests
     {
         public RuleTests(GameDriver game)
         {
+            SharedCode.Error._XBOXErrorLog.Clear(); // each test looks at the errors of its own run
             game.ToTitleMenu();
         }
 
