@@ -95,5 +95,52 @@ namespace NYN.Tests
                 Guide.IsTrialMode = true;
             }
         }
+    
+        [Fact]
+        public void GamerLeavingMidMatch_IsPlayedOnByTheComputer()
+        {
+            Guide.IsTrialMode = false;
+            NetworkSession secondConsole = null;
+            try
+            {
+                // this console hosts a System Link game...
+                Main._enum_GameType = Main.GameType.SystemLink;
+                m_game.Press(Buttons.A);
+                m_game.JoinIfAsked();
+                Main._enum_lobbyAction = Main.LobbyAction.Create;
+                m_game.Press(Buttons.A);
+                m_game.Seconds(1.1);
+                Assert.Equal(NetworkSessionState.Lobby, Main._networkHelper.NetworkSession.SessionState);
+
+                // ...that a second console finds and joins
+                AvailableNetworkSessionCollection found = NetworkSession.EndFind(
+                    NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.Two) }, new NetworkSessionProperties(), null, null));
+                secondConsole = NetworkSession.Join(found.Single());
+                secondConsole.Update();
+                m_game.Seconds(1);
+                NetworkGamer visitor = Main._networkHelper.NetworkSession.RemoteGamers.Single();
+                Assert.IsType<Player>(visitor.Tag);
+
+                secondConsole.LocalGamers[0].IsReady = true;
+                m_game.Press(Buttons.A); // ready
+                m_game.Press(Buttons.A); // start
+                Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.Play, 40), Main._enum_gameState.ToString());
+                Player seat = (Player)visitor.Tag;
+                Assert.False(seat.m_isComputer);
+
+                secondConsole.Dispose();
+                m_game.Frames(5);
+
+                Assert.True(seat.m_isComputer);
+                Assert.Contains(Main._LogTextLines._lines, line => line.pairs.Any(p => p.text.Contains("left the Match")));
+                Assert.Equal(NetworkSessionState.Playing, Main._networkHelper.NetworkSession.SessionState);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+                if (secondConsole != null)
+                    secondConsole.Dispose();
+            }
+        }
     }
 }
