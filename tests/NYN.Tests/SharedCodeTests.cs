@@ -138,5 +138,45 @@ namespace NYN.Tests
             Assert.Equal(route.m_waypoints, reached);
             Assert.True(Vector2.Distance(sprite.Position_Polar, new Vector2(200, 300)) < route.AtDestinationLimit + 5);
         }
+    
+        SpriteBase NewSprite(SpriteType type, SpriteType collidesWith, Vector2 position)
+        {
+            SpriteSettings settings = new SpriteSettings(true);
+            settings.m_SpriteType = type;
+            settings.m_CollidesWith = collidesWith;
+            settings.m_AnimationSettings_Update.m_texturePath = "WhiteBox";
+            settings.m_AnimationSettings_Update.m_frameWidth = 40;
+            settings.m_AnimationSettings_Update.m_frameHeight = 40;
+            settings.m_AnimationSettings_Update.m_frameCount = 1;
+            SpriteBase sprite = new SpriteBase(settings, null);
+            sprite.Position_Polar = position;
+            sprite.m_SpriteState = SpriteState.Active;
+            sprite.m_HasEnteredScreen = true;
+            Shared.mCollisionManager.AddSpriteBase(sprite);
+            return sprite;
+        }
+
+        [Fact]
+        public void CollisionManager_ReportsACollisionBetweenTwoActiveSprites()
+        {
+            Tick(1000);
+            SpriteBase player = NewSprite(SpriteType.Player, SpriteType.Enemy, new Vector2(300, 300));
+            SpriteBase enemy = NewSprite(SpriteType.Enemy, SpriteType.Player, new Vector2(320, 310));
+            SpriteBase farAway = NewSprite(SpriteType.Enemy, SpriteType.Player, new Vector2(700, 300));
+            try
+            {
+                Assert.Equal(new Rectangle(0, 0, 40, 40), player.Dimensions); // the size of its animation's frames
+
+                Shared.mCollisionManager.Update();
+
+                Assert.Same(enemy, player.m_LastCollider);
+                Assert.Same(player, enemy.m_LastCollider);
+                Assert.Null(farAway.m_LastCollider);
+            }
+            finally
+            {
+                player.m_SpriteState = enemy.m_SpriteState = farAway.m_SpriteState = SpriteState.Dead;
+            }
+        }
     }
 }
