@@ -26,13 +26,19 @@ namespace NYN.Tests
             return Gamer.SignedInGamers.First(g => g.PlayerIndex == index);
         }
 
+        // the profile of a gamer on another console: not signed in on this one
+        static SignedInGamer OtherConsoleGamer()
+        {
+            return new SignedInGamer(PlayerIndex.One) { Gamertag = "Visitor" };
+        }
+
         [Fact]
         public void HostedSession_CarriesAPlayedCardFromTheHostsPacketToTheOtherConsolesGame()
         {
             NetworkHelper host = new NetworkHelper();
             host.NetworkSession = NetworkSession.Create(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.One) }, 8, 0, new NetworkSessionProperties());
             AvailableNetworkSessionCollection found = NetworkSession.EndFind(
-                NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.Two) }, new NetworkSessionProperties(), null, null));
+                NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { OtherConsoleGamer() }, new NetworkSessionProperties(), null, null));
             NetworkHelper client = new NetworkHelper();
             client.NetworkSession = NetworkSession.Join(found.Single());
             host.NetworkSession.Update();
@@ -114,7 +120,7 @@ namespace NYN.Tests
 
                 // ...that a second console finds and joins
                 AvailableNetworkSessionCollection found = NetworkSession.EndFind(
-                    NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { SignIn(PlayerIndex.Two) }, new NetworkSessionProperties(), null, null));
+                    NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { OtherConsoleGamer() }, new NetworkSessionProperties(), null, null));
                 secondConsole = NetworkSession.Join(found.Single());
                 secondConsole.Update();
                 m_game.Seconds(1);
