@@ -18,7 +18,7 @@ namespace NYN.Tests
         }
 
         // title menu -> local game -> choose players -> create -> lobby -> ready -> start: the match is dealt
-        void StartLocalMatch(int cardsPerPlayer = 7, int roundMinutes = 5, int roundsToWin = 3)
+        void StartLocalMatch(int cardsPerPlayer = 7, int roundMinutes = 5, int roundsToWin = 3, System.Action inLobby = null)
         {
             m_game.ToTitleMenu();
             Main._enum_GameType = Main.GameType.LocalGame;
@@ -27,9 +27,16 @@ namespace NYN.Tests
             m_game.Press(Buttons.A);
             m_game.Seconds(1.1);
             Assert.Equal(NetworkSessionState.Lobby, Main._networkHelper.NetworkSession.SessionState);
-            Main._CardsPerPlayer = cardsPerPlayer;
-            Main._RoundMinutes = roundMinutes;
             Main._RoundsToWinMatch = roundsToWin;
+            if (inLobby != null)
+            {
+                inLobby();
+            }
+            else
+            {
+                Main._CardsPerPlayer = cardsPerPlayer;
+                Main._RoundMinutes = roundMinutes;
+            }
             m_game.Press(Buttons.A); // ready
             m_game.Press(Buttons.A); // the host starts the match
             Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.Play, 40), Main._enum_gameState.ToString());
@@ -176,6 +183,51 @@ namespace NYN.Tests
             Assert.Equal(Main.TutorialTips.Dealing, Main._enum_TutorialTips);
             m_game.Press(Buttons.B);
             Assert.Equal(Main.TutorialTips.None, Main._enum_TutorialTips);
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+    
+        [Fact]
+        public void CustomSettings_ChangeTheMatchThatFollows()
+        {
+            StartLocalMatch(inLobby: () =>
+            {
+                m_game.Press(Buttons.Back);          // the host edits the settings
+                Assert.True(m_game.Get<bool>("_EditSettings"));
+                m_game.Set("_enum_CustomSettings", Main.CustomSettings.MatchType);
+                m_game.Press(Buttons.DPadUp);        // statistics
+                m_game.Press(Buttons.DPadRight);     // custom
+                Assert.Equal(Main.StatsType.Custom, Main._enum_statsType);
+                for (int i = 0; i < 4; i++)
+                    m_game.Press(Buttons.DPadDown);  // cards dealt
+                m_game.Press(Buttons.DPadLeft);
+                m_game.Press(Buttons.DPadDown);      // round time limit
+                m_game.Press(Buttons.DPadLeft);
+                m_game.Press(Buttons.A);             // done
+                Assert.False(m_game.Get<bool>("_EditSettings"));
+            });
+
+            Assert.Equal(6, Main._CardsPerPlayer);
+            Assert.Equal(0, Main._RoundMinutes);
+            Assert.All(Main.GetAllPlayers(), p => Assert.Equal(6, Main._deck.GetCardCounts(p.m_index)));
+            m_game.Seconds(2);
+            Assert.Equal(0, Main._RoundTimeLeft);
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void LastCard_ChallengeStartsAndEnds()
+        {
+            StartLocalMatch(cardsPerPlayer: 3, roundMinutes: 0, roundsToWin: 3);
+            m_game.DrawEvery = 10;
+
+            Assert.True(m_game.Until(() => Server._lastCardPlayedBy > 0, 300));
+            int caller = Server._lastCardPlayedBy;
+            Assert.Equal(1, Main._deck.GetCardCounts(caller));
+            Assert.True(m_game.Until(() => m_game.Get<bool>("_ShowLastCardButtons") && Main._LastCardButtons.Count == Main._NumLastCardPatternButtons, 5));
+
+            Assert.True(m_game.Until(() => Server._lastCardPlayedBy == 0, 30));
+            m_game.DrawEvery = 1;
+            Assert.Contains(Main._LogTextLines._lines, line => line.pairs.Any(p => p.text.Contains("last card") || p.text.Contains("draw 2 cards")));
             Assert.Empty(GameDriver.UnexpectedErrors());
         }
     }
