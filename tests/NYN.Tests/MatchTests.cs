@@ -110,13 +110,16 @@ namespace NYN.Tests
             m_game.DrawEvery = 10;
             bool winnerShown = false;
 
+            bool fireworksFlew = false;
             Assert.True(m_game.Until(() =>
             {
                 winnerShown |= Main._enum_gameState == Main.GameState.DrawMatchWinner;
+                fireworksFlew |= m_game.Get<Fireworks[]>("_fireworks").Any(f => f.m_trailParticles.FreeParticleCount < f.m_trailParticles.ParticleCount);
                 return m_game.Get<bool>("_ShowMatchStats");
             }, 600));
             m_game.DrawEvery = 1;
             Assert.True(winnerShown);
+            Assert.True(fireworksFlew);
 
             m_game.Seconds(1.1);
             m_game.Press(Buttons.A);
@@ -228,6 +231,24 @@ namespace NYN.Tests
             Assert.True(m_game.Until(() => Server._lastCardPlayedBy == 0, 30));
             m_game.DrawEvery = 1;
             Assert.Contains(Main._LogTextLines._lines, line => line.pairs.Any(p => p.text.Contains("last card") || p.text.Contains("draw 2 cards")));
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+    
+        [Fact]
+        public void SuddenDeath_WhenTheMatchEndsInATie()
+        {
+            StartLocalMatch(cardsPerPlayer: 3, roundMinutes: 0, roundsToWin: 1);
+            m_game.DrawEvery = 10;
+            Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.RoundOver, 600));
+
+            // everybody ends the round with the same score
+            foreach (Player player in Main.GetAllPlayers())
+                player.m_score = player.m_pointsEarned = 0;
+
+            Assert.True(m_game.Until(() => Main._enum_gameState == Main.GameState.DrawSuddenDeath, 30));
+            Assert.True(m_game.Until(() => m_game.Get<int>("_RoundNumber") == 2 && Main._enum_gameState == Main.GameState.Play, 60));
+            m_game.DrawEvery = 1;
+            Assert.False(m_game.Get<bool>("_ShowMatchStats"));
             Assert.Empty(GameDriver.UnexpectedErrors());
         }
     }

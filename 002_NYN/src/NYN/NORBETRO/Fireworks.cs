@@ -68,11 +68,6 @@ namespace NORBETRO
 			}
 		}
 
-		public bool IsActive
-		{
-			get { return m_state != FireworkState.Idle; }
-		}
-
 		/// <summary>
 		/// launches the rocket from position once interval milliseconds have passed
 		/// </summary>
