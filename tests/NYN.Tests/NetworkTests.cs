@@ -148,5 +148,51 @@ namespace NYN.Tests
                     secondConsole.Dispose();
             }
         }
+    
+        [Fact]
+        public void Search_ListsTheOpenSessionAndJoinsTheOneChosen()
+        {
+            Guide.IsTrialMode = false;
+            NetworkSession otherConsole = null;
+            try
+            {
+                // another console hosts a System Link game with the settings it publishes
+                NetworkSessionProperties properties = new NetworkSessionProperties();
+                int[] published = { (int)Main.MatchType.DeathMatch, (int)Main.StatsType.Custom, 4, 5, (int)Main.LastCardDifficulty.Easy, 10, 9, 0 };
+                for (int i = 0; i < published.Length; i++)
+                    properties[i] = published[i];
+                otherConsole = NetworkSession.Create(NetworkSessionType.SystemLink, new[] { OtherConsoleGamer() }, 8, 0, properties);
+
+                Main._enum_GameType = Main.GameType.SystemLink;
+                m_game.Press(Buttons.A);
+                m_game.JoinIfAsked();
+                m_game.Press(Buttons.A);
+                Assert.True(m_game.Until(() => Main._networkHelper.AvailableSessions != null && !m_game.Get<bool>("_ShowSearching"), 20));
+                Assert.Equal("Visitor", Main._networkHelper.AvailableSessions.Single().HostGamertag);
+
+                m_game.Seconds(1.1);
+                m_game.Press(Buttons.A);
+                Assert.True(m_game.Get<bool>("_ShowJoining"));
+                Assert.True(m_game.Until(() => Main._networkHelper.NetworkSession != null, 2));
+
+                NetworkSession joined = Main._networkHelper.NetworkSession;
+                Assert.NotNull(joined);
+                Assert.False(joined.IsHost);
+                Assert.Equal(NetworkSessionState.Lobby, joined.SessionState);
+                Assert.Equal("Visitor", joined.Host.Gamertag);
+                Assert.Equal(4, Main._TotalPlayers);          // the host's settings
+                Assert.Equal(10, Main._RoundMinutes);
+                otherConsole.Update();
+                Assert.Equal(2, otherConsole.AllGamers.Count);
+                Assert.Empty(GameDriver.UnexpectedErrors());
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+                m_game.ToTitleMenu();
+                if (otherConsole != null)
+                    otherConsole.Dispose();
+            }
+        }
     }
 }
