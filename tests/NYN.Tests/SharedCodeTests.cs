@@ -178,5 +178,43 @@ namespace NYN.Tests
                 player.m_SpriteState = enemy.m_SpriteState = farAway.m_SpriteState = SpriteState.Dead;
             }
         }
+    
+        ScrollingBackgroundLayer NewLayer(ScrollingBackgroundLayer.LastFrameAction lastFrameAction)
+        {
+            BackgroundFrameSettings frame = new BackgroundFrameSettings("WhiteBox", SpriteEffects.None);
+            ScrollingBackgroundLayer layer = new ScrollingBackgroundLayer(new[] { frame, frame, frame }, new Rectangle(0, 0, 100, 100),
+                new Rectangle(0, 0, 100, 100), Vector2.Zero, ScrollingBackgroundLayer.ScrollDirection.RightToLeft, lastFrameAction, 10);
+            layer.LoadContent();
+            return layer;
+        }
+
+        [Fact]
+        public void ScrollingBackground_ScrollsItsFramesAndWrapsOrStopsAtTheLast()
+        {
+            Tick(0);
+            ScrollingBackgroundLayer looping = NewLayer(ScrollingBackgroundLayer.LastFrameAction.Loop);
+            ScrollingBackgroundLayer stopping = NewLayer(ScrollingBackgroundLayer.LastFrameAction.Stop);
+            List<int> reached = new List<int>();
+            int ended = 0;
+            looping.FrameStarted += (sender, index) => reached.Add(index);
+            stopping.LastFrameEnded += sender => ended++;
+
+            for (int i = 0; i < 400; i++)
+            {
+                GameTime time = Tick(10);
+                looping.Update(time.ElapsedGameTime, 5f);
+                stopping.Update(time.ElapsedGameTime, 5f);
+            }
+
+            // 400 steps of 5 pixels cross twenty frames of 100: the looping layer wraps its three frames round and goes on
+            Assert.True(looping.m_ScrollingEnabled);
+            Assert.Equal(new[] { 1, 2 }, reached);
+            BackgroundFrame[] frames = (BackgroundFrame[])typeof(ScrollingBackgroundLayer)
+                .GetField("m_BackgroundFrames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(looping);
+            Assert.All(frames, f => Assert.InRange(f.m_currentPosition.X, -100f, 300f));
+            Assert.False(stopping.m_ScrollingEnabled);
+            Assert.Equal(1, ended);
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
     }
 }
