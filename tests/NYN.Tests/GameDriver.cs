@@ -33,6 +33,9 @@ namespace NYN.Tests
         TimeSpan m_total;
         int m_frame;
 
+        // the game clock
+        public TimeSpan Now { get { return m_total; } }
+
         // draw one frame in so many (long runs of the game draw less often)
         public int DrawEvery = 1;
 

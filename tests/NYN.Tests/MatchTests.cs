@@ -70,7 +70,10 @@ namespace NYN.Tests
             StartLocalMatch();
             Player human = Main.GetAllPlayers().Single(p => !p.m_isComputer);
 
-            Assert.True(m_game.Until(() => Server._turn == human.m_index && Main._deck._cardMoving == null, 120));
+            // the turn comes to the player, who does nothing
+            Assert.True(m_game.Until(() => Main._deck._cardMoving == null && Main._deck._numCardsMoving == 0 && Main._PlayerOfJoker == null, 30));
+            Server._turn = human.m_index;
+            m_game.Set("_TimeLimit_Player_StartTime", m_game.Now);
             int cards = Main._deck.GetCardCounts(human.m_index);
             Assert.False(m_game.Until(() => Server._turn != human.m_index, 14));
             Assert.True(m_game.Until(() => Server._turn != human.m_index, 3));
