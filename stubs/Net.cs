@@ -459,11 +459,10 @@ namespace Microsoft.Xna.Framework.Net
 
         public void Dispose()
         {
-            if (m_ended && !m_hub.m_views.Contains(this))
-            {
-                m_pendingEvents.Clear();
+            // the events not yet raised go with the session: disposing raises SessionEnded alone
+            m_pendingEvents.Clear();
+            if (m_ended)
                 return;
-            }
 
             m_hub.RemoveView(this, NetworkSessionEndReason.HostEndedSession);
             Update();
