@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
@@ -17,8 +18,11 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerProfile
     {
-        // XNA 3.x: the profile picture; local profiles have none
-        public Texture2D GamerPicture { get { return null; } }
+        // made once on the game's graphics device by the GamerServicesComponent
+        internal static Texture2D s_picture;
+
+        // XNA 3.x: the profile picture; every local profile shows the same blank placeholder (missing art)
+        public Texture2D GamerPicture { get { return s_picture; } }
     }
 
     public abstract class Gamer
@@ -142,6 +146,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         readonly bool[] m_guideWasDown = new bool[4];
 
         public GamerServicesComponent(Game game) : base(game) { }
+
+        // the game's graphics device exists now: the profiles' picture is made on it, as large as XNA's gamer pictures
+        public override void Initialize()
+        {
+            GamerProfile.s_picture = new Texture2D(Game.GraphicsDevice, 64, 64);
+            GamerProfile.s_picture.SetData(Enumerable.Repeat(Color.White, 64 * 64).ToArray());
+            base.Initialize();
+        }
 
         public override void Update(GameTime gameTime)
         {

@@ -61,6 +61,43 @@ namespace NYN.Tests
         }
 
         [Fact]
+        public void ViewStats_ShowsTheSignedInProfilesAndOpensTheChosenProfilesRecords()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                m_game.ToTitleMenu();
+                Guide.ShowSignIn(2, false);
+                Main._enum_GameType = Main.GameType.LocalGame;
+                m_game.Press(Buttons.A);
+                m_game.JoinIfAsked();
+                m_game.Press(Buttons.DPadDown);
+                Assert.Equal(Main.LobbyAction.ViewStats, Main._enum_lobbyAction);
+                m_game.Press(Buttons.A);
+                Assert.True(m_game.Get<bool>("_ShowRecords_Pregame"));
+
+                // the profiles to choose from are drawn
+                m_game.Seconds(0.5);
+                Assert.Empty(GameDriver.UnexpectedErrors());
+
+                // the second profile is chosen and its records open
+                m_game.Press(Buttons.DPadRight);
+                m_game.Press(Buttons.A);
+                Assert.Equal(Gamer.SignedInGamers[1].Gamertag, m_game.Get<Player>("_rankedStats_PlayerObject").m_name);
+                m_game.Seconds(0.5);
+                Assert.Empty(GameDriver.UnexpectedErrors());
+
+                m_game.Press(Buttons.B);
+                m_game.Press(Buttons.B);
+                Assert.False(m_game.Get<bool>("_ShowRecords_Pregame"));
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+
+        [Fact]
         public void Trial_SystemLinkShowsTheFeatureDisabledScreenAndTheMarketplaceDeclines()
         {
             m_game.ToTitleMenu();
