@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SharedCode;
+using SharedCode.Particles2D;
 using SharedCode.Waypoints;
+using SharedCode.Weapons;
 using Xunit;
 
 namespace NYN.Tests
@@ -139,7 +142,8 @@ namespace NYN.Tests
             Assert.True(Vector2.Distance(sprite.Position_Polar, new Vector2(200, 300)) < route.AtDestinationLimit + 5);
         }
     
-        SpriteBase NewSprite(SpriteType type, SpriteType collidesWith, Vector2 position)
+        // a sprite whose body is a one-frame 40x40 animation that does not loop
+        static SpriteSettings BoxSettings(SpriteType type, SpriteType collidesWith)
         {
             SpriteSettings settings = new SpriteSettings(true);
             settings.m_SpriteType = type;
@@ -148,7 +152,12 @@ namespace NYN.Tests
             settings.m_AnimationSettings_Update.m_frameWidth = 40;
             settings.m_AnimationSettings_Update.m_frameHeight = 40;
             settings.m_AnimationSettings_Update.m_frameCount = 1;
-            SpriteBase sprite = new SpriteBase(settings, null);
+            return settings;
+        }
+
+        SpriteBase NewSprite(SpriteType type, SpriteType collidesWith, Vector2 position)
+        {
+            SpriteBase sprite = new SpriteBase(BoxSettings(type, collidesWith), null);
             sprite.Position_Polar = position;
             sprite.m_SpriteState = SpriteState.Active;
             sprite.m_HasEnteredScreen = true;
@@ -179,6 +188,173 @@ namespace NYN.Tests
             }
         }
     
+        // the sprites of a caller's pool
+        class PooledSprite : SpriteBase, ISpriteBase
+        {
+            public PooledSprite(SpriteSettings settings, SpriteManagerBase manager) : base(settings, manager) { }
+            public void Deactivate(bool bypassDeactivateSound) { DeactivateSpriteBase(bypassDeactivateSound); }
+            public void ResetWeapons() { }
+        }
+
+        void UpdateFrames(int frames, IEnumerable<SpriteBase> sprites)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                TimeSpan elapsed = Tick(1000.0 / 60).ElapsedGameTime;
+                foreach (SpriteBase sprite in sprites)
+                    sprite.Update(elapsed);
+            }
+        }
+
+        // draws on a black screen as the caller's Draw does, and reads the screen back
+        static Color[] DrawOnBlack(Action draw)
+        {
+            Rectangle screen = Shared.mBounds2D_Screen;
+            using (RenderTarget2D target = new RenderTarget2D(Shared.GraphicsDevice, screen.Width, screen.Height))
+            {
+                Shared.GraphicsDevice.SetRenderTarget(target);
+                Shared.GraphicsDevice.Clear(Color.Black);
+                draw();
+                Shared.GraphicsDevice.SetRenderTarget(null);
+                Color[] pixels = new Color[screen.Width * screen.Height];
+                target.GetData(pixels);
+                return pixels;
+            }
+        }
+
+        static bool Lit(Color[] pixels, Vector2 at)
+        {
+            return pixels[(int)at.Y * Shared.mBounds2D_Screen.Width + (int)at.X] != Color.Black;
+        }
+
+        [Fact]
+        public void SpritePool_ActivatesTwoSpritesThatAreDrawnThenRecyclesThem()
+        {
+            Tick(1000);
+            SpriteSettings settings = BoxSettings(SpriteType.Enemy, SpriteType.Player);
+            settings.m_AnimationSettings_Update.m_frameMilliseconds = 50; // its one frame has played after 50 ms
+            SpriteManagerBase pool = new SpriteManagerBase(settings);
+            pool.LoadContent();
+            PooledSprite[] sprites = new PooledSprite[3];
+            for (int i = 0; i < sprites.Length; i++)
+            {
+                sprites[i] = new PooledSprite(settings, pool);
+                sprites[i].LoadContent(null, pool.m_animationTexture_Update);
+                sprites[i].Position_Polar = new Vector2(200 + 200 * i, 300);
+            }
+            Action draw = () =>
+            {
+                Shared.mSpriteBatch.Begin();
+                foreach (PooledSprite sprite in sprites)
+                    sprite.Draw2DContent();
+                Shared.mSpriteBatch.End();
+            };
+
+            // two come alive on their fuse and are drawn as long as they are active
+            sprites[0].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, 20);
+            sprites[1].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, 20);
+            UpdateFrames(20, sprites);
+            Assert.Equal(new[] { SpriteState.Active, SpriteState.Active, SpriteState.Available }, sprites.Select(s => s.m_SpriteState));
+            Color[] screen = DrawOnBlack(draw);
+            Assert.Equal(new[] { true, true, false }, sprites.Select(s => Lit(screen, s.Position_Polar)));
+
+            // recycled, they are not drawn, and the pool activates one again
+            sprites[0].Deactivate(false);
+            sprites[1].Deactivate(false);
+            Assert.All(sprites, s => Assert.Equal(SpriteState.Available, s.m_SpriteState));
+            Assert.DoesNotContain(true, sprites.Select(s => Lit(DrawOnBlack(draw), s.Position_Polar)));
+            sprites[1].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, 20);
+            UpdateFrames(20, sprites);
+            Assert.True(Lit(DrawOnBlack(draw), sprites[1].Position_Polar));
+            sprites[1].Deactivate(true);
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void Weapon_FiresTwoShotsThatFlyTheirRangeAndAreRecycled()
+        {
+            Tick(1000);
+            SpriteBase gunner = new SpriteBase(BoxSettings(SpriteType.Player, SpriteType.Enemy), null);
+            gunner.Position_Polar = new Vector2(300, 600);
+            SpriteSettings bullet = BoxSettings(SpriteType.Player, SpriteType.Enemy);
+            bullet.m_isWeapon = true;
+            bullet.m_fireDelay = 500;
+            WeaponManagerBase gun = new WeaponManagerBase(gunner, new WeaponManagerSettings(3, Vector3.Zero, bullet, null, 0));
+            gun.LoadContent();
+            Dictionary<SpriteBase, float> flown = new Dictionary<SpriteBase, float>();
+            foreach (SpriteBase shot in gun.m_sprites)
+            {
+                shot.LoadContent(null, gun.m_animationTexture_Update);
+                shot.m_SpriteRange.SpriteRangeHit += (SpriteRange sender, ref SpriteBase owner, Vector3 position) =>
+                {
+                    flown[owner] = Vector2.Distance(owner.Center_Polar, gunner.Center_Polar);
+                    ((WeaponBase)owner).Deactivate(true);
+                };
+            }
+
+            // two shots, then none while the fire delay runs
+            gun.Fire(new Vector3(0, 300, 0), 2, Vector3.Zero, 0, 0, 100);
+            gun.Fire(new Vector3(0, 300, 0), 2, Vector3.Zero, 0, 0, 100);
+            Assert.Equal(2, gun.m_sprites.Count(s => s.m_SpriteState == SpriteState.Queued));
+
+            UpdateFrames(60, gun.m_sprites);
+            Assert.Equal(2, flown.Count);
+            Assert.All(flown.Values, distance => Assert.InRange(distance, 100f, 130f)); // its range, from where it was launched
+            Assert.All(gun.m_sprites, s => Assert.Equal(SpriteState.Available, s.m_SpriteState));
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void ParticleBurst_IsAddedWhileThePoolHasFreeParticles()
+        {
+            PS2DSettings settings = new PS2DSettings();
+            settings.m_NumParticles = new EZFX.SharedCode.MinMax(20);
+            settings.m_Lifetime = new EZFX.SharedCode.MinMaxF(1f);
+            ParticleSystem2D burst = new ParticleSystem2D(settings, 2);
+            burst.Initialize();
+            Func<int> alive = () => ((Particle[])typeof(ParticleSystem2D)
+                .GetField("particles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(burst)).Count(p => p.m_active);
+
+            Assert.True(burst.AddParticles(new Vector2(100, 100)));
+            Assert.True(burst.AddParticles(new Vector2(200, 100)));
+            Assert.Equal(40, alive());
+            Assert.False(burst.AddParticles(new Vector2(300, 100))); // the pool is used up
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
+        [Fact]
+        public void Laser_HitsATargetOnItsDrawnBeamAndNotOneOffIt()
+        {
+            Tick(1000);
+            SpriteSettings settings = new SpriteSettings(true);
+            settings.m_SpriteType = SpriteType.Player;
+            settings.m_LaserSettings = new SharedCode.LightningEffects.LaserSettings { m_angle = MathHelper.PiOver4, m_length = 300 };
+            SpriteBase gunner = new SpriteBase(settings, null);
+            gunner.LoadContent(null);
+            gunner.Position_Polar = new Vector2(200, Shared.mBounds2D_Screen.Height / 2);
+            gunner.m_SpriteState = SpriteState.Active;
+            gunner.Update(Tick(1000.0 / 60).ElapsedGameTime);
+
+            // a point 200 pixels along the beam at 45 degrees, up-right on screen, and its mirror down-right
+            Vector2 upRight = gunner.Position_Polar + new Vector2(141, -141);
+            Vector2 downRight = gunner.Position_Polar + new Vector2(141, 141);
+            Color[] screen = DrawOnBlack(gunner.Draw3DContentWithInternalShader);
+            Assert.True(Lit(screen, upRight));
+            Assert.False(Lit(screen, downRight));
+
+            SpriteSettings targetSettings = new SpriteSettings(true);
+            targetSettings.m_CollisionRectangle = new Rectangle(0, 0, 20, 20);
+            SpriteBase onBeam = new SpriteBase(targetSettings, null);
+            onBeam.LoadContent(null);
+            onBeam.Position_Polar = upRight - new Vector2(10, 10);
+            SpriteBase offBeam = new SpriteBase(targetSettings, null);
+            offBeam.LoadContent(null);
+            offBeam.Position_Polar = downRight - new Vector2(10, 10);
+            Assert.True(gunner.Collide(onBeam));
+            Assert.False(gunner.Collide(offBeam));
+            Assert.Empty(GameDriver.UnexpectedErrors());
+        }
+
         ScrollingBackgroundLayer NewLayer(ScrollingBackgroundLayer.LastFrameAction lastFrameAction)
         {
             BackgroundFrameSettings frame = new BackgroundFrameSettings("WhiteBox", SpriteEffects.None);

@@ -356,6 +356,7 @@ namespace SharedCode
                 m_SpriteSettings = SpriteSettings;
 
                 m_activateTimer = new SpriteTimer(this);
+                m_SpriteRange = new SpriteRange(this);
 
                 m_diffuseColor = SpriteSettings.m_diffuseColor;
                 Initialize();

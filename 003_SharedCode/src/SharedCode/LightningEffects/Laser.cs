@@ -67,7 +67,8 @@ namespace SharedCode.LightningEffects
         /// </summary>
         public void Update(Vector3 origin)
         {
-            Vector3 direction = new Vector3((float)Math.Cos(m_settings.m_angle), -(float)Math.Sin(m_settings.m_angle), 0f);
+            // the beam turns counter-clockwise on screen, as the sprite's collision rectangle turns by -m_angle
+            Vector3 direction = new Vector3((float)Math.Cos(m_settings.m_angle), (float)Math.Sin(m_settings.m_angle), 0f);
             Vector3 side = new Vector3(-direction.Y, direction.X, 0f) * (m_settings.m_width / 2);
             Vector3 end = origin + direction * m_settings.m_length;
 

@@ -141,13 +141,14 @@ namespace SharedCode.Particles2D
                     numDesired = Shared.mRandom.Next(mParticleSystem2DSettings.m_NumParticles.minValue, mParticleSystem2DSettings.m_NumParticles.maxValue);
                 }
 
-                for (int i = 0; i < numDesired; i++)
+                for (int i = 0; i < particles.Length && numDesired > 0; i++)
                 {
                     //Look for an inactive particle to reuse
                     if (particles[i].m_active == false)
                     {
                         //Create the new particle
                         InitializeParticle(ref particles[i], where, color);
+                        numDesired--;
 
                         //Show success
                         success = true;

@@ -69,7 +69,8 @@ namespace SharedCode
         {
             try
             {
-                if (m_finished || m_settings.m_frameCount <= 0)
+                // an animation with no frame time stays on its frame
+                if (m_finished || m_settings.m_frameCount <= 0 || m_settings.m_frameMilliseconds <= 0)
                     return;
 
                 m_frameElapsed += Shared.mGameTime.ElapsedGameTime.TotalMilliseconds;
@@ -94,7 +95,8 @@ namespace SharedCode
         {
             try
             {
-                if (m_texture == null || m_finished)
+                // a finished animation that does not loop goes on showing its last frame
+                if (m_texture == null)
                     return;
 
                 int columns = Math.Max(1, m_texture.Width / m_settings.m_frameWidth);

@@ -24,6 +24,10 @@ namespace SharedCode
         {
             try
             {
+                // a thrust with no settings file has no trail to load
+                if (String.IsNullOrEmpty(m_settings.m_ParticleSettingsFile))
+                    return;
+
                 m_emitter = new ParticleEmitter2D(m_settings.m_ParticleSettingsFile, Math.Max(1, m_settings.m_EffectCount), Shared.Content);
             }
             catch (Exception ex)
