@@ -262,7 +262,8 @@ namespace NYN.Tests
             sprites[0].Deactivate(false);
             sprites[1].Deactivate(false);
             Assert.All(sprites, s => Assert.Equal(SpriteState.Available, s.m_SpriteState));
-            Assert.DoesNotContain(true, sprites.Select(s => Lit(DrawOnBlack(draw), s.Position_Polar)));
+            screen = DrawOnBlack(draw);
+            Assert.DoesNotContain(true, sprites.Select(s => Lit(screen, s.Position_Polar)));
             sprites[1].m_activateTimer.Start(Shared.mGameTime.TotalGameTime, 20);
             UpdateFrames(20, sprites);
             Assert.True(Lit(DrawOnBlack(draw), sprites[1].Position_Polar));
