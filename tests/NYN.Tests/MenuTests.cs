@@ -98,6 +98,46 @@ namespace NYN.Tests
         }
 
         [Fact]
+        public void LobbyMenus_DownAndUpStepThroughTheItemsAsTheyStandOnScreen()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                m_game.ToTitleMenu();
+                Main._enum_GameType = Main.GameType.SystemLink;
+                m_game.Press(Buttons.A);
+                m_game.JoinIfAsked();
+                Assert.Equal(Main.TitleMenus.XboxLiveLobbyActionMenu, m_game.Get<Main.TitleMenus>("_enum_titleMenu"));
+
+                Main.LobbyAction[] down = { Main.LobbyAction.Create, Main.LobbyAction.Search, Main.LobbyAction.QuickMatch };
+                foreach (Main.LobbyAction expected in down)
+                {
+                    m_game.Press(Buttons.DPadDown);
+                    Assert.Equal(expected, Main._enum_lobbyAction);
+                }
+                Main.LobbyAction[] up = { Main.LobbyAction.Search, Main.LobbyAction.Create, Main.LobbyAction.QuickMatch };
+                foreach (Main.LobbyAction expected in up)
+                {
+                    m_game.Press(Buttons.DPadUp);
+                    Assert.Equal(expected, Main._enum_lobbyAction);
+                }
+
+                // the Xbox LIVE menu: Up from Create is Quick Match
+                m_game.Press(Buttons.B);
+                Main._enum_GameType = Main.GameType.XboxLiveGame;
+                m_game.Press(Buttons.A);
+                m_game.JoinIfAsked();
+                Main._enum_lobbyAction = Main.LobbyAction.Create;
+                m_game.Press(Buttons.DPadUp);
+                Assert.Equal(Main.LobbyAction.QuickMatch, Main._enum_lobbyAction);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+
+        [Fact]
         public void Trial_SystemLinkShowsTheFeatureDisabledScreenAndTheMarketplaceDeclines()
         {
             m_game.ToTitleMenu();

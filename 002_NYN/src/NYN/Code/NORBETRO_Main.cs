@@ -333,7 +333,7 @@ namespace NORBETRO
                 {
                     if (Left)
                     {
-                        if (Main._enum_lobbyAction > Main.LobbyAction.Create)
+                        if (Main._enum_lobbyAction > Main.LobbyAction.QuickMatch)
                         {
                             Main._enum_lobbyAction = Main._enum_lobbyAction - 1;
                         }
@@ -344,7 +344,7 @@ namespace NORBETRO
                     }
                     else //right
                     {
-                        if (Main._enum_lobbyAction < Main.LobbyAction.QuickMatch)
+                        if (Main._enum_lobbyAction < Main.LobbyAction.Search)
                         {
                             Main._enum_lobbyAction = Main._enum_lobbyAction + 1;
                         }
@@ -358,7 +358,7 @@ namespace NORBETRO
                 {
                     if (Left)
                     {
-                        if (Main._enum_lobbyAction > Main.LobbyAction.Create)
+                        if (Main._enum_lobbyAction > Main.LobbyAction.QuickMatch)
                         {
                             Main._enum_lobbyAction = Main._enum_lobbyAction - 1;
                         }
