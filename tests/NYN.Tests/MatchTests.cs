@@ -76,8 +76,8 @@ namespace NYN.Tests
             m_game.Set("_TimeLimit_Player_StartTime", m_game.Now);
             int cards = Main._deck.GetCardCounts(human.m_index);
             Assert.False(m_game.Until(() => Server._turn != human.m_index, 14));
-            Assert.True(m_game.Until(() => Server._turn != human.m_index, 3));
-            Assert.NotEqual(cards, Main._deck.GetCardCounts(human.m_index));
+            // a card is played or drawn for the player (a playable card drawn leaves the turn with the player)
+            Assert.True(m_game.Until(() => Main._deck.GetCardCounts(human.m_index) != cards, 3));
         }
 
         [Fact]
