@@ -437,16 +437,13 @@ namespace EZFX.EZFX2D
             for (int i = 0; i < instancesPerFrame; i++)
             {
                 // gather a random position on a circle using an origin off-set from the emitters center point
-                origin = Shared.GetRandomPositionOnCircle(radius, origin);
+                Vector2 where = Shared.GetRandomPositionOnCircle(radius, origin);
 
                 // increment rotation angle based on a calculated increment and rotation speed
                 m_rotationAngle += (MathHelper.Pi / 180) * rotationSpeed;
 
                 // position the generated random point using the current rotation angle and a set distance from origin
-                origin = Shared.CalculateDestinationFromOriginForVelocityAndDistance(origin, Shared.CalculateVelocityFromAngle(m_rotationAngle), distanceFromOrigin);
-
-                // where we want to place our particles
-                Vector2 where = origin;
+                where = Shared.CalculateDestinationFromOriginForVelocityAndDistance(where, Shared.CalculateVelocityFromAngle(m_rotationAngle), distanceFromOrigin);
 
                 // figure out how many particles are within a acceptable min/max range
                 int howManyAcceptableRandomParticles = Shared.Random.Next(m_settings.m_minNumParticles, m_settings.m_maxNumParticles);
