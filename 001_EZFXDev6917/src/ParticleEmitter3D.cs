@@ -230,6 +230,7 @@ namespace EZFX.EZFX3D
                 {
                     // Add a new particle
                     m_particles[i].Activate(mRand, ref m_settings, ref position);
+                    m_LiveParticles++;
                 }
             }
         }
