@@ -182,16 +182,9 @@ namespace EZFX.SharedCode
         /// </summary>
         public static Vector2 GetRandomPositionWithinTriangle(Vector2 p1, Vector2 p2, Vector2 p3)
         {
-            // Decide which pair of points we need to get the random
-            // position along the line from.
+            // Get a random position along the line opposite the first point.
             Vector2 result;
-            int chosenPoints = Random.Next(0, 3);
-            switch (chosenPoints)
-            {
-                case 0: GetRandomPositionBetweenTwoPoints(ref p1, ref p2, out result); break;
-                case 1: GetRandomPositionBetweenTwoPoints(ref p2, ref p3, out result); break;
-                default: GetRandomPositionBetweenTwoPoints(ref p1, ref p3, out result); break;
-            }
+            GetRandomPositionBetweenTwoPoints(ref p2, ref p3, out result);
 
             // Figure out the destination by traveling along the line
             GetRandomPositionBetweenTwoPoints(ref p1, ref result, out result);
