@@ -159,6 +159,7 @@ namespace Fonts
                 {
                     tempPos.Y += (int)(sourceRect.Height * size.Y);
                     tempPos.X = position.X;
+                    weInAHorryNow = 0;
                     newline = false;
                 }
                 letterCount++;
@@ -223,12 +224,12 @@ namespace Fonts
                     }
                     break;
                 case Align.Right:
-                    dimensionDiff = (int)position.X - largestX;
+                    dimensionDiff = largestX - (int)position.X;
                     letterCount = 0;
                     foreach (FontCharacter c in m_characters)
                     {
                         if (letterCount >= m_lastAlignedIndex)
-                            c.position.X += dimensionDiff;
+                            c.position.X -= dimensionDiff;
                         letterCount++;
                     }
                     break;
