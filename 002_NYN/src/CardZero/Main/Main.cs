@@ -1,6 +1,7 @@
 #region Using Statements
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -480,7 +481,7 @@ namespace NORBETRO
                     CardsInformation += aCard.identity;        CardsInformation += "|";
                     CardsInformation += (int)aCard.location;   CardsInformation += "|";
                     CardsInformation += aCard.orderIndex;      CardsInformation += "|";
-                    CardsInformation += aCard.layerDepth;      CardsInformation += "|";
+                    CardsInformation += aCard.layerDepth.ToString(CultureInfo.InvariantCulture);      CardsInformation += "|";
                     CardsInformation += aCard.visible ? 1 : 0; CardsInformation += "^";
                 }
 
@@ -563,7 +564,7 @@ namespace NORBETRO
                             newDeck._cards[newDeck._cards.Count - 1].location = (Globals.Location)Enum.ToObject(typeof(Globals.Location), Int32.Parse(cardFields[1]));
                             newDeck._cards[newDeck._cards.Count - 1].orderIndex = Int32.Parse(cardFields[2]);
                             newDeck._cards[newDeck._cards.Count - 1].visible = Int32.Parse(cardFields[4]) == 1;
-                            newDeck._cards[newDeck._cards.Count - 1].layerDepth = float.Parse(cardFields[3]);
+                            newDeck._cards[newDeck._cards.Count - 1].layerDepth = float.Parse(cardFields[3], CultureInfo.InvariantCulture);
 
                             if (newDeck._cards[newDeck._cards.Count - 1].location != Globals.Location.Pile &&
                                 !Globals.IsLocationInDeck(newDeck._cards[newDeck._cards.Count - 1].location))
