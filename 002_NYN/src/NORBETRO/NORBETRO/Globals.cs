@@ -1131,7 +1131,7 @@ namespace NORBETRO
                     {
                         if (Main.GetPlayerForIndex(turn).m_eliminated && Main.GetEliminatedPlayers().Count < Main._TotalPlayers)
                         {
-                            return GetNextPlayerID(turn, clockwise, skip);
+                            return GetNextPlayerID(turn, clockwise, false);
                         }
                     }
                 }
