@@ -393,7 +393,7 @@ namespace NORBETRO
                 Main._sound.Play("MenuClick2");
                 if (Left)
                 {
-                    if (_enum_LastCardDifficulty > LastCardDifficulty.Insane) //left
+                    if (_enum_LastCardDifficulty > LastCardDifficulty.Newbie) //left
                     {
                         _enum_LastCardDifficulty = _enum_LastCardDifficulty - 1;
                     }
@@ -531,6 +531,8 @@ namespace NORBETRO
 
 #region DIALOG BOX CHOOSE LOCAL PLAYERS
 
+        private Texture2D _chooseLocalPlayers_BlankProfileImage;
+
         void DrawDialog_ChooseLocalPlayers()
         {
             try
@@ -636,7 +638,7 @@ namespace NORBETRO
                     Texture2D profileImage_start = (tag as Player).m_picture;
 
                     if (profileImage_start == null)
-                        profileImage_start = new Texture2D(base.GraphicsDevice, ImageRectangles.NYN_Images.CPUIcon.Width, ImageRectangles.NYN_Images.CPUIcon.Height);
+                        profileImage_start = _chooseLocalPlayers_BlankProfileImage ?? (_chooseLocalPlayers_BlankProfileImage = new Texture2D(base.GraphicsDevice, ImageRectangles.NYN_Images.CPUIcon.Width, ImageRectangles.NYN_Images.CPUIcon.Height));
 
                 //****************************
 
