@@ -669,10 +669,13 @@ namespace NORBETRO
 		{
 			try
 			{
+				List<Cards> pileCards = GetCardsForLocation(Globals.Location.Pile);
+				Vector2 activePosition = pileCards.Count > 0 ? pileCards[pileCards.Count - 1].position : Vector2.Zero;
+				float activeRotation = pileCards.Count > 0 ? pileCards[pileCards.Count - 1].rotation : 0f;
+
 				// first shuffle all the cards
 				this.ShuffleAllCards(rand);
 					
-				List<Cards> pileCards = GetCardsForLocation(Globals.Location.Pile);
 				Globals.Location nextHomeLocation = Globals.Location.Shuffle_1;
 
 				int i = 0;
@@ -697,6 +700,12 @@ namespace NORBETRO
 						{
 							card.suit = Globals.Suit.NoSuit;
 						}
+					}
+					else
+					{
+						card.location = Globals.Location.Pile;
+						card.position = activePosition;
+						card.rotation = activeRotation;
 					}
 					++i;
 				}
