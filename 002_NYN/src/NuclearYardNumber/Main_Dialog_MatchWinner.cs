@@ -105,6 +105,8 @@ namespace NORBETRO
 
                     avatarOffset = 0;
                     fPI = fRotation;
+                    strWinnerName = "";
+                    strWinnerScore = "";
 
                     if (player != null)
                     {
