@@ -737,7 +737,11 @@ namespace NORBETRO
                 string playType = Main._enum_GameType.ToString() + Path.DirectorySeparatorChar +
                     Main._enum_MatchType.ToString() + Path.DirectorySeparatorChar +
                     Main._enum_LastCardDifficulty.ToString();
-                if (!Directory.Exists("NukeYourNeighbor" + Path.DirectorySeparatorChar + (this.m_isComputer ? "CPU" : "USER") + Path.DirectorySeparatorChar + playType))
+                container = device.OpenContainer("NukeYourNeighbor");
+                string oldRoot = container.Path.Substring(0, container.Path.LastIndexOf(Path.DirectorySeparatorChar));
+                container.Dispose();
+                container = null;
+                if (!Directory.Exists(oldRoot + Path.DirectorySeparatorChar + (this.m_isComputer ? "CPU" : "USER") + Path.DirectorySeparatorChar + playType))
                 {
                     m_profileStats = new SaveGameData();
                     return false;
