@@ -501,7 +501,7 @@ namespace NORBETRO
                             endQueue = currentTime.Subtract(_startTime).Seconds >= _duration;
                             break;
                         case Internval.Milliseconds:
-                            endQueue = currentTime.Subtract(_startTime).Milliseconds >= _duration;
+                            endQueue = currentTime.Subtract(_startTime).TotalMilliseconds >= _duration;
                             break;
                     }
                     if (endQueue)
