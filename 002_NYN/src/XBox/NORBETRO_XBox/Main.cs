@@ -579,6 +579,9 @@ namespace NORBETRO
                     }
                 }
 
+                if (tmp != "" && tmp.Length < splitIndex)
+                    str += tmp + "\n";
+
                 int indexOf = 0;
 
                 do
@@ -950,8 +953,7 @@ namespace NORBETRO
                 }
 
                 if (Player.MillisecondsToTimeSpan(player.m_profileStats.LastCard_FastestCall) == new TimeSpan() ||
-                    milliseconds < (Player.MillisecondsToTimeSpan(player.m_profileStats.LastCard_FastestCall).Seconds * 1000 +
-                    Player.MillisecondsToTimeSpan(player.m_profileStats.LastCard_FastestCall).Milliseconds))
+                    milliseconds < player.m_profileStats.LastCard_FastestCall)
                 {
                     player.m_profileStats.LastCard_FastestCall = milliseconds;
                     player.m_newRecord.type = Player.NewRecordType.LastCard;
@@ -985,8 +987,7 @@ namespace NORBETRO
                     milliseconds = Player.TimeSpanToMilliseconds(timeSpanDiff);
 
                 if (Player.MillisecondsToTimeSpan(Match.m_fastestLastCard) == new TimeSpan() ||
-                    milliseconds < (Player.MillisecondsToTimeSpan(Match.m_fastestLastCard).Seconds * 1000 +
-                    Player.MillisecondsToTimeSpan(Match.m_fastestLastCard).Milliseconds))
+                    milliseconds < Match.m_fastestLastCard)
                 {
                     Match.m_fastestLastCard = milliseconds;
                     Match.m_fastestLastCard_Player = player;
@@ -1025,9 +1026,7 @@ namespace NORBETRO
                 TimeSpan timeSpanRound = new TimeSpan(0, 0, minutes, seconds);
 
                 if (Player.MillisecondsToTimeSpan(player.m_profileStats.Rounds_FastestWin) == new TimeSpan() ||
-                    (timeSpanRound.Seconds * 1000 +
-                    timeSpanRound.Milliseconds < Player.MillisecondsToTimeSpan(player.m_profileStats.Rounds_FastestWin).Seconds * 1000 +
-                    Player.MillisecondsToTimeSpan(player.m_profileStats.Rounds_FastestWin).Milliseconds))
+                    (timeSpanRound < Player.MillisecondsToTimeSpan(player.m_profileStats.Rounds_FastestWin)))
                     player.m_profileStats.Rounds_FastestWin = Player.TimeSpanToMilliseconds(timeSpanRound);
             }
             catch (Exception ex)
@@ -1057,9 +1056,7 @@ namespace NORBETRO
                 TimeSpan timeSpanMatch = new TimeSpan(0, 0, minutes, seconds);
 
                 if (Player.MillisecondsToTimeSpan(player.m_profileStats.Matches_FastestWin) == new TimeSpan() ||
-                    (timeSpanMatch.Seconds * 1000 +
-                    timeSpanMatch.Milliseconds < Player.MillisecondsToTimeSpan(player.m_profileStats.Matches_FastestWin).Seconds * 1000 +
-                    Player.MillisecondsToTimeSpan(player.m_profileStats.Matches_FastestWin).Milliseconds))
+                    (timeSpanMatch < Player.MillisecondsToTimeSpan(player.m_profileStats.Matches_FastestWin)))
                     player.m_profileStats.Matches_FastestWin = Player.TimeSpanToMilliseconds(timeSpanMatch);
             }
             catch (Exception ex)
