@@ -659,7 +659,7 @@ namespace SharedCode
         {
             try
             {
-                return m_AllSprites.FindAll(sprite => sprite.m_SpriteState == SpriteState.Active &&
+                return m_AllSprites.FindAll(sprite =>
                     sprite.GetType().Name == spriteToMatch.GetType().Name &&
                     sprite.m_SpriteState == state &&
                     !sprite.Equals(spriteToMatch));
