@@ -92,7 +92,7 @@ namespace SharedCode
             get
             {
                 return m_iterations > 1 &&
-                    m_timesIterated < m_iterations;
+                    m_timesIterated < m_iterations - 1;
             }
         }
 
@@ -113,6 +113,10 @@ namespace SharedCode
                         {
                             m_Enabled = false;
                             m_timesIterated = 0;
+                        }
+                        else
+                        {
+                            m_startTime = Shared.mGameTime.TotalGameTime;
                         }
 
                         if (TimerEnded != null) TimerEnded(this);
