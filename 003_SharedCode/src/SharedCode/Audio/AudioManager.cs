@@ -107,7 +107,7 @@ namespace SharedCode.Audio
         void Apply3D(ActiveSound activeSound)
         {
             emitter.Position = activeSound.Emitter.m_position_cartesian;
-            emitter.Forward = Vector3.Normalize(activeSound.Emitter.m_velocity_cartesian);
+            emitter.Forward = activeSound.Emitter.m_velocity_cartesian == Vector3.Zero ? Vector3.Forward : Vector3.Normalize(activeSound.Emitter.m_velocity_cartesian);
             emitter.Up = Vector3.Up;
             emitter.Velocity = activeSound.Emitter.m_velocity_cartesian;
 
