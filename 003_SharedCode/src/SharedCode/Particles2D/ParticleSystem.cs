@@ -274,9 +274,11 @@ namespace SharedCode.Particles2D
                             {
                                 float p = (particles[i].m_liferange) / 100f;
                                 float distance = Vector2.Distance(particles[i].m_position, particles[i].m_origin);
+                                int cumulativePercentage = 0;
                                 for (int jj = 0; jj < mPS2DSettings_Stages.m_PS2DStages.Length; jj++)
                                 {
-                                    if (mPS2DSettings_Stages.m_PS2DStages[jj].m_lifetimePercentage * p > distance)
+                                    cumulativePercentage += mPS2DSettings_Stages.m_PS2DStages[jj].m_lifetimePercentage;
+                                    if (cumulativePercentage * p > distance)
                                     {
                                         Shared.mSpriteBatch.Draw(mPS2DSettings_Stages.m_PS2DStages[jj].m_texture, particles[i].m_position, null, mPS2DSettings_Stages.m_PS2DStages[jj].m_Color, particles[i].m_rotation, mPS2DSettings_Stages.m_origin, Shared.RandomBetween(mPS2DSettings_Stages.m_PS2DStages[jj].m_Scale.minValue, mPS2DSettings_Stages.m_PS2DStages[jj].m_Scale.maxValue), SpriteEffects.None, 0.0f);
                                         break;
@@ -285,10 +287,12 @@ namespace SharedCode.Particles2D
                             }
                             else
                             {
-                                float p = (particles[i].m_lifetime) / 100f;
+                                float p = 1f / 100f;
+                                int cumulativePercentage = 0;
                                 for (int jj = 0; jj < mPS2DSettings_Stages.m_PS2DStages.Length; jj++)
                                 {
-                                    if (mPS2DSettings_Stages.m_PS2DStages[jj].m_lifetimePercentage * p > normalizedLifetime)
+                                    cumulativePercentage += mPS2DSettings_Stages.m_PS2DStages[jj].m_lifetimePercentage;
+                                    if (cumulativePercentage * p > normalizedLifetime)
                                     {
                                         Shared.mSpriteBatch.Draw(mPS2DSettings_Stages.m_PS2DStages[jj].m_texture, particles[i].m_position, null, mPS2DSettings_Stages.m_PS2DStages[jj].m_Color, particles[i].m_rotation, mPS2DSettings_Stages.m_origin, Shared.RandomBetween(mPS2DSettings_Stages.m_PS2DStages[jj].m_Scale.minValue, mPS2DSettings_Stages.m_PS2DStages[jj].m_Scale.maxValue), SpriteEffects.None, 0.0f);
                                         break;
