@@ -762,7 +762,7 @@ namespace SharedCode
         {
             return (current +
                 new Vector3((float)Shared.RandomBetween(-offsetAmount, offsetAmount),
-                    (float)Shared.RandomBetween(-offsetAmount, offsetAmount), current.Z));
+                    (float)Shared.RandomBetween(-offsetAmount, offsetAmount), 0f));
         }
 
         /// <summary>
@@ -824,6 +824,11 @@ namespace SharedCode
                         }
                         lineToAdd = ""; // Reset line to add.
                     }
+                }
+
+                if (lineToAdd.Length > 0 && lineToAdd.Length < splitIndex)
+                {
+                    formattedLines += lineToAdd + "\n";
                 }
 
                 // How many new lines have we created to offset our
@@ -1590,7 +1595,7 @@ namespace SharedCode
 
             // Calculate the difference between the
             // angles relative to the start angle.
-            end += (0f - start);
+            end = MathHelper.WrapAngle(end + (0f - start));
 
             // Here we calculate our distance angle
             start += (0f - start);
