@@ -1998,6 +1998,7 @@ namespace SharedCode
             float radius = maxMoveSpeed / maxAngularVelocity;
             //where we would be going on a circular flight path
             Vector2 defaultPath = new Vector2(Velocity_Polar.Y, -Velocity_Polar.X);
+            defaultPath.Normalize();
             float centerDistance = Math.Min(Vector2.Distance(targetPosition, Position_Polar + (defaultPath * radius)), Vector2.Distance(targetPosition, Position_Polar - (defaultPath * radius)));
 
             if (centerDistance < radius)
@@ -2171,19 +2172,19 @@ namespace SharedCode
 
                 if (m_Animation_Deactivate != null)
                 {
-                    m_Animation_Deactivate.Draw2DContent(position, this.m_rotation.Z, 0f);
+                    m_Animation_Deactivate.Draw2DContent(position, this.m_rotation_Euler.Z, 0f);
                 }
 
                 if (m_SpriteState == SpriteState.Active)
                 {
                     if (m_Animation_Update != null)
                     {
-                        m_Animation_Update.Draw2DContent(position, this.m_rotation.Z, 0f);
+                        m_Animation_Update.Draw2DContent(position, this.m_rotation_Euler.Z, 0f);
                     }
 
                     if (m_Animation_Activate != null)
                     {
-                        m_Animation_Activate.Draw2DContent(position, this.m_rotation.Z, 0f);
+                        m_Animation_Activate.Draw2DContent(position, this.m_rotation_Euler.Z, 0f);
                     }
                 }
 
