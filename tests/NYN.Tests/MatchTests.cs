@@ -50,6 +50,14 @@ namespace NYN.Tests
             Assert.Equal(Main._TotalPlayers, Main.GetAllPlayers().Count);
             Assert.All(Main.GetAllPlayers(), p => Assert.Equal(Main._CardsPerPlayer, Main._deck.GetCardCounts(p.m_index)));
 
+            // in an elimination match, a skip that lands on an eliminated player goes on to the next player
+            Main.MatchType matchType = Main._enum_MatchType;
+            Main._enum_MatchType = Main.MatchType.EliminationMatch;
+            Main.GetPlayerForIndex(3).m_eliminated = true;
+            Assert.Equal(4, Globals.GetNextPlayerID(1, true, true));
+            Main.GetPlayerForIndex(3).m_eliminated = false;
+            Main._enum_MatchType = matchType;
+
             // the turn passes round the table, through the CPU players
             int turnsSeen = 0;
             int lastTurn = Server._turn;

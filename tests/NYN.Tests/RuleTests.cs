@@ -15,9 +15,12 @@ namespace NYN.Tests
     [Collection("Game")]
     public class RuleTests
     {
+        readonly GameDriver m_game;
+
         public RuleTests(GameDriver game)
         {
             SharedCode.Error._XBOXErrorLog.Clear(); // each test looks at the errors of its own run
+            m_game = game;
             game.ToTitleMenu();
         }
 
@@ -107,6 +110,25 @@ namespace NYN.Tests
         [Fact]
         public void Records_SavedThroughStorageAreLoadedAgainAfterARestart()
         {
+            // the fastest wins are replaced by faster ones only, minutes and all
+            Player winner = new Player(false, 1);
+            winner.m_profileStats.Rounds_FastestWin = winner.m_profileStats.Matches_FastestWin = 90000;    // 1:30
+            Main._enum_statsType = Main.StatsType.Ranked;
+            Main._RoundMinutes = 6;
+            Main._RoundTimeLeft = 50;
+            Server._totalMatchTime = 310;                                                                  // 5:10
+            m_game.Call("Records_SetFastestRoundWon", winner, new GameTime());
+            m_game.Call("Records_SetFastestMatchWon", winner);
+            Assert.Equal(90000, winner.m_profileStats.Rounds_FastestWin);
+            Assert.Equal(90000, winner.m_profileStats.Matches_FastestWin);
+            Main._RoundTimeLeft = 300;
+            Server._totalMatchTime = 60;                                                                   // 1:00
+            m_game.Call("Records_SetFastestRoundWon", winner, new GameTime());
+            m_game.Call("Records_SetFastestMatchWon", winner);
+            Assert.Equal(60000, winner.m_profileStats.Rounds_FastestWin);
+            Assert.Equal(60000, winner.m_profileStats.Matches_FastestWin);
+            Main._RoundMinutes = 5;
+
             string root = Path.Combine(Path.GetTempPath(), "nyn-records-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("NYN_STORAGE_ROOT", root);
             try

@@ -87,6 +87,20 @@ namespace NYN.Tests
             Assert.False(once.Update());
             Assert.True(continuous.Update());
             Assert.Equal(21, ended);
+            Tick(60);
+            Assert.False(continuous.Update()); // once a fuse, not every frame after the first
+
+            SharedCode.Timer thrice = new SharedCode.Timer();
+            thrice.Start(m_time, 100, 3);
+            int fired = 0;
+            for (int i = 0; i < 5; i++)
+            {
+                Tick(120);
+                if (thrice.Update())
+                    fired++;
+            }
+            Assert.Equal(3, fired);
+            Assert.False(thrice.m_Enabled);
         }
 
         [Fact]
