@@ -153,7 +153,7 @@ namespace NORBETRO
             {
                 float scale = 0.8f;
 
-                if (time.Subtract(_TimeLimit_Player_StartTime).Seconds >= _numFireworks)
+                if (time.Subtract(_TimeLimit_Player_StartTime).Seconds >= 10)
                 {
                     int playerWhoCares = Server._turn;
                     if (_PlayerOfJoker != null)

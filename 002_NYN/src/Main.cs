@@ -240,7 +240,7 @@ namespace NORBETRO
         public EZFX.EZFX2D.ParticleEmitter2D _menuFlameEmitter;
         private SharedCode.Texture2DEffects.Refraction _Refraction = new SharedCode.Texture2DEffects.Refraction();
         private FirePlume[] _firePlumes = new FirePlume[8];
-        private Fireworks[] _fireworks = new Fireworks[10];
+        private Fireworks[] _fireworks = new Fireworks[_numFireworks];
         public EZFX.EZFX2D.ParticleEmitter2D[] _smokeEmitter = new EZFX.EZFX2D.ParticleEmitter2D[3];
         public EZFX.EZFX2D.ParticleEmitter2D[] _flameEmitter = new EZFX.EZFX2D.ParticleEmitter2D[4];
         public EZFX.EZFX2D.ParticleEmitter2D[] _embersEmitter = new EZFX.EZFX2D.ParticleEmitter2D[3];
@@ -311,12 +311,12 @@ namespace NORBETRO
                      new EZFX.EZFX2D.ParticleEmitter2D(@".\ParticleSettings\Plume_Smoke", 1, this.Content)
                      );
 
-                _rocketTrail = new RocketTrail(_numFireworks, 3);
+                _rocketTrail = new RocketTrail(10, 3);
                 _spinningSymbolFlames = new RocketTrail(5, 3);
 
                 for (int i = 0; i < _fireworks.Length; i++)
                 {
-                    _fireworks[i] = new Fireworks(1, 1, _numFireworks);
+                    _fireworks[i] = new Fireworks(1, 1, 10);
                 }
                 #endregion
                 _textures.m_Cards = Content.Load<Texture2D>("Textures/Cards");
@@ -324,7 +324,7 @@ namespace NORBETRO
                 _textures.m_Images = Content.Load<Texture2D>("Textures/NYN_Images");
                 _textures.m_Backgrounds = Content.Load<Texture2D>("Textures/Backgrounds");
                 _textures.m_Backgrounds2 = Content.Load<Texture2D>("Textures/Backgrounds2");
-                _textures.m_blankTexture = new Texture2D(graphics.GraphicsDevice, _numFireworks, _numFireworks, false, SurfaceFormat.Color);
+                _textures.m_blankTexture = new Texture2D(graphics.GraphicsDevice, 10, 10, false, SurfaceFormat.Color);
 
                 _textures.m_Waterfall = Content.Load<Texture2D>("Textures/waterfall2");
                 _textures.m_RadioActiveBG_GreenLayer = Content.Load<Texture2D>("Textures/RadioActiveBG_GreenLayer");

@@ -274,12 +274,12 @@ namespace NORBETRO
                     SpritePosition.Y = Shared.mBounds2D_Screen.Height * 0.44f;
                     SpritePosition.X = Shared.mBounds2D_Screen.Width * 0.5f;
                     int iBGHeight = 70;
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, iBGHeight + (_numFireworks)),
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, iBGHeight + 10),
                         ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)255), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
 
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, _numFireworks),
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, 10),
                     ImageRectangles.NYN_Images.horizontalRule, Color.White);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y + iBGHeight, Shared.mBounds2D_Screen.Width, _numFireworks),
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y + iBGHeight, Shared.mBounds2D_Screen.Width, 10),
                     ImageRectangles.NYN_Images.horizontalRule, Color.White);
 
 
@@ -326,13 +326,13 @@ namespace NORBETRO
 
                 Shared.mSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                 // Black bar background
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y, Shared.mBounds2D_Screen.Width, iHeight + _numFireworks), 
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y, Shared.mBounds2D_Screen.Width, iHeight + 10), 
                     ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)_blackBarAlpha), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
 
                 // Draw borders...
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y, Shared.mBounds2D_Screen.Width, _numFireworks),
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y, Shared.mBounds2D_Screen.Width, 10),
                 ImageRectangles.NYN_Images.horizontalRule, Color.White);
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y + iHeight, Shared.mBounds2D_Screen.Width, _numFireworks),
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)blackBarPosition.Y + iHeight, Shared.mBounds2D_Screen.Width, 10),
                 ImageRectangles.NYN_Images.horizontalRule, Color.White);
                 blackBarPosition.Y = blackBarPosition.Y + 15;
 

@@ -344,7 +344,7 @@ namespace NORBETRO
 
 
                 int i2 = 0;
-                int maxVisibleSessions = _numFireworks;
+                int maxVisibleSessions = 10;
                 Color color = Color.White;
                 string text = "";
                 if (_networkHelper.AvailableSessions.Count == 0)

@@ -247,7 +247,7 @@ namespace NORBETRO
 											_activeTwoOnPileSwitch = 0;
 										}
 
-										if (_activeTwoOnPileSwitch < _numFireworks)
+										if (_activeTwoOnPileSwitch < 10)
 										{
 											drawColor = Color.Red;
 										}
@@ -378,7 +378,7 @@ namespace NORBETRO
 									_activeTwoOnPileSwitch = 0;
 								}
 
-								if (_activeTwoOnPileSwitch < _numFireworks)
+								if (_activeTwoOnPileSwitch < 10)
 								{
 									drawColor = Color.Red;
 								}

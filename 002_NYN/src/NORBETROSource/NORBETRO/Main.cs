@@ -551,7 +551,7 @@ namespace NORBETRO
                         (int)0,
                         (int)pos.Y,
                         (int)Shared.mBounds2D_Screen.Width,
-                        (int)blackBarHeight + _numFireworks
+                        (int)blackBarHeight + 10
                     ),
                     ImageRectangles.NYN_Images.BlackBar,
                     new Color(255, 255, 255, _blackBarAlpha),
@@ -569,7 +569,7 @@ namespace NORBETRO
                         0,
                         (int)pos.Y,
                         (int)Shared.mBounds2D_Screen.Width,
-                        _numFireworks
+                        10
                     ),
                     ImageRectangles.NYN_Images.horizontalRule,
                     Color.White
@@ -583,7 +583,7 @@ namespace NORBETRO
                         0,
                         (int)pos.Y + (int)blackBarHeight,
                         (int)Shared.mBounds2D_Screen.Width,
-                        _numFireworks
+                        10
                     ),
                     ImageRectangles.NYN_Images.horizontalRule,
                     Color.White

@@ -160,7 +160,7 @@ namespace NORBETRO
             {
                 if (Main._LastCardButtons.Count == Main._NumLastCardPatternButtons && !Server._LastCardCalled)
                 {
-                    if (gameTime.TotalGameTime.Subtract(_lastCardTimer).Seconds >= _numFireworks)
+                    if (gameTime.TotalGameTime.Subtract(_lastCardTimer).Seconds >= 10)
                     {
                         Server._LastCardCalled = true;
                     }

@@ -257,39 +257,39 @@ namespace NORBETRO
                     if (GetScoreForTeam(Player.Team.Red) < GetScoreForTeam(Player.Team.Blue))
                     {
 
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - _numFireworks, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - _numFireworks, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
 
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "RED", pos, Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "BLUE", new Vector2(pos.X + half_twidth, pos.Y), Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Red); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - _numFireworks) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Blue); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - _numFireworks + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
                     }
                     else
                     {
 
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - _numFireworks, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - _numFireworks, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
 
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "BLUE", pos, Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "RED", new Vector2(pos.X + half_twidth, pos.Y), Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Blue); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - _numFireworks) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Red); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - _numFireworks + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
                     }
                     pos.Y -= 4;
@@ -415,9 +415,9 @@ namespace NORBETRO
                     }
 
                     popup_height = (int)_font_Shortcut_20.MeasureText(round_winners, new Vector2(1f, 1f), Fonts.Shortcut_20.FontStyle.Regular).Y + 20;
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, popup_height + _numFireworks), (Rectangle?)ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)(255)), 0.0f, Vector2.Zero, SpriteEffects.None, .1f);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, _numFireworks), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y + popup_height, Shared.mBounds2D_Screen.Width, _numFireworks), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, popup_height + 10), (Rectangle?)ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)(255)), 0.0f, Vector2.Zero, SpriteEffects.None, .1f);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, 10), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y + popup_height, Shared.mBounds2D_Screen.Width, 10), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     _font_Shortcut_20.DrawText(round_winners, new Vector2(Shared.mBounds2D_Screen.Width * 0.5f, leaders_take_panel_briefcase_pos.Y + 15), Fonts.Shortcut_20.FontStyle.Regular, Color.White, FontShared.Align.Center, new Vector2(1f));
 
                 }

@@ -692,7 +692,7 @@ namespace NORBETRO
                                     }
 
                                     LaunchFireworks_MatchOver(gameTime);
-                                    _GameQueues.Add(new GameQueue("MatchOver", gameTime.TotalGameTime, Interval.Milliseconds, _numFireworks, 1));
+                                    _GameQueues.Add(new GameQueue("MatchOver", gameTime.TotalGameTime, Interval.Milliseconds, 10, 1));
                                     _enum_gameState = GameState.DrawMatchWinner;
                                 }
                             }

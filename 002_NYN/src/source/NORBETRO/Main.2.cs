@@ -435,7 +435,7 @@ namespace NORBETRO
                     );
                 }
 
-                if (this._lightningTimer > _numFireworks && this._lightningTimer < 15 ||
+                if (this._lightningTimer > 10 && this._lightningTimer < 15 ||
                     this._lightningTimer > 15 && this._lightningTimer < 20 ||
                     this._lightningTimer > 25 && this._lightningTimer < 30)
                     {

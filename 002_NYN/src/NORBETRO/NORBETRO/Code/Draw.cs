@@ -182,7 +182,7 @@ namespace NORBETRO
                 if (_enum_CustomSettings == CustomSettings.DealCards)
                 {
                     //arrow
-                    if (_CardsPerPlayer < _numFireworks) SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust + 20, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowRight, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
+                    if (_CardsPerPlayer < 10) SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust + 20, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowRight, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
                     if (_CardsPerPlayer > 2) SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust - 60, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowLeft, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
                 }
 
@@ -213,7 +213,7 @@ namespace NORBETRO
                     if (_RoundMinutes < 15)
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust + 20, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowRight, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
 
-                    if (_RoundMinutes > 0 && _RoundMinutes < _numFireworks)
+                    if (_RoundMinutes > 0 && _RoundMinutes < 10)
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust - 60, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowLeft, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);
                     else if (_RoundMinutes > 0)
                         SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Images, new Microsoft.Xna.Framework.Vector2(adjust.X + xValueAdjust - 75, adjust.Y - 5), ImageRectangles.NYN_Images.ArrowLeft, greyedColor, 0, Microsoft.Xna.Framework.Vector2.Zero, scaleValues, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.01f);

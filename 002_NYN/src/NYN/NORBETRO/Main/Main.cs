@@ -44,7 +44,7 @@ namespace NORBETRO
 
                                         if (!Server.GameHalted && !Server._waitingForConsole && !JoiningGamers.IsConsoleSynchronizing)
                                         {
-                                            if (time.Subtract(_TimeLimit_Player_StartTime).Seconds >= _numFireworks)
+                                            if (time.Subtract(_TimeLimit_Player_StartTime).Seconds >= 10)
                                             {
                                                 if (time.Subtract(_TimeLimit_Player_StartTime).Seconds <= 15)
                                                 {

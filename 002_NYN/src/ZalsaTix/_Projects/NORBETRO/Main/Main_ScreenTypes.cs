@@ -221,7 +221,7 @@ namespace NORBETRO
 				str = "Fastest Win:";
 				_font_Accidental_Presidency_20.DrawText(str, new Vector2(position.X + 10, position.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, allHeaderColor, FontShared.Align.Left, scale);
 				currentColor = (Records_GetFastestRound(p).TotalMinutes + Records_GetFastestRound(p).Seconds + Records_GetFastestRound(p).Milliseconds > 0) ? totalColor : allOtherColor;
-				str = ((Records_GetFastestRound(p).Minutes < _numFireworks) ? "0" : "") + (Records_GetFastestRound(p).Minutes) + ":" + ((Records_GetFastestRound(p).Seconds < _numFireworks) ? "0" : "") + (Records_GetFastestRound(p).Seconds);
+				str = ((Records_GetFastestRound(p).Minutes < 10) ? "0" : "") + (Records_GetFastestRound(p).Minutes) + ":" + ((Records_GetFastestRound(p).Seconds < 10) ? "0" : "") + (Records_GetFastestRound(p).Seconds);
 				_font_Accidental_Presidency_20.DrawText(str, new Vector2(position.X + linebreak_Column, position.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, currentColor, align, scale);
 
 
@@ -281,7 +281,7 @@ namespace NORBETRO
 				str = "Fastest Win:";
 				_font_Accidental_Presidency_20.DrawText(str, new Vector2(position.X + 10, position.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, allHeaderColor, FontShared.Align.Left, scale);
 				currentColor = (Records_GetFastestMatch(p).TotalMinutes + Records_GetFastestMatch(p).Seconds + Records_GetFastestMatch(p).Milliseconds > 0) ? totalColor : allOtherColor;
-				str = ((Records_GetFastestMatch(p).Minutes < _numFireworks) ? "0" : "") + (Records_GetFastestMatch(p).Minutes) + ":" + ((Records_GetFastestMatch(p).Seconds < _numFireworks) ? "0" : "") + (Records_GetFastestMatch(p).Seconds);
+				str = ((Records_GetFastestMatch(p).Minutes < 10) ? "0" : "") + (Records_GetFastestMatch(p).Minutes) + ":" + ((Records_GetFastestMatch(p).Seconds < 10) ? "0" : "") + (Records_GetFastestMatch(p).Seconds);
 				_font_Accidental_Presidency_20.DrawText(str, new Vector2(position.X + linebreak_Column, position.Y), Fonts.Accidental_Presidency_20.FontStyle.Regular, currentColor, align, scale);
 
 				// ---------------------------------------------------------
