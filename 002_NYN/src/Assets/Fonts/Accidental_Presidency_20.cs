@@ -125,16 +125,16 @@ namespace Fonts
             int largestX = 0;
             int letterCount = 0;
 
-            int weInAHorryNow = 0;
+            int lineWidth = 0;
 
             foreach (char i in word)
             {
                 // now that we know the character, we can get the info for rendering it from the style
                 Rectangle sourceRect = GetRectangle(style, i);
                 // see if we have extended too long for our boundary
-                weInAHorryNow += (int)(sourceRect.Width * size.X);
+                lineWidth += (int)(sourceRect.Width * size.X);
 
-                if (maxWidth > 0 && weInAHorryNow > maxWidth)
+                if (maxWidth > 0 && lineWidth > maxWidth)
                 {
                     break;
                 }
@@ -159,7 +159,7 @@ namespace Fonts
                 {
                     tempPos.Y += (int)(sourceRect.Height * size.Y);
                     tempPos.X = position.X;
-                    weInAHorryNow = 0;
+                    lineWidth = 0;
                     newline = false;
                 }
                 letterCount++;
