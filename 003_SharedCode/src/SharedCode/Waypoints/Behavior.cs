@@ -1,17 +1,32 @@
+using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using SharedCode.Audio;
-
-// Linear Behavior, is going in a fixed direction, not steering to follow waypoints
-// Steering Behavior, uses steering calculations to modify it's velocity to hit waypoints
 
 namespace SharedCode.Waypoints
 {
-    public enum BehaviorType
+    public abstract class Behavior
     {
-        Linear,
-        Steering,
+        protected WaypointManager mWaypointManager;
+
+        public abstract void Update(GameTime gameTime);
+        protected Behavior(WaypointManager manager)
+        {
+            mWaypointManager = manager;
+            mWaypointManager.MoveSpeed = mWaypointManager.MaxMoveSpeed;
+        }
+    }
+
+    class LinearBehavior : Behavior
+    {
+        public LinearBehavior(WaypointManager manager)
+            : base(manager)
+        {
+
+        }
+        public override void Update(GameTime gameTime)
+        {
+            Vector2 direction = -(mWaypointManager.mOwner.Position_Polar - mWaypointManager.waypointList.Peek());
+            direction.Normalize();
+            mWaypointManager.mOwner.Velocity_Polar = direction;
+        }
     }
 }
