@@ -276,7 +276,7 @@ namespace NORBETRO
                 if (menuHandled == false)
                 {
                     //draw window background
-                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Backgrounds, new Rectangle((int)curLoc.X, (int)curLoc.Y, (int)curSize.X, (int)curSize.Y), ImageRectangles.Backgrounds.menuDescriptionBox, new Color(Color.White, (byte)225), 0, Vector2.Zero, SpriteEffects.None, 0.5f);
+                    SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Backgrounds, new Rectangle((int)curLoc.X, (int)curLoc.Y, (int)curSize.X, (int)curSize.Y), ImageRectangles.Backgrounds.menuDescriptionBox, new Color(Color.White, 225), 0, Vector2.Zero, SpriteEffects.None, 0.5f);
 
                     curLoc.Y += (yOffset + 25);
                     curLoc.X += 45f;
@@ -302,7 +302,7 @@ namespace NORBETRO
                 string strPrimaryLabel = "";
 
                 //draw window background
-                SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Backgrounds, new Rectangle((int)curLoc.X, (int)curLoc.Y, (int)curSize.X, (int)curSize.Y), ImageRectangles.Backgrounds.menuDescriptionBox, new Color(Color.White, (byte)225), 0, Vector2.Zero, SpriteEffects.None, 0.5f);
+                SharedCode.Shared.mSpriteBatch.Draw(_textures.m_Backgrounds, new Rectangle((int)curLoc.X, (int)curLoc.Y, (int)curSize.X, (int)curSize.Y), ImageRectangles.Backgrounds.menuDescriptionBox, new Color(Color.White, 225), 0, Vector2.Zero, SpriteEffects.None, 0.5f);
 
                 curLoc.Y += 20;
                 curLoc.X += 25;

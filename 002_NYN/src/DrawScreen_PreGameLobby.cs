@@ -30,7 +30,7 @@ namespace NORBETRO
                 Vector2 v2_pos_topmenu = new Vector2(0, Shared.mBounds2D_Screen.Height * 0.22f);
                 Vector2 v2_pos = v2_pos_topmenu;
 
-                Color color_pregame_bar = new Color(Color.White, (byte)255);
+                Color color_pregame_bar = new Color(Color.White, 255);
                 Color color_menu = Color.White;
 
                 DrawBackground_Scrolling(true);
@@ -57,7 +57,7 @@ namespace NORBETRO
 
                 Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(Shared.mBounds2D_SafeArea.Left, 
                     Shared.mBounds2D_SafeArea.Top+80, Shared.mBounds2D_SafeArea.Width, 2),
-                new Rectangle?(ImageRectangles.NYN_Images.horizontalRule), 
+                ImageRectangles.NYN_Images.horizontalRule, 
                 color_pregame_bar, 0.0f,
                 Vector2.Zero,
                 SpriteEffects.None, 0.5f);
@@ -128,7 +128,7 @@ namespace NORBETRO
 
                 new Vector2(x_offset, y_offset - 5),
 
-                new Rectangle?(ImageRectangles.NYN_Images.LobbyPlayerBar),
+                ImageRectangles.NYN_Images.LobbyPlayerBar,
 
                 color_menu,
 
@@ -150,7 +150,7 @@ namespace NORBETRO
 
                     new Vector2(x_offset + 10, y_offset),
 
-                    new Rectangle?(ImageRectangles.NYN_Images.CPUIcon),
+                    ImageRectangles.NYN_Images.CPUIcon,
 
                     //color to tint our image, we do not want to change the color, so we send Color.White
                     Color.White,
@@ -171,7 +171,7 @@ namespace NORBETRO
 
                     new Vector2(x_offset + 10, y_offset),
 
-                    new Rectangle?(new Rectangle(0, 0, p.m_picture.Width, p.m_picture.Height)),
+                    new Rectangle(0, 0, p.m_picture.Width, p.m_picture.Height),
 
                     //color to tint our image, we do not want to change the color, so we send Color.White
                     Color.White,
@@ -210,7 +210,7 @@ namespace NORBETRO
 
                                         new Vector2(x_offset- 30, y_offset),
 
-                                        new Rectangle?(ImageRectangles.NYN_Images.ChatBox),
+                                        ImageRectangles.NYN_Images.ChatBox,
 
                                         //color to tint our image, we do not want to change the color, so we send Color.White
                                         Color.White,
@@ -334,7 +334,7 @@ namespace NORBETRO
                             color_spacer_line.A = 120;
 
                             Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)v2_pos.X, (int)v2_pos.Y, 350, 30),
-                            new Rectangle?(ImageRectangles.NYN_Images.whiteButton), color_spacer_line, 0, Vector2.Zero, SpriteEffects.None, rot_rand);
+                            ImageRectangles.NYN_Images.whiteButton, color_spacer_line, 0, Vector2.Zero, SpriteEffects.None, rot_rand);
 
                             
                             #region playername
@@ -477,7 +477,7 @@ namespace NORBETRO
 
                         Shared.mSpriteBatch.Draw(_textures.m_Images,
                         new Rectangle(0, 0, Shared.mBounds2D_Screen.Width, Shared.mBounds2D_Screen.Height),
-                    new Rectangle?(ImageRectangles.NYN_Images.BlackBar), new Color((byte)255, (byte)255, (byte)255, (byte)220), 0.0f, Vector2.Zero, SpriteEffects.None, 0.01f);
+                    ImageRectangles.NYN_Images.BlackBar, new Color(255, 255, 255, 220), 0.0f, Vector2.Zero, SpriteEffects.None, 0.01f);
                        
                         if (_enum_statsType == StatsType.Ranked)
                         {
@@ -503,7 +503,7 @@ namespace NORBETRO
                     //stat type
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                             new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                            new Rectangle?(rect_clickable_label),
+                            rect_clickable_label,
                             _enum_GameType == GameType.SystemLink ? Color.Gray : (_enum_CustomSettings == CustomSettings.StatsType && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
                             
                             
@@ -523,7 +523,7 @@ namespace NORBETRO
                     //match type
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                             new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                            new Rectangle?(rect_clickable_label),
+                            rect_clickable_label,
                             (_enum_CustomSettings == CustomSettings.MatchType && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
 
                     _font_Shortcut_20.DrawText("MODE: " + GetDescription_CurrentMatchType(),
@@ -540,7 +540,7 @@ namespace NORBETRO
                    //difficulty
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                     new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                    new Rectangle?(rect_clickable_label),
+                    rect_clickable_label,
                     (_enum_CustomSettings == CustomSettings.LastCardDifficulty && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
 
                     _font_Shortcut_20.DrawText("DIFFICULTY: " + GetDescription_CurrentDifficulty(),
@@ -555,7 +555,7 @@ namespace NORBETRO
                     //players
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                     new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                    new Rectangle?(rect_clickable_label),
+                    rect_clickable_label,
                     _enum_statsType == StatsType.Ranked ? Color.Gray : (_enum_CustomSettings == CustomSettings.TotalPlayers && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
 
                     _font_Shortcut_20.DrawText("PLAYERS: " + _TotalPlayers,
@@ -569,7 +569,7 @@ namespace NORBETRO
                     //deal
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                     new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                    new Rectangle?(rect_clickable_label),
+                    rect_clickable_label,
                     _enum_statsType == StatsType.Ranked ? Color.Gray : (_enum_CustomSettings == CustomSettings.DealCards && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
 
                     _font_Shortcut_20.DrawText("DEAL CARDS: " + _CardsPerPlayer,
@@ -583,7 +583,7 @@ namespace NORBETRO
                     //timelimit
                     Shared.mSpriteBatch.Draw(_textures.m_Images,
                     new Vector2(pos_label_clickable.X - offset_clickable.X, pos_label_clickable.Y - offset_clickable.Y),
-                    new Rectangle?(rect_clickable_label),
+                    rect_clickable_label,
                     _enum_statsType == StatsType.Ranked ? Color.Gray : (_enum_CustomSettings == CustomSettings.TimeLimit && _EditSettings) ? Color.Red : Color.White, 0, Vector2.Zero, scale_clickable, SpriteEffects.None, rot_rand);
 
                     _font_Shortcut_20.DrawText("ROUND TIME LIMIT: " + (_RoundMinutes > 0 ? _RoundMinutes + " MINUTES" : "NONE"),

@@ -548,7 +548,7 @@ namespace NORBETRO
                     _textures.m_Images,
                     new Rectangle
                     (
-                        (int)0,
+                        0,
                         (int)pos.Y,
                         (int)Shared.mBounds2D_Screen.Width,
                         (int)blackBarHeight + 10

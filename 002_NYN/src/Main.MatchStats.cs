@@ -358,7 +358,7 @@ namespace NORBETRO
             {
                 #region Update Timer
                 if (_lastRoundSummary_ScoreUpdate != new TimeSpan(0))
-                    if (gameTime.TotalGameTime.Subtract(_lastRoundSummary_ScoreUpdate).Seconds + gameTime.TotalGameTime.Subtract(_lastRoundSummary_ScoreUpdate).Milliseconds < (int)1)
+                    if (gameTime.TotalGameTime.Subtract(_lastRoundSummary_ScoreUpdate).Seconds + gameTime.TotalGameTime.Subtract(_lastRoundSummary_ScoreUpdate).Milliseconds < 1)
                         return;
                 _lastRoundSummary_ScoreUpdate = gameTime.TotalGameTime;
                 #endregion

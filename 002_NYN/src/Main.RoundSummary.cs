@@ -41,7 +41,7 @@ namespace NORBETRO
 
                 Vector2 medium_scale_vector = new Vector2(.9f,1);
 
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, 0, Shared.mBounds2D_Screen.Width, Shared.mBounds2D_Screen.Height), (Rectangle?)ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)240), 0.0f, Vector2.Zero, SpriteEffects.None, 1f);
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, 0, Shared.mBounds2D_Screen.Width, Shared.mBounds2D_Screen.Height), ImageRectangles.NYN_Images.BlackBar, new Color(255, 255, 255, 240), 0.0f, Vector2.Zero, SpriteEffects.None, 1f);
                 DrawBackground_Scrolling(true);
                 _font_Shortcut_20.DrawText("ROUND SUMMARY", new Vector2(Shared.mBounds2D_Screen.Width / 2, title_pos.Y + 35), Fonts.Shortcut_20.FontStyle.Regular, Color.White, FontShared.Align.Center, new Vector2(2f));
                 Vector2 top_left_pos = a_Position;
@@ -169,18 +169,18 @@ namespace NORBETRO
                     }
                     else
                     {
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X, (int)top_left_copy.Y, twidth - 2, theight), ImageRectangles.NYN_Images.whiteBar, new Color((byte)255, (byte)255, (byte)255, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X, (int)top_left_copy.Y, twidth - 2, theight), ImageRectangles.NYN_Images.whiteBar, new Color(255, 255, 255, 150));
                     }
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X, (int)top_left_copy.Y + 1, theight, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                     top_left_copy.X += twidth;
                 }
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)(body_x_padding) + 3 + (int)top_left_pos.X, (int)top_left_copy.Y, match_scores.Count * twidth - 2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)(body_x_padding) + 3 + (int)top_left_pos.X, (int)top_left_copy.Y, match_scores.Count * twidth - 2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
 
                 Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X - 3, (int)top_left_copy.Y + 1, theight + 4, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                 
 
                 top_left_copy = top_left_pos;
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X, (int)top_left_copy.Y + header_height, (body_x_padding + match_scores.Count * twidth), 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X, (int)top_left_copy.Y + header_height, (body_x_padding + match_scores.Count * twidth), 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                 Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 1, (int)top_left_copy.Y + header_height + 1, theight * _RoundNumber, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
 
        
@@ -198,11 +198,11 @@ namespace NORBETRO
                 for (int round = 1; round <= _RoundNumber; round++)
                 {
                     top_left_copy.Y += theight;
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X, (int)top_left_copy.Y + header_height, (body_x_padding + match_scores.Count * twidth), 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X, (int)top_left_copy.Y + header_height, (body_x_padding + match_scores.Count * twidth), 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                 }
                 top_left_copy.Y += 10;
 
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X + body_x_padding + 3, (int)top_left_copy.Y + header_height, (match_scores.Count * twidth)-2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X + body_x_padding + 3, (int)top_left_copy.Y + header_height, (match_scores.Count * twidth)-2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
 
                 top_left_copy.X = top_left_pos.X + body_x_padding + 5;
                 for (int i = 0; i < match_scores.Count; i++)
@@ -213,18 +213,18 @@ namespace NORBETRO
                 }
                 if (_enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch)
                 {
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 5, (int)top_left_copy.Y + header_height, half_twidth * 2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 5, (int)top_left_copy.Y + header_height, half_twidth * 2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 1 + 5, (int)top_left_copy.Y + header_height + 1, theight, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 1 + 5 + half_twidth, (int)top_left_copy.Y + header_height + 1, theight, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 1 + 5 + half_twidth * 2, (int)top_left_copy.Y + header_height + 1, theight, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                 }
                 Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X - 3, (int)top_left_copy.Y + header_height + 1, theight, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                 top_left_copy.Y += theight;
-                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X + body_x_padding + 3, (int)top_left_copy.Y + header_height, (match_scores.Count * twidth) - 2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_pos.X + body_x_padding + 3, (int)top_left_copy.Y + header_height, (match_scores.Count * twidth) - 2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
 
                 if (_enum_MatchType == MatchType.TeamMatch || _enum_MatchType == MatchType.TeamEliminationMatch)
                 {
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 5, (int)top_left_copy.Y + header_height, half_twidth*2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)top_left_copy.X + 5, (int)top_left_copy.Y + header_height, half_twidth*2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     
                 }
 
@@ -241,7 +241,7 @@ namespace NORBETRO
                     Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, GetPlaceName(x), new Vector2(pos.X, pos.Y - 20), color, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
                     for (int p = 0; p < player.m_roundsWon; p++)
                     {
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + 30 + (p * twidthPad), (int)(pos.Y - 20)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + 30 + (p * twidthPad), (int)(pos.Y - 20)), ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                     }
 
                     _font_Accidental_Presidency_20.DrawText(name, new Vector2(pos.X + 2, pos.Y + 3), color: Color.Yellow, align: FontShared.Align.Left, scale: new Vector2(.7f, .8f), limits: new int[] { twidth });
@@ -257,52 +257,52 @@ namespace NORBETRO
                     if (GetScoreForTeam(Player.Team.Red) < GetScoreForTeam(Player.Team.Blue))
                     {
 
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
 
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "RED", pos, Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "BLUE", new Vector2(pos.X + half_twidth, pos.Y), Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Red); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Blue); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
                     }
                     else
                     {
 
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), (Rectangle?)ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_blue.R, _teamcolor_blue.G, _teamcolor_blue.B, (byte)150));
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + half_twidth - 10, (int)pos.Y - 4, half_twidth - 2, header_height + 4), ImageRectangles.NYN_Images.whiteBar, new Color(_teamcolor_red.R, _teamcolor_red.G, _teamcolor_red.B, (byte)150));
 
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "BLUE", pos, Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
                         Shared.mSpriteBatch.DrawString(_spriteFont_lucidaConsole, "RED", new Vector2(pos.X + half_twidth, pos.Y), Color.Yellow, 0, Vector2.Zero, .7f, SpriteEffects.None, 0f);
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Blue); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)(pos.X - 10) + (t * twidthPad), (int)(pos.Y - heightPad)), ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
 
                         for (int t = 0; t < GetWinsForTeam(Player.Team.Red); t++)
                         {
-                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), (Rectangle?)ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
+                            Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2((int)pos.X + half_twidth - 10 + (t * twidthPad), (int)(pos.Y - heightPad)), ImageRectangles.NYN_Images.SmallRadioactive, Color.White, 0f, Vector2.Zero, abc, SpriteEffects.None, 0f);
                         }
                     }
                     pos.Y -= 4;
                     pos.X -= 10;
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)top_left_pos.Y, half_twidth * 2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)top_left_pos.Y, half_twidth * 2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + 1, (int)top_left_pos.Y + 1, theight * _RoundNumber + header_height, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + 1 + half_twidth, (int)pos.Y + 1, theight * _RoundNumber + body_x_padding, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X + 1 + half_twidth * 2, (int)pos.Y + 1, theight * _RoundNumber + body_x_padding, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White, 1.57f, Vector2.Zero, SpriteEffects.None, 0f);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)pos.Y + body_x_padding, half_twidth * 2, 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)pos.Y + body_x_padding, half_twidth * 2, 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     for (int l = 1; l <= _RoundNumber; l++)
                     {
                         pos.Y += theight;
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)pos.Y + body_x_padding, (half_twidth * 2), 2), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle((int)pos.X, (int)pos.Y + body_x_padding, (half_twidth * 2), 2), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     }
                 }
                 
@@ -415,9 +415,9 @@ namespace NORBETRO
                     }
 
                     popup_height = (int)_font_Shortcut_20.MeasureText(round_winners, new Vector2(1f, 1f), Fonts.Shortcut_20.FontStyle.Regular).Y + 20;
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, popup_height + 10), (Rectangle?)ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)(255)), 0.0f, Vector2.Zero, SpriteEffects.None, .1f);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, 10), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
-                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y + popup_height, Shared.mBounds2D_Screen.Width, 10), (Rectangle?)ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, popup_height + 10), ImageRectangles.NYN_Images.BlackBar, new Color(255, 255, 255, 255), 0.0f, Vector2.Zero, SpriteEffects.None, .1f);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y, Shared.mBounds2D_Screen.Width, 10), ImageRectangles.NYN_Images.horizontalRule, Color.White);
+                    Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)leaders_take_panel_briefcase_pos.Y + popup_height, Shared.mBounds2D_Screen.Width, 10), ImageRectangles.NYN_Images.horizontalRule, Color.White);
                     _font_Shortcut_20.DrawText(round_winners, new Vector2(Shared.mBounds2D_Screen.Width * 0.5f, leaders_take_panel_briefcase_pos.Y + 15), Fonts.Shortcut_20.FontStyle.Regular, Color.White, FontShared.Align.Center, new Vector2(1f));
 
                 }

@@ -200,7 +200,7 @@ namespace NORBETRO
 
                 DrawBackground_Scrolling(false);
 
-                Color color = new Color(Color.White, (byte)120);
+                Color color = new Color(Color.White, 120);
                 //Draw Ooze
                 Shared.mSpriteBatch.Draw(_textures.m_Images, _background.position,
                     ImageRectangles.NYN_Images.RadioActiveBG,
@@ -346,7 +346,7 @@ namespace NORBETRO
                     //Transparent background
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, 0, Shared.mBounds2D_Screen.Width, Shared.mBounds2D_Screen.Height),
                         ImageRectangles.NYN_Images.BlackBar,
-                        new Color((byte)255, (byte)255, (byte)255, (byte)240), 0f, Vector2.Zero,
+                        new Color(255, 255, 255, 240), 0f, Vector2.Zero,
                         SpriteEffects.None, 1f);
 
                     if (_networkHelper.NetworkSession.IsHost)

@@ -413,7 +413,7 @@ namespace NORBETRO
         {
             try
             {
-                Color flashColor = new Color(Color.White, (byte)120);
+                Color flashColor = new Color(Color.White, 120);
 
                 if (bSolidBG)
                 {

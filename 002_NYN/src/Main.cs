@@ -109,7 +109,7 @@ namespace NORBETRO
         private bool _IndexesAssigned = false;
         private bool _KillSession = false;
         private bool _QuitToLobby = false;
-        private int _RoundCountdown_frameSwitch = false ? 1 : 0;
+        private int _RoundCountdown_frameSwitch = 0;
         private bool _PlayerTimeLimit_frameSwitch = false;
         private bool _ContinuousSearch = false;
         private bool _EditSettings = false;

@@ -275,7 +275,7 @@ namespace NORBETRO
                     SpritePosition.X = Shared.mBounds2D_Screen.Width * 0.5f;
                     int iBGHeight = 70;
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, iBGHeight + 10),
-                        ImageRectangles.NYN_Images.BlackBar, new Color((byte)255, (byte)255, (byte)255, (byte)255), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
+                        ImageRectangles.NYN_Images.BlackBar, new Color(255, 255, 255, 255), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
 
                     Shared.mSpriteBatch.Draw(_textures.m_Images, new Rectangle(0, (int)SpritePosition.Y, Shared.mBounds2D_Screen.Width, 10),
                     ImageRectangles.NYN_Images.horizontalRule, Color.White);

@@ -106,7 +106,7 @@ namespace NORBETRO
 
 					int height = 90;
 
-					int move = (int)7;
+					int move = 7;
 
 					Vector2 scale = new Vector2(0.68f);
 

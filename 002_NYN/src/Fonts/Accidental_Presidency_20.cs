@@ -560,7 +560,7 @@ namespace Fonts
                     return;
                 foreach (TextToRender ttr in m_textToRender)
                 {
-                    m_spriteBatch.Draw(ttr.texture, new Vector2(ttr.position.X, ttr.position.Y), (Rectangle?)ttr.sourceRect, ttr.color, ttr.rotation, ttr.origin, ttr.scale, ttr.effects, ttr.layerDepth);
+                    m_spriteBatch.Draw(ttr.texture, new Vector2(ttr.position.X, ttr.position.Y), ttr.sourceRect, ttr.color, ttr.rotation, ttr.origin, ttr.scale, ttr.effects, ttr.layerDepth);
                 }
                 foreach (BackgroundsToRender btr in m_backgroundImages)
                 {

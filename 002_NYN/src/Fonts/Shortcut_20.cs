@@ -467,12 +467,12 @@ namespace Fonts
 
             foreach (TextToRender rendercall in m_textToRender)
             {
-                m_spriteBatch.Draw(rendercall.texture, new Vector2(rendercall.position.X, rendercall.position.Y), new Rectangle?(rendercall.sourceRect), rendercall.color, rendercall.rotation, rendercall.origin, rendercall.scale, rendercall.effects, rendercall.layerDepth);
+                m_spriteBatch.Draw(rendercall.texture, new Vector2(rendercall.position.X, rendercall.position.Y), rendercall.sourceRect, rendercall.color, rendercall.rotation, rendercall.origin, rendercall.scale, rendercall.effects, rendercall.layerDepth);
             }
 
             foreach (BackgroundsToRender rendercall in m_backgroundImages)
             {
-                m_spriteBatch.Draw(rendercall.texture, rendercall.position, new Rectangle?(new Rectangle(0, 0, rendercall.texture.Width, rendercall.texture.Height)), rendercall.color, rendercall.rotation, Vector2.One, SpriteEffects.None, rendercall.layerDepth);
+                m_spriteBatch.Draw(rendercall.texture, rendercall.position, new Rectangle(0, 0, rendercall.texture.Width, rendercall.texture.Height), rendercall.color, rendercall.rotation, Vector2.One, SpriteEffects.None, rendercall.layerDepth);
             }
 
             m_backgroundImages.Clear();
