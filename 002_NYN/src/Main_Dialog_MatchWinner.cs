@@ -30,7 +30,7 @@ namespace NORBETRO
                 Vector2 SpriteOrigin = new Vector2(ImageRectangles.Cards2.FirstPlace.Width * 0.5f, ImageRectangles.Cards2.FirstPlace.Height * 0.5f);
                 Vector2 playerAvatarOrigin = new Vector2(ImageRectangles.NYN_Images.CPUIcon.Width * 0.5f, ImageRectangles.NYN_Images.CPUIcon.Height * 0.85f);
                 float fRotation = 0.18849556f;
-                float fPI = 0;
+                float fCardRotation = 0;
                 int iFontSpacer = 32;
                 Vector2 fTextScale = new Vector2(0.8f, 1);
 
@@ -60,7 +60,7 @@ namespace NORBETRO
 
 
                     avatarOffset = 0;
-                    fPI = -fRotation;
+                    fCardRotation = -fRotation;
 
                     if (player != null)
                     {
@@ -70,30 +70,30 @@ namespace NORBETRO
 
 
                     // Draw second place background first
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.SecondPlace, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.SecondPlace, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
                     // Draw player avatar
                     if ((player != null) && (player.m_picture != null))
                     {
-                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
                     else
                     {
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
 
                     // Draw winner frame
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X + 1, SpritePosition.Y + 1), ImageRectangles.Cards2.winnerFrame, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X + 1, SpritePosition.Y + 1), ImageRectangles.Cards2.winnerFrame, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
 
                     // Name
                     scoreSize = _spriteFont_Accidental_Presidency18.MeasureString(strWinnerName) * 0.5f;
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fPI, scoreSize, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fCardRotation, scoreSize, fTextScale, SpriteEffects.None, 0);
 
                     // Score
                     scoreSize = _spriteFont_Accidental_Presidency18.MeasureString(strWinnerScore) * 0.5f;
                     scoreSize.X = scoreSize.X - (scoreSize.X * 0.5f);
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + (iFontSpacer * 2.5f)), Color.Black, fPI, scoreSize, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + (iFontSpacer * 2.5f)), Color.Black, fCardRotation, scoreSize, fTextScale, SpriteEffects.None, 0);
 
 
 
@@ -104,7 +104,7 @@ namespace NORBETRO
                     player = GetPlayerForPlace(3);
 
                     avatarOffset = 0;
-                    fPI = fRotation;
+                    fCardRotation = fRotation;
                     strWinnerName = "";
                     strWinnerScore = "";
 
@@ -116,30 +116,30 @@ namespace NORBETRO
 
 
                     // Draw third place background first
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.ThirdPlace, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.ThirdPlace, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
                     // Draw player avatar
                     if ((player != null) && (player.m_picture != null))
                     {
-                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
                     else
                     {
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
 
                     // Draw winner frame
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X + 1, SpritePosition.Y + 1), ImageRectangles.Cards2.winnerFrame, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X + 1, SpritePosition.Y + 1), ImageRectangles.Cards2.winnerFrame, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
 
                     // Name
                     scoreSize = _spriteFont_Accidental_Presidency18.MeasureString(strWinnerName) * 0.5f;
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fPI, scoreSize, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fCardRotation, scoreSize, fTextScale, SpriteEffects.None, 0);
 
                     // Score
                     scoreSize = _spriteFont_Accidental_Presidency18.MeasureString(strWinnerScore) * 0.5f;
                     scoreSize.X = scoreSize.X + (scoreSize.X * 0.5f);
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + (iFontSpacer * 2.5f)), Color.Black, fPI, scoreSize, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + (iFontSpacer * 2.5f)), Color.Black, fCardRotation, scoreSize, fTextScale, SpriteEffects.None, 0);
 
 
 
@@ -147,7 +147,7 @@ namespace NORBETRO
 
                     // Draw first place player
                     SpritePosition = new Vector2(Shared.mBounds2D_Screen.Width * 0.5f, Shared.mBounds2D_Screen.Height * 0.35f);
-                    fPI = 0;
+                    fCardRotation = 0;
 
                     player = GetPlayerForPlace(1);
 
@@ -158,27 +158,27 @@ namespace NORBETRO
                     }
 
 
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.FirstPlace, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.FirstPlace, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
                     // Draw player avatar
                     if ((player != null) && (player.m_picture != null))
                     {
-                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(player.m_picture, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), new Rectangle(0, 0, player.m_picture.Width, player.m_picture.Height), Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
                     else
                     {
-                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fPI, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
+                        Shared.mSpriteBatch.Draw(_textures.m_Images, new Vector2(SpritePosition.X - avatarOffset, SpritePosition.Y + avatarOffset), ImageRectangles.NYN_Images.CPUIcon, Color.White, fCardRotation, playerAvatarOrigin, avatarScale, SpriteEffects.None, 0);
                     }
 
                     // Draw winner frame
-                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.winnerFrame, Color.White, fPI, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.Draw(_textures.m_Cards2, new Vector2(SpritePosition.X, SpritePosition.Y), ImageRectangles.Cards2.winnerFrame, Color.White, fCardRotation, SpriteOrigin, SpriteScale, SpriteEffects.None, 0);
 
 
                     // Name
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fPI, _spriteFont_Accidental_Presidency18.MeasureString(strWinnerName) * 0.5f, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerName, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer), Color.Black, fCardRotation, _spriteFont_Accidental_Presidency18.MeasureString(strWinnerName) * 0.5f, fTextScale, SpriteEffects.None, 0);
 
                     // Score
-                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer * 2.5f), Color.Black, fPI, _spriteFont_Accidental_Presidency18.MeasureString(strWinnerScore) * 0.5f, fTextScale, SpriteEffects.None, 0);
+                    Shared.mSpriteBatch.DrawString(_spriteFont_Accidental_Presidency18, strWinnerScore, new Vector2(SpritePosition.X, SpritePosition.Y + iFontSpacer * 2.5f), Color.Black, fCardRotation, _spriteFont_Accidental_Presidency18.MeasureString(strWinnerScore) * 0.5f, fTextScale, SpriteEffects.None, 0);
 
 
 
@@ -199,7 +199,7 @@ namespace NORBETRO
                     float avatarOffset = 0;
 
                     SpritePosition = new Vector2(Shared.mBounds2D_Screen.Width * 0.5f, Shared.mBounds2D_Screen.Height * 0.3f);
-                    fPI = 0;
+                    fCardRotation = 0;
 
 
                     // First, calculate the size of the group...
