@@ -73,7 +73,7 @@ namespace NORBETRO
 
                         return;
                     }
-                    else if (_enum_MatchType == MatchType.DeathMatch)
+                    else if (_enum_MatchType == MatchType.EliminationMatch)
                     {
                         _errorMessage = "Guests are not allowed in Elimination";
 
