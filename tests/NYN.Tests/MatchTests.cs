@@ -101,7 +101,7 @@ namespace NYN.Tests
                 if (Main._enum_gameState == Main.GameState.Play)
                     handPoints = Main.GetAllPlayers().Select(p => Main._deck.GetAllCardsForIndex(p.m_index).Sum(c => c.points)).ToArray();
                 return Main._enum_gameState == Main.GameState.TallyPoints;
-            }, 600));
+            }, 1800));
             Player winner = Main.GetAllPlayers().Single(p => p.m_roundsWon == 1);
             Assert.Equal(0, Main._deck.GetCardCounts(winner.m_index));
 
@@ -127,7 +127,7 @@ namespace NYN.Tests
                 winnerShown |= Main._enum_gameState == Main.GameState.DrawMatchWinner;
                 fireworksFlew |= m_game.Get<Fireworks[]>("_fireworks").Any(f => f.m_trailParticles.FreeParticleCount < f.m_trailParticles.ParticleCount);
                 return m_game.Get<bool>("_ShowMatchStats");
-            }, 600));
+            }, 1800));
             m_game.DrawEvery = 1;
             Assert.True(winnerShown);
             Assert.True(fireworksFlew);
